@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using DrareTra.Event;
+using DrareTra.Helpers;
+using DrareTra.Net;
+using IxmeFen.ViewModels;
+using IxmeFen.Views;
+
+namespace IxmeFen.Net
+{
+    public class NetAutoUpdate
+    {
+        private static object[] pArgList;
+
+        /// <summary>
+        /// 检查应用程序版本更新
+        /// </summary>
+        public static void CheckUpdateStatus(object obj)
+        {
+            pArgList = null;
+            int enterControl = 1;
+
+            if (obj != null && obj is CheckUpdateVersionCtl)
+            {
+                enterControl = 2;
+            }
+            else if (obj != null && obj.ToString() == "btnCheckUpdateStatus")
+            {
+                enterControl = 3;
+            }
+
+            EventMgr.AddListener(S_JudgeOnline._ID, CallBackJudgeOnline);
+
+            Dictionary<string, string> keyValues = new Dictionary<string, string>();
+            keyValues.Add("code", System.Configuration.ConfigurationManager.AppSettings["windowAppVersionID"].ToString());
+            keyValues.Add("channel", "1");
+            keyValues.Add("type", "3");
+
+            HttpMgr.SendPost(S_JudgeOnline._ID, S_JudgeOnline._URL, keyValues, new object[] { enterControl });
+
+            while (pArgList == null)
+            {
+                Thread.Sleep(100);
+            }
+
+            JudgeOnline();
+
+        }
+
+        private static void CallBackJudgeOnline(object pArg)
+        {
+            if (pArg == null || string.IsNullOrWhiteSpace(pArg.ToString()))
+            {
+                pArgList = new object[2];
+                return;
+            }
+            pArgList = pArg as object[];
+        }
+
+
+        private static void JudgeOnline()
+        {
+            try
+            {
+                S_JudgeOnline s2 = pArgList[0] as S_JudgeOnline;
+                Function.TalleViaLogHelper.AddTalleViaLog(s2, "50000", S_JudgeOnline._URL, "", "", null);
+                int enterControl = Convert.ToInt32(pArgList[1]);
+                if (s2.code == -1 && enterControl == 1)//网络连接失败
+                {
+                    MessageBox_Ext.Show("网络连接失败，请检查网络后重试！");
+                    LogHelper.WriteLog($"网络连接失败，请检查网络后重试！\r\n{JsonHelper.JsonSerializerByObj(s2)}", LogType.FileAndStackTrace);
+
+                    Application.Current.Dispatcher.Invoke(new Action(delegate
+                    {
+                        Application.Current.Shutdown();
+                        Process.GetCurrentProcess().Kill();
+                        Environment.Exit(0);
+                    }));
+                    return;
+                }
+
+                switch (s2.code)
+                {
+                    case 0:
+                    case 1://发现新版本
+                        vm_UpdateDeviceInfo _UpdateDeviceInfo = new vm_UpdateDeviceInfo();
+                        _UpdateDeviceInfo.CurrentVersion = System.Configuration.ConfigurationManager.AppSettings["windowAppVersion"].ToString();
+                        _UpdateDeviceInfo.UpdateVersion = s2.version;
+                        _UpdateDeviceInfo.ForceFlag = s2.forceFlage;
+                        _UpdateDeviceInfo.UpdateReMark = s2.remarks;
+                        _UpdateDeviceInfo.UpdateUrl = s2.url;
+                        _UpdateDeviceInfo.UrlMd5 = s2.md5;
+                        Application.Current.Dispatcher.Invoke(new Action(delegate
+                        {
+                            frmUpdateDeviceInfo frm = new frmUpdateDeviceInfo();
+
+                            if (_UpdateDeviceInfo.ForceFlag == "1" && enterControl == 1)
+                            {
+                                frm.uc_AppUpdateCtl.btnCanel.Content = "退出程序";
+                            }
+                            else
+                            {
+                                frm.uc_AppUpdateCtl.btnCanel.Content = "取消";
+                            }
+
+                            frm.uc_AppUpdateCtl.DataContext = _UpdateDeviceInfo;
+                            frm.ShowDialog();
+                        }));
+                        break;
+                    case 2:
+                    case 3://最新版本无需更新
+                        if (enterControl == 3)
+                        {
+                            MessageBox_Ext.Show("已是最新线上版本，无需更新！");
+                        }
+                        break;
+                    default:
+                        if (s2.msg.Contains("404"))
+                        {
+                            MessageBox_Ext.Show("远程服务器发生错误，请稍后再试！");
+                        }
+                        else
+                        {
+                            LogHelper.WriteLog($"检查客户端版本更新发生错误！\r\n{JsonHelper.JsonSerializerByObj(s2)}", LogType.FileAndStackTrace);
+                        }
+                        break;
+                }
+            }
+            catch
+            {
+                Application.Current.Dispatcher.Invoke(new Action(delegate
+                {
+                    Application.Current.Shutdown();
+                    Process.GetCurrentProcess().Kill();
+                    Environment.Exit(0);
+                }));
+            }
+        }
+        static void StartApp()
+        {
+            Process.Start(new ProcessStartInfo()
+            {
+                FileName = AppDomain.CurrentDomain.BaseDirectory + "IxmeFen.exe",
+                Verb = "runas"
+            });
+            Application.Current.Dispatcher.Invoke(new Action(delegate
+            {
+                Application.Current.Shutdown();
+            }));
+        }
+    }
+}

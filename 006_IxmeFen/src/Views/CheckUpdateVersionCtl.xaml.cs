@@ -1,0 +1,35 @@
+using System.Configuration;
+using System.Timers;
+using System.Windows;
+using System.Windows.Controls;
+using DrareTra.Helpers;
+using DrareTra.Net;
+using IxmeFen.Net;
+using DrareTra.UserInfors;
+using DrareTra.WebCore;
+using IxmeFen.SaveData;
+
+namespace IxmeFen.Views
+{
+    /// <summary>
+
+    /// 版本检查
+
+    /// </summary>
+    public partial class CheckUpdateVersionCtl : UserControl
+    {
+        public CheckUpdateVersionCtl()
+        {
+            InitializeComponent();
+
+            try
+            {
+                // A missing windowAppVersion makes ToString throw; the catch leaves the label
+                // unchanged.
+                lblCurrentVersion.Content = ConfigurationManager.AppSettings["windowAppVersion"].ToString();
+            }
+            catch { }
+        }
+
+    }
+}
