@@ -6,9 +6,11 @@ namespace DrareTra.Contracts
     public enum PlayerBlockCmdEnum
     {
         /// <summary>
-        /// Only Select exists, and its on/off value travels in PlayerBlockCmdModel.Value.
+        /// Select's on/off value travels in PlayerBlockCmdModel.Value.
         /// </summary>
-        Select //选中
+        Select, //选中
+        ReOpenPlayer, //重绘播放器
+        UpdateRenderRequest = ReOpenPlayer
     }
 
     /// <summary>

@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace IxmeFen.Tests
+{
+    /// <summary>
+    /// A HttpListener on 127.0.0.1 that answers every request with the reply that the test gives
+    /// for its path, and keeps each request's method, path and body.
+    /// </summary>
+    public sealed class LocalServer : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Func<HttpListenerRequest, string, byte[]> _reply;
+        public readonly string Prefix;
+        public readonly BlockingCollection<string> Requests = new BlockingCollection<string>();
+
+        public LocalServer(Func<HttpListenerRequest, string, byte[]> reply)
+        {
+            _reply = reply;
+            Prefix = "http://127.0.0.1:" + FreePort() + "/";
+            _listener.Prefixes.Add(Prefix);
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public static LocalServer Json(Func<string, string> reply)
+        {
+            return new LocalServer((req, body) => Encoding.UTF8.GetBytes(reply(req.Url.AbsolutePath)));
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        private void Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try { ctx = _listener.GetContext(); } catch { return; }
+                string body;
+                using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                    body = reader.ReadToEnd();
+                Requests.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " " + body);
+                byte[] data = _reply(ctx.Request, body);
+                ctx.Response.ContentLength64 = data.Length;
+                ctx.Response.OutputStream.Write(data, 0, data.Length);
+                ctx.Response.Close();
+            }
+        }
+
+        public string NextRequest()
+        {
+            string r;
+            Assert.True(Requests.TryTake(out r, 10000), "no request reached the server");
+            return r;
+        }
+
+        public void Dispose()
+        {
+            _listener.Close();
+        }
+    }
+}
