@@ -16,13 +16,13 @@ namespace DrareTra.Helpers
             WriteLog(msg, LogType.Info);
         }
 
-        public static void WriteLog(string msg, LogType logType)
+        public static void WriteLog(string msg, LogType panel)
         {
             try
             {
                 string dir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "logs");
-                string name = "IxmeFen_PC" + DateTime.Now.ToString("yyyyMMdd") + (IsPlayerLog(logType) ? "_player" : "") + ".txt";
-                string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + logType + "] " + msg + Environment.NewLine;
+                string name = "IxmeFen_PC" + DateTime.Now.ToString("yyyyMMdd") + (IsPlayerLog(panel) ? "_player" : "") + ".txt";
+                string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + panel + "] " + msg + Environment.NewLine;
                 lock (lockObj)
                 {
                     Directory.CreateDirectory(dir);

@@ -44,6 +44,8 @@ namespace DrareTra.Helpers
         LoopLog,
         视频页面记录异常日志,
         多画面播放异常日志,
+        LogType_Url,
+        Exception,
         // The same categories under the names that other callers write.
         Warn = Warning,
         WARN = Warning,
