@@ -165,6 +165,8 @@ namespace Calnevio.Decoder.StreamNormalized
                             // 5000 bytes give 5020. If SPS or PPS is missing, the frame passes
                             // through unchanged.
                             case 0x05:
+                                // 帧本身要解码，同一缓冲区里在前的参数集或 SEI 不再让它返回 -1
+                                iData = length;
                                 if (_sps != null && _pps != null)
                                 {
                                     byte[] dstArr;
@@ -202,6 +204,7 @@ namespace Calnevio.Decoder.StreamNormalized
                             // Any other type drops the cache. Parameter sets are therefore
                             // attached only to an IDR that arrives with no other unit in between.
                             default:
+                                iData = length;
                                 _sps = null;
                                 _pps = null;
                                 _sei = null;

@@ -96,6 +96,8 @@ namespace Calnevio.Decoder.StreamNormalized
                                 break;
                             //IDR帧
                             case 0x13:
+                                // 帧本身要解码，同一缓冲区里在前的参数集或 SEI 不再让它返回 -1
+                                iData = length;
                                 if (_vps != null && _sps != null && _pps != null)
                                 {
                                     byte[] dstArr;
@@ -137,6 +139,7 @@ namespace Calnevio.Decoder.StreamNormalized
                                 break;
                             // Any other unit type drops all cached sets.
                             default:
+                                iData = length;
                                 _vps = null;
                                 _sps = null;
                                 _pps = null;
