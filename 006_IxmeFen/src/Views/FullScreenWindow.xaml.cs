@@ -51,8 +51,8 @@ namespace IxmeFen.Views
         {
             this.InitializeComponent();
             this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
-            // The main window must be a RalleRel, or this cast throws.
-            MyBase = ((RalleRel)System.Windows.Application.Current.MainWindow).CommonBase;
+            // The main window must be a TY_MainWindow, or this cast throws.
+            MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             this.DataContext = this;
         }
         public DrareTra.UserInfors.UserInfor user;

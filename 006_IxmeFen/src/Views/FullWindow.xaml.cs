@@ -17,7 +17,7 @@ namespace IxmeFen.Views
         {
             this.InitializeComponent();
             this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
-            MyBase = ((RalleRel)System.Windows.Application.Current.MainWindow).CommonBase;
+            MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             // The handler slot belongs to the SquaredAction type, so each new FullWindow replaces
             // the handler set before it.
             DrareTra.Actions.SquaredAction.FullSquared4LoadedHandler = FullSquared4Loaded;//重新加载动作
