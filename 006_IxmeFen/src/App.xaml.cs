@@ -1,4 +1,8 @@
 using System.Windows;
+using IxmeFen.Device;
+using IxmeFen.Function;
+using IxmeFen.RunData;
+using IxmeFen.Views;
 
 namespace IxmeFen
 {
@@ -9,6 +13,13 @@ namespace IxmeFen
     {
         private void Application_Startup(object sender, StartupEventArgs e)
         {
+            // 设备标识（user.ini 与存档的密钥）与埋点
+            TalleViaLogHelper.Init();
+            // RunDataMgr 的 S_Login 监听须先于登录窗口的：登录回调打开主窗口时 SaveMgr.InitData 要读 RunDataMgr.login
+            RunDataMgr.Init();
+            DeviceMgr.Init();
+            // 构造时先检查版本更新
+            new LoginWindow().Show();
         }
     }
 }

@@ -525,7 +525,7 @@ namespace IxmeFen.Device
             }
 
 
-            TalleViaLogHelper.AddTalleViaLog(_res, "20003", SDK_DeviceStatus._URL, _res.device.ddnsname);
+            TalleViaLogHelper.AddTalleViaLog(_res, "20003", S_DeviceState._URL, "", _res.device.ddnsname);
 
 
             DeviceItem _device = GetDevice(_res.device.ddnsname);

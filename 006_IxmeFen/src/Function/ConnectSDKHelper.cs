@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Security.Cryptography;
 using DrareTra.Helpers;
-using static IxmeFen.Net.TalleViaRequestEnum;
 using DrareTra.Net;
 
 namespace IxmeFen.Function

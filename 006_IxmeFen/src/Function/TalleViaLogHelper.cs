@@ -9,7 +9,6 @@ using DrareTra.UserInfors;
 using IxmeFen.Models.DataModel;
 using DrareTra.Helpers;
 using IxmeFen.Net;
-using DrareTra.Config;
 using IxmeFen.Models.DataModel.TalleVia;
 using IxmeFen.RunData;
 
@@ -64,7 +63,7 @@ namespace IxmeFen.Function
                     CpuName = ComputerSignHelper.CPUName(),
                     GraphicsBoardsName = ComputerSignHelper.GraphicsBoardsName(),
                     AppVersion = ConfigurationManager.AppSettings["windowAppVersion"].ToString(),
-                    AvailablePhysicalMemory = (float)(DrareTra.Helpers.ComputerSignHelper.GetPhysicalMemory() / 1024.0),
+                    AvailablePhysicalMemory = (float)(DrareTra.Helpers.ComputerSignHelper.GetMemoryAvailable() / 1024.0),
                 }, false);
                 LogHelper.WriteLog("系统信息:" + computerMessage, LogType.DEBUG);
                 AddTalleViaLog(null, "90000", "", "pc_message", "", computerMessage);
@@ -75,7 +74,7 @@ namespace IxmeFen.Function
         /// <summary>
         /// 添加日志
         /// </summary>
-        static public void AddTalleViaLog(object pArg, string fty, string url, string ctid, string deviceCode = "", object et = null)
+        static public void AddTalleViaLog(object pArg, string fty, string url, string ctid = "", string deviceCode = "", object et = null)
         {
             try
             {

@@ -1,5 +1,3 @@
-using DrareTra.ServiceMessage;
-
 namespace IxmeFen.Net
 {
     /// <summary>

@@ -140,11 +140,14 @@ namespace IxmeFen.Net
                 }));
             }
         }
-        static void StartApp()
+        /// <summary>
+        /// 以管理员身份启动程序（默认本程序，更新时为安装包）并退出
+        /// </summary>
+        public static void StartApp(string pFileName = null)
         {
             Process.Start(new ProcessStartInfo()
             {
-                FileName = AppDomain.CurrentDomain.BaseDirectory + "IxmeFen.exe",
+                FileName = pFileName ?? AppDomain.CurrentDomain.BaseDirectory + "IxmeFen.exe",
                 Verb = "runas"
             });
             Application.Current.Dispatcher.Invoke(new Action(delegate

@@ -6,7 +6,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using IxmeFen.Net;
 using DrareTra.UserInfors;
-using DrareTra.WebCore;
 using IxmeFen.SaveData;
 
 namespace IxmeFen.Views

@@ -12,7 +12,6 @@ using System.Windows.Interop;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Router;
 using DrareTra.UserInfors;
 using IxmeFen.Event;
 using IxmeFen.Function;
@@ -377,7 +376,7 @@ namespace IxmeFen.Views
             string state = Convert.ToInt64(ts.TotalSeconds).ToString();
 
             Dictionary<string, string> paraDic = new Dictionary<string, string>();
-            paraDic["timeStamp"] = ComMath.GetTimeStamp().ToString();
+            paraDic["timeStamp"] = ConnectSDKHelper.GetTimeStamp().ToString();
             paraDic["returnURL"] = NetConfig.tyLoginReturnURL;
             paraDic["regReturnUrl"] = NetConfig.tyLoginReturnURL;
             byte[] stateBytes = new byte[4];

@@ -10,6 +10,8 @@ namespace IxmeFen.Views
         public frmUpdateDeviceInfo()
         {
             InitializeComponent();
+            // 取消/退出程序按钮与关闭按钮同样处理
+            uc_AppUpdateCtl.btnCanel.Click += Close_Click;
         }
 
         private void frmUpdateDeviceInfo_Load(object sender, RoutedEventArgs e)
