@@ -156,7 +156,7 @@ namespace DrareTra.Net
                 try { types = assembly.GetTypes(); }
                 catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
                 catch (Exception) { continue; }
-                foreach (Type type in types.Where(t => typeof(NetDataBase).IsAssignableFrom(t) && !t.IsAbstract))
+                foreach (Type type in types.Where(IsMsgType))
                 {
                     FieldInfo field = type.GetField("_ID", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.DeclaredOnly);
                     if (field != null && field.FieldType == typeof(int) && (int)field.GetValue(null) == pId)
@@ -165,6 +165,15 @@ namespace DrareTra.Net
             }
             // Without a class of its own the reply still carries code and msg.
             return typeof(NetDataBase);
+        }
+
+        /// <summary>
+        /// 消息类：a type that can't load here (its fields or bases need WPF, as under Mono) isn't one
+        /// </summary>
+        private static bool IsMsgType(Type pType)
+        {
+            try { return typeof(NetDataBase).IsAssignableFrom(pType) && !pType.IsAbstract; }
+            catch (TypeLoadException) { return false; }
         }
     }
 }
