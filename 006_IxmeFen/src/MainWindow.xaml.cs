@@ -13,7 +13,6 @@ using Timer = System.Threading.Timer;
 using Calnevio.Decoder;
 using Calnevio.Decoder.Interface;
 using Calnevio.Decoder.Enums;
-using Calnevio.Decoder.Models;
 using LumiSoft.Net.Media;
 
 namespace IxmeFen
@@ -62,9 +61,21 @@ namespace IxmeFen
         public MainWindow()
         {
             InitializeComponent();
-
-
+            _config = new Config();
+            _config.Load();
+            _frameDeCryptor = new FrameDeCryptor(_config.AesKey, _config.AesIv);
+            VideoHandle = new System.Windows.Interop.WindowInteropHelper(this).EnsureHandle();
+            bwConnectInfo = new BackgroundWorker { WorkerSupportsCancellation = true };
+            bwConnectInfo.DoWork += bwConnectInfo_DoWork;
+            bwLiveStream = new BackgroundWorker { WorkerSupportsCancellation = true };
+            bwLiveStream.DoWork += bwLiveStream_DoWork;
+            Closed += (s, e) => { bwConnectInfo.CancelAsync(); bwLiveStream.CancelAsync(); };
         }
+
+        /// <summary>
+        /// 在界面线程上执行
+        /// </summary>
+        private void UIThread(Action action) => Dispatcher.BeginInvoke(action);
 
         #region events
 

@@ -1,5 +1,4 @@
 using System;
-using IxmeFen.UC.TreeView;
 using IxmeFen.ViewModels;
 
 namespace IxmeFen.Actions

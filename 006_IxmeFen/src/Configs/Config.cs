@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace Configs
+namespace IxmeFen.Configs
 {
     /// <summary>
     /// Settings live in config.ini in the executable's directory, in sections "Config" and "App".

@@ -364,4 +364,24 @@ namespace IxmeFen.Sdk
         }
 
     }
+
+    /// <summary>
+    /// SDK 返回的 const char*：按 ANSI 读成字符串；内存归 SDK 所有，不释放
+    /// </summary>
+    public class ConstCharPtrMarshaler : ICustomMarshaler
+    {
+        private static readonly ConstCharPtrMarshaler instance = new ConstCharPtrMarshaler();
+
+        public static ICustomMarshaler GetInstance(string cookie) => instance;
+
+        public object MarshalNativeToManaged(IntPtr pNativeData) => Marshal.PtrToStringAnsi(pNativeData);
+
+        public IntPtr MarshalManagedToNative(object managedObj) => throw new NotSupportedException();
+
+        public void CleanUpNativeData(IntPtr pNativeData) { }
+
+        public void CleanUpManagedData(object managedObj) { }
+
+        public int GetNativeDataSize() => IntPtr.Size;
+    }
 }

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using DrareTra.Entities;
 using IxmeFen.ViewModels;
 
 namespace IxmeFen.Views

@@ -9,9 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DrareTra.Actions;
 using DrareTra.UserInfors;
-using DrareTra.VideoInfors;
-using IxmeFen.Public;
-using IxmeFen.Public.Helper;
 
 namespace IxmeFen.Views
 {

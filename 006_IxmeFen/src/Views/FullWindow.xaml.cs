@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using IxmeFen.Public;
 
 namespace IxmeFen.Views
 {

@@ -5,6 +5,13 @@ using System.Runtime.InteropServices;
 
 namespace mshtml
 {
+    [ComImport]
+    [Guid("626FC520-A41E-11CF-A731-00A0C9082637")]
+    [TypeIdentifier]
+    public interface IHTMLDocument
+    {
+    }
+
     /// <summary>
     /// Declared locally as an embedded interop type, so the interface identity comes from this GUID
     /// rather than a referenced interop assembly.
