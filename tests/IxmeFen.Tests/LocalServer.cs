@@ -7,6 +7,8 @@ using System.Text;
 using System.Threading;
 using Xunit;
 
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace IxmeFen.Tests
 {
     /// <summary>

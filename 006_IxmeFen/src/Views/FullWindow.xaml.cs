@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using IxmeFen.Public;
 
 namespace IxmeFen.Views
 {
@@ -17,7 +16,7 @@ namespace IxmeFen.Views
         {
             this.InitializeComponent();
             this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
-            MyBase = ((RalleRel)System.Windows.Application.Current.MainWindow).CommonBase;
+            MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             // The handler slot belongs to the SquaredAction type, so each new FullWindow replaces
             // the handler set before it.
             DrareTra.Actions.SquaredAction.FullSquared4LoadedHandler = FullSquared4Loaded;//重新加载动作
