@@ -17,7 +17,6 @@ using DrareTra.Helpers;
 using TELNERIO.VLC;
 using IxmeFen.Actions;
 using IxmeFen.Event;
-using IxmeFen.Helpers;
 using IxmeFen.Models;
 using IxmeFen.Net;
 using IxmeFen.RunData;
@@ -89,7 +88,7 @@ namespace IxmeFen.ViewModels
             set
             {
                 _videoStateItem = value;
-                this.OnPropertyChanged(() => VideoSource);
+                this.OnPropertyChanged(() => videoStateItem);
             }
         }
 
@@ -506,7 +505,7 @@ namespace IxmeFen.ViewModels
         private void SetAxisTime000(DateTime dt)
         {
             //获取零点的时间轴
-            AxisDate = dt.GetTimeof000();
+            AxisDate = DateTimeHelper.GetTimeof000(dt);
         }
 
         #region 时间轴拖动事件
@@ -660,7 +659,7 @@ namespace IxmeFen.ViewModels
 
                         // The midnight of the block's own start day is the base that
                         // RefreshAxisDate adds seconds to.
-                        _playRegion.RegionList[Count].datetime000 = item.startTime.GetTimeof000();
+                        _playRegion.RegionList[Count].datetime000 = DateTimeHelper.GetTimeof000(item.startTime);
 
                         //开始分钟数
                         long beginCount = beginTime / 60;

@@ -693,6 +693,7 @@ namespace IxmeFen.ViewModels
 
             // The listener is registered before the POST so the reply has a handler. The model
             // passed as the extra argument comes back as Data[1] in the callback.
+            EventMgr.RemoveListener(S_VideoCloudURL._ID, CallBackGetFileUrlById);
             EventMgr.AddListener(S_VideoCloudURL._ID, CallBackGetFileUrlById);
             Dictionary<string, string> _Dictionary = new Dictionary<string, string>();
             _Dictionary.Add("deviceCode", vm_cloudviewModel.DeviceCode);

@@ -1,14 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DrareTra.CloudDeviceInfo;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Net.LogInfo;
 using IxmeFen.Event;
 using IxmeFen.Function;
-using IxmeFen.LivingClass;
 using IxmeFen.Net;
 using IxmeFen.SaveData;
 using IxmeFen.ViewModels;

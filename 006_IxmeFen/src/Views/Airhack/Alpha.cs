@@ -1,0 +1,66 @@
+using System;
+using System.Windows;
+using System.Windows.Media;
+
+namespace IxmeFen.Views.Airhack
+{
+    /// <summary>
+    /// AirControl 的前景窗口：透明、无边框，盖在 AirControl 上（在播放器的窗口句柄之上），
+    /// 显示 Front。随 AirControl 加载/卸载显示/隐藏，随其大小与主窗口位置移动；透明处点击穿透到下面。
+    /// </summary>
+    public class Alpha : Window
+    {
+        private readonly AirControl m_AirControl;
+        private Window m_Owner;
+
+        public Alpha(AirControl airControl)
+        {
+            m_AirControl = airControl;
+            WindowStyle = WindowStyle.None;
+            AllowsTransparency = true;
+            Background = Brushes.Transparent;
+            ShowInTaskbar = false;
+            ShowActivated = false;
+            ResizeMode = ResizeMode.NoResize;
+            airControl.Loaded += AirControl_Loaded;
+            airControl.Unloaded += AirControl_Unloaded;
+        }
+
+        private void AirControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            Window owner = Window.GetWindow(m_AirControl);
+            if (owner == null)
+                return;
+            if (m_Owner != owner)
+            {
+                if (m_Owner != null)
+                    m_Owner.LocationChanged -= Wndhost_SizeChanged;
+                m_Owner = owner;
+                Owner = owner;
+                owner.LocationChanged += Wndhost_SizeChanged;
+            }
+            Show();
+            Wndhost_SizeChanged(null, null);
+        }
+
+        private void AirControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            Hide();
+        }
+
+        /// <summary>
+        /// 与 AirControl 在屏幕上的位置和大小对齐
+        /// </summary>
+        public void Wndhost_SizeChanged(object sender, EventArgs e)
+        {
+            PresentationSource source = PresentationSource.FromVisual(m_AirControl);
+            if (source == null || source.CompositionTarget == null)
+                return;
+            Point topLeft = source.CompositionTarget.TransformFromDevice.Transform(m_AirControl.PointToScreen(new Point(0, 0)));
+            Left = topLeft.X;
+            Top = topLeft.Y;
+            Width = m_AirControl.ActualWidth;
+            Height = m_AirControl.ActualHeight;
+        }
+    }
+}
