@@ -9,7 +9,6 @@ using DrareTra;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Net.Model;
 using DrareTra.UserInfors;
 using IxmeFen.Device;
 using IxmeFen.Function;

@@ -92,6 +92,7 @@ namespace IxmeFen.ViewModels
 
             // The listener is registered before the post is sent, so the response callback is
             // already attached when the reply arrives.
+            DrareTra.Event.EventMgr.RemoveListener(IxmeFen.Net.S_ChangeDeviceName._ID, CallBackChangeDeviceName);
             DrareTra.Event.EventMgr.AddListener(IxmeFen.Net.S_ChangeDeviceName._ID, new DrareTra.Event.EventCallBack(CallBackChangeDeviceName));
             Dictionary<string, string> paramDic = new Dictionary<string, string>();
             // The trimmed text is sent, so it matches the name stored locally on success.
@@ -126,7 +127,7 @@ namespace IxmeFen.ViewModels
             }
             else
             {
-                MessageBox_Ext.Show(info.msg);
+                Application.Current.Dispatcher.Invoke(() => MessageBox_Ext.Show(info.msg));
             }
         }
 

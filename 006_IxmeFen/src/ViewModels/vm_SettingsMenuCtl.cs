@@ -1,4 +1,3 @@
-using AddinViews;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -61,7 +60,7 @@ namespace IxmeFen.ViewModels
 
         /// <summary>
         /// One tip control is shared by every message. A WPF element can have only one parent,
-        /// which is why each Add is guarded by a Contains check or a wait.
+        /// which is why each Add is guarded by a Contains check.
         /// </summary>
         uc_Tips uc_tips = new uc_Tips();
 
@@ -360,7 +359,7 @@ namespace IxmeFen.ViewModels
                 , ConnectSDKHelper.clientType
                 , sDK_CheckNewFirmware.method
                 , sDK_CheckNewFirmware.nonce
-                , sDK_CheckNewFirmware.params_1
+                , sDK_CheckNewFirmware.params_
                 , sDK_CheckNewFirmware.signature
                 , sDK_CheckNewFirmware.timestamp
                 , ConnectSDKHelper.version);
@@ -633,6 +632,7 @@ namespace IxmeFen.ViewModels
                 bool isSDKDevice = (dGrid.SelectedItem as vm_SettingsMenuCtlModel).IsSDKDevice;
                 if (isSDKDevice)
                 {
+                    EventMgr.RemoveListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     EventMgr.AddListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     SDK_ZJ_RebootDevice sDK_Reboot = new SDK_ZJ_RebootDevice(deviceCode);
                     string url = string.Format("appKey={0}&clientType={1}&method={2}&nonce={3}&params={4}&signature={5}&timestamp={6}&version={7}"
@@ -640,7 +640,7 @@ namespace IxmeFen.ViewModels
           , ConnectSDKHelper.clientType
           , sDK_Reboot.method
           , sDK_Reboot.nonce
-          , sDK_Reboot.params_1
+          , sDK_Reboot.params_
           , sDK_Reboot.signature
           , sDK_Reboot.timestamp
           , ConnectSDKHelper.version);
@@ -649,6 +649,7 @@ namespace IxmeFen.ViewModels
                 }
                 else
                 {
+                    EventMgr.RemoveListener(S_RebootDevice._ID, CallBackRebootDevice);
                     EventMgr.AddListener(S_RebootDevice._ID, CallBackRebootDevice);
                     Dictionary<string, string> dic = new Dictionary<string, string>();
                     dic.Add("deviceCode", deviceCode);
@@ -672,11 +673,10 @@ namespace IxmeFen.ViewModels
                     uc_tips.lblTips.Content = "设备已在重启中，请稍后查看";
                     uc_tips.Width = 230;
                     uc_tips.Height = 26;
-                    while (gridDeviceList.Children.Contains(uc_tips))
+                    if (!gridDeviceList.Children.Contains(uc_tips))
                     {
-                        Thread.Sleep(50);
+                        gridDeviceList.Children.Add(uc_tips);
                     }
-                    gridDeviceList.Children.Add(uc_tips);
                     MessageTips(TimeOver);
                 }
                 else
@@ -686,11 +686,10 @@ namespace IxmeFen.ViewModels
                     // 6-character message is 11 characters, which gives 220 px.
                     uc_tips.Width = uc_tips.lblTips.Content.ToString().Length * 20;
                     uc_tips.Height = 26;
-                    while (gridDeviceList.Children.Contains(uc_tips))
+                    if (!gridDeviceList.Children.Contains(uc_tips))
                     {
-                        Thread.Sleep(50);
+                        gridDeviceList.Children.Add(uc_tips);
                     }
-                    gridDeviceList.Children.Add(uc_tips);
                     MessageTips(TimeOver);
                 }
             }));
@@ -711,11 +710,10 @@ namespace IxmeFen.ViewModels
                     uc_tips.lblTips.Content = "设备已在重启中，请稍后查看";
                     uc_tips.Width = 230;
                     uc_tips.Height = 26;
-                    while (gridDeviceList.Children.Contains(uc_tips))
+                    if (!gridDeviceList.Children.Contains(uc_tips))
                     {
-                        Thread.Sleep(50);
+                        gridDeviceList.Children.Add(uc_tips);
                     }
-                    gridDeviceList.Children.Add(uc_tips);
                     MessageTips(TimeOver);
                 }
                 else
@@ -725,11 +723,10 @@ namespace IxmeFen.ViewModels
                     // tip is 13 × 20 = 260 px wide.
                     uc_tips.Width = uc_tips.lblTips.Content.ToString().Length * 20;
                     uc_tips.Height = 26;
-                    while (gridDeviceList.Children.Contains(uc_tips))
+                    if (!gridDeviceList.Children.Contains(uc_tips))
                     {
-                        Thread.Sleep(50);
+                        gridDeviceList.Children.Add(uc_tips);
                     }
-                    gridDeviceList.Children.Add(uc_tips);
                     MessageTips(TimeOver);
                 }
             }));
@@ -825,6 +822,7 @@ namespace IxmeFen.ViewModels
             {
                 var deviceCode = currentModle.DeviceCode;
 
+                EventMgr.RemoveListener(S_ReqForUpgrade._ID, CallBackReqForUpgrade);
                 EventMgr.AddListener(S_ReqForUpgrade._ID, CallBackReqForUpgrade);
                 Dictionary<string, string> dic = new Dictionary<string, string>();
                 dic.Add("deviceCode", deviceCode);
@@ -878,7 +876,6 @@ namespace IxmeFen.ViewModels
         /// <param name="_SettingsMenuCtlModel"></param>
         private void CheckNewDevice(vm_SettingsMenuCtlModel _SettingsMenuCtlModel)
         {
-            EventMgr.AddListener(S_CheckNewFirmware._ID, CallBackCheckNewDevice);
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("deviceCode", _SettingsMenuCtlModel.DeviceCode);
             HttpMgr.SendPost(S_CheckNewFirmware._ID, S_CheckNewFirmware._URL, dic, _SettingsMenuCtlModel);
@@ -936,7 +933,6 @@ namespace IxmeFen.ViewModels
         private void CheckSchedule(object obj)
         {
             vm_SettingsMenuCtlModel _SettingsMenuCtlModel = obj as vm_SettingsMenuCtlModel;
-            EventMgr.AddListener(S_CheckSchedule._ID, CallBackCheckSchedule);
             Dictionary<string, string> dic = new Dictionary<string, string>();
             dic.Add("deviceCode", _SettingsMenuCtlModel.DeviceCode);
             HttpMgr.SendPost(S_CheckSchedule._ID, S_CheckSchedule._URL, dic, _SettingsMenuCtlModel);

@@ -30,5 +30,13 @@ namespace IxmeFen.Views
             catch { }
         }
 
+        /// <summary>
+        /// 手动检查更新：NetAutoUpdate 认 "btnCheckUpdateStatus" 为手动模式，已是最新版本时也提示
+        /// </summary>
+        private void btnCheckUpdateStatus_Click(object sender, RoutedEventArgs e)
+        {
+            NetAutoUpdate.CheckUpdateStatus("btnCheckUpdateStatus");
+        }
+
     }
 }
