@@ -101,6 +101,10 @@ namespace TELNERIO.VLC
         /// 媒体对象
         /// </summary>
         private IntPtr lmt = IntPtr.Zero;
+        /// <summary>
+        /// The last stop queued by MediaPlayer_Stop; release waits for it before freeing the player.
+        /// </summary>
+        private Task stopTask;
         #endregion
         #endregion
 
@@ -144,7 +148,8 @@ namespace TELNERIO.VLC
             // The log callback belongs to the shared instance, and each call replaces the previous
             // one. Log lines therefore carry the id from whichever player set it last, and
             // log-driven states are routed to that player.
-            SafeNativeMethods.libvlc_log_set(lit, LogCallbackHandle, Data);//打印日志
+            if (lit != IntPtr.Zero)
+                SafeNativeMethods.libvlc_log_set(lit, LogCallbackHandle, Data);//打印日志
                                                                           //这里设置了回调方法
 
             vlchandle = handle;
@@ -316,11 +321,13 @@ namespace TELNERIO.VLC
             IntPtr Data = Marshal.StringToHGlobalAnsi(eventPara.ToString());
             // The log callback is unset and set again so the new userData, carrying the real
             // device code, replaces the one from createPlayer.
-            SafeNativeMethods.libvlc_log_unset(lit);
+            if (lit != IntPtr.Zero)
+                SafeNativeMethods.libvlc_log_unset(lit);
             // Setting play here is what lets the Get_stats loop run for this stream.
             isStop = VLCActions.MediaStatusEnum.play;
             statsrunTimer = 0;
-            SafeNativeMethods.libvlc_log_set(lit, LogCallbackHandle, Data);//打印日志
+            if (lit != IntPtr.Zero)
+                SafeNativeMethods.libvlc_log_set(lit, LogCallbackHandle, Data);//打印日志
 
              isOpen = NetWork_Media_Play(lit, lmpt, url);
             return isOpen;
@@ -363,6 +370,7 @@ namespace TELNERIO.VLC
                 }
                 LogHelper.WriteLog("vlcplayer-release", LogType.VLCPlayer);
                 MediaPlayer_Stop(lmpt);
+                stopTask?.Wait();
                 // lit is static, so this frees the instance shared with every other player.
                 Release_Media_Instance(lit);
                 Release_MediaPlayer(lmpt);
@@ -662,7 +670,7 @@ namespace TELNERIO.VLC
                 // position, and the refresh is in milliseconds. Unlike the logo, this needs no
                 // isOpen.
                 media_player_set_marquee_Enable(lmpt, 1);
-                media_player_set_marquee_Text(lmpt, Encoding.UTF8.GetBytes(name));
+                media_player_set_marquee_Text(lmpt, StringHelper.ToUtf8(name));
                 media_player_set_marquee_Color(lmpt, 16777215); //白色
                 media_player_set_marquee_Position(lmpt, position);
                 media_player_set_marquee_Opacity(lmpt, 255);
@@ -691,7 +699,7 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 media_player_set_logo_enable(lmpt, 1);
-                byte[] logo = Encoding.UTF8.GetBytes(name);
+                byte[] logo = StringHelper.ToUtf8(name);
                 media_player_set_logo_file(lmpt, logo);
                 media_player_set_logo_position(lmpt, position);
                 media_player_set_logo_opacity(lmpt, 255);
@@ -840,7 +848,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                media_add_option(lmt, Encoding.UTF8.GetBytes(option));
+                media_add_option(lmt, StringHelper.ToUtf8(option));
                 return true;
             }
             return false;
@@ -1144,8 +1152,8 @@ namespace TELNERIO.VLC
                     break;
                 //播放进度发送变化的事件
                 case EventType.MediaPlayerPositionChanged:
-                    // Passes libvlc's position value to the host under the "PositionChanged" key.
-                    vlc?.CallBackTrigger?.Invoke("PositionChanged", (long)evt.MediaDescriptor.media_player_position_changed.new_position);
+                    // libvlc's position is a 0..1 fraction; the host gets it in per mille (0..1000).
+                    vlc?.CallBackTrigger?.Invoke("PositionChanged", (long)(evt.MediaDescriptor.media_player_position_changed.new_position * 1000));
                     break;
                 //用于定位时当前位置是否可以定位
                 case EventType.MediaPlayerSeekableChanged:
@@ -1434,7 +1442,7 @@ namespace TELNERIO.VLC
                 {
                     return IntPtr.Zero;
                 }
-                SafeNativeMethods.libvlc_media_player_set_hwnd(libvlc_media_player, (int)handle);
+                SafeNativeMethods.libvlc_media_player_set_hwnd(libvlc_media_player, handle);
                 return libvlc_media_player;
             }
             catch
@@ -1544,12 +1552,12 @@ namespace TELNERIO.VLC
                 // limits the decoder to two threads.
                 string buf1;
                 buf1 = ":avcodec-threads=2";
-                SafeNativeMethods.libvlc_media_add_option(libvlc_media, Encoding.UTF8.GetBytes(buf1));
+                SafeNativeMethods.libvlc_media_add_option(libvlc_media, StringHelper.ToUtf8(buf1));
                 buf1 = ":base-hevc-dpb-size=5";
-                SafeNativeMethods.libvlc_media_add_option(libvlc_media, Encoding.UTF8.GetBytes(buf1));
+                SafeNativeMethods.libvlc_media_add_option(libvlc_media, StringHelper.ToUtf8(buf1));
                 //每一个视频线程最多创建解码器次数     如果需要实时播放，且存在暂停和拖动播放，可以尝试为1试试
                 buf1 = ":picture-buffers-per-thread=1";
-                SafeNativeMethods.libvlc_media_add_option(libvlc_media, Encoding.UTF8.GetBytes(buf1));
+                SafeNativeMethods.libvlc_media_add_option(libvlc_media, StringHelper.ToUtf8(buf1));
 
                 // Each media has its own event manager, so these events are attached again for
                 // every new media.
@@ -1681,7 +1689,7 @@ namespace TELNERIO.VLC
         /// <summary>
         /// The stop call runs on a task and this returns at once, because libvlc_media_player_stop
         /// blocks until playback threads finish. isOpen turns false before the stop has actually
-        /// happened.
+        /// happened; release waits for the task.
         /// </summary>
         private bool MediaPlayer_Stop(IntPtr libvlc_media_player)
         {
@@ -1696,7 +1704,7 @@ namespace TELNERIO.VLC
                 LogHelper.WriteLog("[" + DeviceCode + "]MediaPlayer_Stop 预备调用libvlc_media_player_stop");
                 isOpen = false;
                 LogHelper.WriteLog("[" + DeviceCode + "]MediaPlayer_Stop stop中");
-                Task.Run(() =>
+                stopTask = Task.Run(() =>
                 {
                     SafeNativeMethods.libvlc_media_player_stop(lmpt);
                 });
@@ -1740,7 +1748,7 @@ namespace TELNERIO.VLC
                     Directory.CreateDirectory(path);
                 }
                 p = path + "\\" + name;
-                byte[] btyes = Encoding.UTF8.GetBytes(p);
+                byte[] btyes = StringHelper.ToUtf8(p);
                 if (SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, btyes, 0, 0) == 0)
                 {
                     return true;
@@ -1916,7 +1924,7 @@ namespace TELNERIO.VLC
                     Directory.CreateDirectory(path);
                 }
                 p = path;
-                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, Encoding.UTF8.GetBytes(p), Encoding.UTF8.GetBytes(name)) == 0)
+                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, StringHelper.ToUtf8(p), StringHelper.ToUtf8(name)) == 0)
                 {
 
                     return true;
@@ -1973,7 +1981,7 @@ namespace TELNERIO.VLC
 
             if (lit != IntPtr.Zero && wndHandle != 0)
             {
-                SafeNativeMethods.libvlc_media_player_set_hwnd(lmpt, (int)wndHandle);
+                SafeNativeMethods.libvlc_media_player_set_hwnd(lmpt, (IntPtr)wndHandle);
             }
         }
         private void media_player_set_marquee_Text(IntPtr libvlc_media_player, byte[] value)

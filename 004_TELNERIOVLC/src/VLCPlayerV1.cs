@@ -164,13 +164,14 @@ namespace TELNERIO.VLC
             IntPtr data4Log = Marshal.StringToHGlobalAnsi(eventPara.ToString());
             // Installed before the media player exists so that its creation messages already carry
             // this pane's id.
-            SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, data4Log);
+            if (lit != IntPtr.Zero)
+                SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, data4Log);
 
             //创建媒体播放器
             lmpt = Create_MediaPlayer(lit, handle);
 
-            // With no instance or no player, the log callback stays installed but no events are
-            // attached.
+            // With no instance or no player no events are attached; a log callback set on an
+            // existing instance stays installed.
             if ((lit == IntPtr.Zero) || (lmpt == IntPtr.Zero))
                 return;
 
@@ -380,8 +381,11 @@ namespace TELNERIO.VLC
             IntPtr data = Marshal.StringToHGlobalAnsi(eventPara.ToString());
             // Unset first so the instance switches to the new user data string that carries the
             // URL.
-            SafeNativeMethodsV1.libvlc_log_unset(lit);
-            SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, data);
+            if (lit != IntPtr.Zero)
+            {
+                SafeNativeMethodsV1.libvlc_log_unset(lit);
+                SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, data);
+            }
 
             // isOpen gates nearly every control method below. After a failed start they all return
             // their failure values.
@@ -412,7 +416,8 @@ namespace TELNERIO.VLC
                 // later may already have replaced it through the assignment in createPlayer.
                 VLCActions.PlayerTimeHandler -= OnPlayerTimeStats;
 
-                SafeNativeMethods.libvlc_log_unset(lit);
+                if (lit != IntPtr.Zero)
+                    SafeNativeMethods.libvlc_log_unset(lit);
                 // Returns null when there is nothing to release. By then the time handler and the
                 // log callback have already been removed.
                 if ((lmpt == IntPtr.Zero) || (lit == IntPtr.Zero))
@@ -723,7 +728,7 @@ namespace TELNERIO.VLC
             {
                 // Runs even when the player is not open, unlike the logo and crop calls.
                 media_player_set_marquee_Enable(lmpt, 1);//开启
-                media_player_set_marquee_Text(lmpt, Encoding.UTF8.GetBytes(name));//文字
+                media_player_set_marquee_Text(lmpt, StringHelper.ToUtf8(name));//文字
                 // 16777215 is 0xFFFFFF, white in the 0xRRGGBB marquee colour.
                 media_player_set_marquee_Color(lmpt, 16777215);//颜色
                 media_player_set_marquee_Position(lmpt, position);//位置
@@ -753,7 +758,7 @@ namespace TELNERIO.VLC
             if (isOpen)
             {
                 media_player_set_logo_enable(lmpt, 1);//是否开启
-                byte[] logo = Encoding.UTF8.GetBytes(name);
+                byte[] logo = StringHelper.ToUtf8(name);
                 media_player_set_logo_file(lmpt, logo);//logo的文件地址
                 media_player_set_logo_position(lmpt, position);//logo的位置 0居中 1居左上 2居上 3右上 4 左 5右 6左下 七中下 八右下
                 media_player_set_logo_opacity(lmpt, 255);//logo的透明度
@@ -887,7 +892,7 @@ namespace TELNERIO.VLC
         {
             if (isOpen)
             {
-                media_add_option(lmt, Encoding.UTF8.GetBytes(option));
+                media_add_option(lmt, StringHelper.ToUtf8(option));
                 return true;
             }
             return false;
@@ -970,18 +975,18 @@ namespace TELNERIO.VLC
                 }
                 else if (str.Contains("VLC is unable to open the MRL"))
                 {
-                    VLCActions.EncounteredError(-1, Domain.Enums.PlayerStateTypeEnum.UnableOpenMRL);
-                    Domain.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:打开url失败", Domain.Helpers.LogType.Error);
+                    VLCActions.EncounteredError(-1, DrareTra.Enums.PlayerStateTypeEnum.UnableOpenMRL);
+                    DrareTra.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:打开url失败", DrareTra.Helpers.LogType.Error);
                 }
                 else if (str.Contains("no data received in 10s"))
                 {
-                    VLCActions.EncounteredError(-1, Domain.Enums.PlayerStateTypeEnum.NoDataReceived);
-                    Domain.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:没收到新数据", Domain.Helpers.LogType.Error);
+                    VLCActions.EncounteredError(-1, DrareTra.Enums.PlayerStateTypeEnum.NoDataReceived);
+                    DrareTra.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:没收到新数据", DrareTra.Helpers.LogType.Error);
                 }
                 else if (str.Contains("could not create decoder"))
                 {
-                    VLCActions.EncounteredError(-1, Domain.Enums.PlayerStateTypeEnum.FailedOpenDecoder);
-                    Domain.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:无法打开解码器", Domain.Helpers.LogType.Error);
+                    VLCActions.EncounteredError(-1, DrareTra.Enums.PlayerStateTypeEnum.FailedOpenDecoder);
+                    DrareTra.Helpers.LogHelper.WriteLog("[" + deviceCode + "]:无法打开解码器", DrareTra.Helpers.LogType.Error);
                 }
             }
             // Only the first matching substring in this chain acts. Lines logged here at Error
@@ -1443,9 +1448,8 @@ namespace TELNERIO.VLC
                     return IntPtr.Zero;
                 }
                 LogHelper.WriteLog("Create_MediaPlayer -- 3", LogType.FirstFrame);
-                // libvlc draws into this window instead of opening its own. The handle is passed
-                // as int.
-                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(hMediaPlayer, (int)handle);
+                // libvlc draws into this window instead of opening its own.
+                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(hMediaPlayer, handle);
                 LogHelper.WriteLog("Create_MediaPlayer -- 4", LogType.FirstFrame);
                 return hMediaPlayer;
             }
@@ -1554,13 +1558,13 @@ namespace TELNERIO.VLC
                 // Per-media options must be added before the media is handed to the player and
                 // played. ":avcodec-hw=none" turns off hardware decoding for this stream.
                 var option1 = ":avcodec-hw=none";
-                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, Encoding.UTF8.GetBytes(option1));
+                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, StringHelper.ToUtf8(option1));
 
                 var option2 = ":base-hevc-dpb-size=5";
-                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, Encoding.UTF8.GetBytes(option2));
+                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, StringHelper.ToUtf8(option2));
 
                 var option3 = ":picture-buffers-per-thread=1";
-                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, Encoding.UTF8.GetBytes(option3));
+                SafeNativeMethodsV1.libvlc_media_add_option(ptrMedia, StringHelper.ToUtf8(option3));
 
 
                 // Media events are attached to each new media with a fresh copy of eventPara,
@@ -1790,7 +1794,7 @@ namespace TELNERIO.VLC
                 // name is appended after a backslash and must carry its own extension, so
                 // "D:\snap" and "a.png" give "D:\snap\a.png". Output 0 with width and height 0
                 // keeps the source size.
-                byte[] file = Encoding.UTF8.GetBytes(filePath);
+                byte[] file = StringHelper.ToUtf8(filePath);
                 //二进制
                 if (0 == SafeNativeMethodsV1.libvlc_video_take_snapshot(libvlc_media_player, 0, file, 0, 0))
                 {
@@ -1938,8 +1942,8 @@ namespace TELNERIO.VLC
                 }
                 filePath = path;
 
-                byte[] file = Encoding.UTF8.GetBytes(filePath);
-                byte[] fileName = Encoding.UTF8.GetBytes(name);
+                byte[] file = StringHelper.ToUtf8(filePath);
+                byte[] fileName = StringHelper.ToUtf8(name);
                 if (0 == SafeNativeMethodsV1.libvlc_video_toggle_record(libvlc_media_player, file, fileName))
                 {
                     return true;
@@ -2020,7 +2024,7 @@ namespace TELNERIO.VLC
             // A zero handle is ignored.
             if (lit != IntPtr.Zero && wndHandle != 0)
             {
-                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(lmpt, wndHandle);
+                SafeNativeMethodsV1.libvlc_media_player_set_hwnd(lmpt, (IntPtr)wndHandle);
             }
         }
         /// <summary>

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Threading;
+using DrareTra.Enums;
+using TELNERIO.VLC;
+using Xunit;
+
+#pragma warning disable CS0618 // VLCPlayerV1 and VLCActions are [Obsolete]
+namespace IxmeFen.Tests.Vlc
+{
+    /// <summary>
+    /// Plays clip.mp4 (2 s, 160x120 MPEG-4) through Debian's libvlc without a window. Under Mono
+    /// TELNERIO.VLC.dll.config maps VLCPlayerV1's msvcrt _vsnprintf to libc's vsnprintf.
+    /// </summary>
+    public class VlcPlayerTests
+    {
+        private static readonly string[] Args = { "--vout=dummy", "--aout=dummy", "--quiet" };
+        // createPlayer needs a window handle; off Windows libvlc then shows no video (no Living).
+        private static readonly IntPtr Window = new IntPtr(1);
+
+        private static string ClipUrl()
+        {
+            // Copied to a path of its own: VLCPlayerV1 reads a user-data part containing "id" as the id.
+            string path = Path.Combine(Path.GetTempPath(), "ixmefen_vlc_clip.mp4");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vlc", "clip.mp4"), path, true);
+            return new Uri(path).AbsoluteUri;
+        }
+
+        [Fact]
+        public void VLCPlayerPlaysAClipToItsEnd()
+        {
+            var states = new ConcurrentQueue<PlayerStateTypeEnum>();
+            var ended = new ManualResetEventSlim();
+            var calls = new ConcurrentQueue<Tuple<object, object>>();
+            var player = new VLCPlayer();
+            player.PlayerStateChanged += s => { states.Enqueue(s); if (s == PlayerStateTypeEnum.MediaPlayerEnd) ended.Set(); };
+            player.CallBackTrigger += (key, value) => calls.Enqueue(Tuple.Create(key, value));
+            try
+            {
+                player.createPlayer(Window, Args, 51);
+                Assert.True(player.playUrl(ClipUrl()));
+                Assert.True(ended.Wait(20000));
+            }
+            finally
+            {
+                player.release();
+            }
+            Assert.Contains(PlayerStateTypeEnum.MediaParsedChanged, states);
+            Assert.Contains(PlayerStateTypeEnum.Open, states);
+            Assert.Contains(calls, c => (string)c.Item1 == "PlayTimeChanged" && c.Item2 is long);
+            Assert.Contains(calls, c => (string)c.Item1 == "PositionChanged" && (long)c.Item2 > 0);
+        }
+
+        [Fact]
+        public void PlayUrlWithoutALibvlcInstanceFails()
+        {
+            var player = new VLCPlayer();
+            player.createPlayer(Window, new[] { "--no-such-option" }, 52);
+            Assert.False(player.playUrl(ClipUrl()));
+        }
+
+        [Fact]
+        public void VLCPlayerV1PlaysAClipToItsEnd()
+        {
+            var seen = new ConcurrentQueue<string>();
+            var ended = new ManualResetEventSlim();
+            VLCActions.MediaPlayerPlayingHandler = id => seen.Enqueue("playing" + id);
+            VLCActions.SecondPositionChangedHandler = (id, second) => seen.Enqueue("second" + id);
+            VLCActions.PlayEndedHandler = id => { seen.Enqueue("ended" + id); ended.Set(); };
+            var player = new VLCPlayerV1();
+            player.PlayerStateChanged += s => seen.Enqueue(s.ToString());
+            try
+            {
+                player.createPlayer(Window, Args, 53);
+                Assert.True(player.playUrl(ClipUrl()));
+                Assert.True(ended.Wait(20000));
+            }
+            finally
+            {
+                player.release();
+                VLCActions.MediaPlayerPlayingHandler = null;
+                VLCActions.SecondPositionChangedHandler = null;
+                VLCActions.PlayEndedHandler = null;
+            }
+            Assert.Contains("Connecting", seen);
+            Assert.Contains("playing53", seen);
+            Assert.Contains("second53", seen);
+        }
+    }
+}
