@@ -12,6 +12,7 @@ namespace IxmeFen.Views.Airhack
     {
         private readonly AirControl m_AirControl;
         private Window m_Owner;
+        private bool m_IsClosed;
 
         public Alpha(AirControl airControl)
         {
@@ -24,6 +25,11 @@ namespace IxmeFen.Views.Airhack
             ResizeMode = ResizeMode.NoResize;
             airControl.Loaded += AirControl_Loaded;
             airControl.Unloaded += AirControl_Unloaded;
+            // 从未显示过（没有 Owner）的窗口也算在 Application.Windows 里，会让程序在主窗口关闭后不退出
+            Closed += (s, e) => m_IsClosed = true;
+            Window main = Application.Current.MainWindow;
+            if (main != null)
+                main.Closed += (s, e) => { if (!m_IsClosed) Close(); };
         }
 
         private void AirControl_Loaded(object sender, RoutedEventArgs e)
