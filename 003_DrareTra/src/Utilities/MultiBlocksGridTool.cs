@@ -5,8 +5,32 @@ namespace DrareTra.Utilities
     /// <summary>
     /// 单视频多屏小工具
     /// </summary>
-    public class SingleBlocksGridTool
+    public class MultiBlocksGridTool
     {
+        /// <summary>
+        /// 选中的宫格ID(-1为未选中)
+        /// </summary>
+        public static int SelectedId { get; set; } = -1;
+
+        /// <summary>
+        /// 选中宫格改变
+        /// </summary>
+        public static event Action<int> SelectedItemChanged;
+        public static void InvokeSelectedItemChanged(int id)
+        {
+            SelectedId = id;
+            SelectedItemChanged?.Invoke(id);
+        }
+
+        /// <summary>
+        /// 交换两个宫格
+        /// </summary>
+        public static event Action<int, int> ExchangeBlockRequest;
+        public static void InvokeExchangeBlockRequest(int id1, int id2)
+        {
+            ExchangeBlockRequest?.Invoke(id1, id2);
+        }
+
         /// <summary>
         /// 全屏事件
         /// </summary>
