@@ -6,7 +6,6 @@ using DrareTra.Helpers;
 using DrareTra.Net;
 using IxmeFen.Net;
 using DrareTra.UserInfors;
-using DrareTra.WebCore;
 using IxmeFen.SaveData;
 
 namespace IxmeFen.Views
@@ -29,6 +28,14 @@ namespace IxmeFen.Views
                 lblCurrentVersion.Content = ConfigurationManager.AppSettings["windowAppVersion"].ToString();
             }
             catch { }
+        }
+
+        /// <summary>
+        /// 手动检查更新：NetAutoUpdate 认 "btnCheckUpdateStatus" 为手动模式，已是最新版本时也提示
+        /// </summary>
+        private void btnCheckUpdateStatus_Click(object sender, RoutedEventArgs e)
+        {
+            NetAutoUpdate.CheckUpdateStatus("btnCheckUpdateStatus");
         }
 
     }

@@ -9,9 +9,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DrareTra.Actions;
 using DrareTra.UserInfors;
-using DrareTra.VideoInfors;
-using IxmeFen.Public;
-using IxmeFen.Public.Helper;
 
 namespace IxmeFen.Views
 {
@@ -51,8 +48,8 @@ namespace IxmeFen.Views
         {
             this.InitializeComponent();
             this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
-            // The main window must be a RalleRel, or this cast throws.
-            MyBase = ((RalleRel)System.Windows.Application.Current.MainWindow).CommonBase;
+            // The main window must be a TY_MainWindow, or this cast throws.
+            MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             this.DataContext = this;
         }
         public DrareTra.UserInfors.UserInfor user;
