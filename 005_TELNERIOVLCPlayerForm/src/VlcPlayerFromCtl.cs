@@ -221,14 +221,13 @@ namespace TELNERIO.VLCPlayerForm
             var result = VlcPlayer.PlayUrl(url);
             var log = $"Block{Id} Playurl:{url} -{result} {DateTime.Now.ToString("yyy-MM-dd hh:mm:ss:zzz")}";
             System.Diagnostics.Debug.WriteLine(log);
-            Domain.Helpers.LogHelper.WriteLog(log, Domain.Helpers.LogType.LoopLog);
+            DrareTra.Helpers.LogHelper.WriteLog(log, DrareTra.Helpers.LogType.LoopLog);
             return result;
         }
 
         public void Stop()
         {
             VlcPlayer.Stop();
-            PlayerStateType = PlayerStateTypeEnum.ready;
             VLCPlayer_PlayerStateChanged(PlayerStateTypeEnum.ready);
         }
 
@@ -276,13 +275,13 @@ namespace TELNERIO.VLCPlayerForm
             VlcPlayer = new SampeVlcPalyerV1();
             VlcPlayer.InitVLCPlayer(
                 Pb.Handle,
-                TELNERIO.VLC.VLCPlayer._vlcPlayerDict.Count + 1,
+                TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1,
                 VLCPlayer_PlayerStateChanged,
                 VLCPlayer_CallBackTrigger);
             var t4 = DateTime.Now;
             var t5 = t4.Subtract(t1).TotalSeconds;
-            System.Console.WriteLine($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayer._vlcPlayerDict.Count + 1}");
-            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayer._vlcPlayerDict.Count + 1}");
+            System.Console.WriteLine($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
+            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             catch (Exception x)
             {
                 Console.WriteLine($"InvokeSafe:{x.Message}");
-                Domain.Helpers.LogHelper.WriteLog(x.Message, Domain.Helpers.LogType.ErrorLog);
+                DrareTra.Helpers.LogHelper.WriteLog(x.Message, DrareTra.Helpers.LogType.ErrorLog);
             }
         }
 
