@@ -22,7 +22,8 @@ namespace IxmeFen.Views
             get
             {
                 // Returns null when DataContext holds anything other than vm_PlayBackRightMsgList.
-                // Nothing here assigns it, so the owner must set Vm or DataContext.
+                // The XAML sets one as DataContext, since the control sits in AirControl's Alpha
+                // window and inherits nothing.
                 return this.DataContext as vm_PlayBackRightMsgList;
             }
 
