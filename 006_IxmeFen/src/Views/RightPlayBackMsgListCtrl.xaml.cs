@@ -1,14 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using DrareTra.CloudDeviceInfo;
 using DrareTra.Event;
 using DrareTra.Helpers;
 using DrareTra.Net;
-using DrareTra.Net.LogInfo;
 using IxmeFen.Event;
 using IxmeFen.Function;
-using IxmeFen.LivingClass;
 using IxmeFen.Net;
 using IxmeFen.SaveData;
 using IxmeFen.ViewModels;
@@ -25,7 +22,8 @@ namespace IxmeFen.Views
             get
             {
                 // Returns null when DataContext holds anything other than vm_PlayBackRightMsgList.
-                // Nothing here assigns it, so the owner must set Vm or DataContext.
+                // The XAML sets one as DataContext, since the control sits in AirControl's Alpha
+                // window and inherits nothing.
                 return this.DataContext as vm_PlayBackRightMsgList;
             }
 
