@@ -672,7 +672,7 @@ namespace IxmeFen.ViewModels
                 SquaredAction.UserToMultiPlay(new UserInfor()
                 {
                     uid = id
-                }, -1, isRemovePlayBackPanel: false, isUsefryUI: true);
+                }, -1, isSetResolution: false, isFirstOpen: true);
             }
             else
             {
@@ -685,7 +685,7 @@ namespace IxmeFen.ViewModels
                         SquaredAction.UserToMultiPlay(new UserInfor()
                         {
                             uid = id
-                        }, i, isRemovePlayBackPanel: false, isUsefryUI: true);
+                        }, i, isSetResolution: false, isFirstOpen: true);
                     }
                 }
             }
@@ -856,7 +856,8 @@ namespace IxmeFen.ViewModels
                 return;
             }
 
-            CameraItemVM item = (sender as ListBox).SelectedValue as CameraItemVM;
+            // The item just selected: with several selected, SelectedValue is the first of them.
+            CameraItemVM item = (e.AddedItems.Count > 0 ? e.AddedItems[0] : null) as CameraItemVM;
 
             if (item == null)
             {

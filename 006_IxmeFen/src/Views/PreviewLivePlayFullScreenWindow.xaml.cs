@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using IxmeFen.ViewModels;
-using IxmeFen.Views.Airhack;
+using Airhack;
 using IxmeFen.Views.MultiLivePlay;
 
 namespace IxmeFen.Views
@@ -28,9 +28,9 @@ namespace IxmeFen.Views
             Loaded += Window_Loaded;
             Unloaded += Window_Unloaded;
             KeyDown += TY_MainWindow_KeyUp;
-            // Escape is also caught on the alpha window. Window_Unloaded removes this handler
-            // again.
-            AirControl.Current.AlphaWindow.KeyDown += TY_MainWindow_KeyUp;
+            // Escape is also caught on the live grid's alpha window. Window_Unloaded removes this
+            // handler again.
+            AirControlPlayer.Current.AlphaWindow.KeyDown += TY_MainWindow_KeyUp;
             HandleToMulitLivingFullScreen(control);
 
         }
@@ -74,7 +74,7 @@ namespace IxmeFen.Views
         }
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-            AirControl.Current.AlphaWindow.KeyDown -= TY_MainWindow_KeyUp;
+            AirControlPlayer.Current.AlphaWindow.KeyDown -= TY_MainWindow_KeyUp;
             // Restores only once, whether reached from Escape or from Unloaded.
             if (isEscaped)
                 return;

@@ -121,7 +121,7 @@ namespace IxmeFen.Views.MultiLivePlay
             _multiVlcPlayersLayer = new MultiVlcPlayersLayer();     //子控件图层标题层控件
 
             //多控件容器
-            brContainer.Child = new Airhack.AirControlPlayer
+            brContainer.Child = new global::Airhack.AirControlPlayer
             {
                 Back = _multiVlcPlayersHost,
                 Front = _multiVlcPlayersLayer

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using TELNERIO.VLCPlayerForm;
-using IxmeFen.ViewModels.ViewModels.MultiLivePlay;
 using DrareTra.Utilities;
 using DrareTra.Enums;
 using System.Windows.Threading;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using TELNERIO.VLCPlayerForm;
 using System.Linq;
-using IxmeFen.ViewModels.ViewModels.MultiLivePlay;
 using DrareTra.Utilities;
 using DrareTra.Enums;
 using System.Windows.Threading;
@@ -20,7 +19,7 @@ namespace IxmeFen.Views.MultiLivePlay
         public MultiVlcPlayersLayer()
         {
             InitializeComponent();
-
+            System.Windows.Media.Animation.Storyboard.SetTarget((System.Windows.Media.Animation.Storyboard)Resources["StoryboardEnter"], this.grLayout);
 
 
             this.brLayout.Visibility = Visibility.Collapsed;
@@ -105,6 +104,8 @@ namespace IxmeFen.Views.MultiLivePlay
             this.grLayout.Children.Add(item);
 
             item.MouseDown += this.Pb_MouseDown;
+            item.MouseUp += this.Pb_MouseUp;
+            item.MouseDoubleClick += this.VlcPlayerLayerItem_MouseDoubleClick;
             item.SizeChanged += Pb_SizeChanged;
             return item;
         }

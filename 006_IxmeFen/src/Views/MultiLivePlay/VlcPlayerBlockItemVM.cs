@@ -4,23 +4,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using DrareTra.Contracts;
-using DrareTra.Context;
 using DrareTra.Enums;
 using DrareTra.Event;
 using DrareTra.Helpers;
-using DrareTra.Propertys;
 using DrareTra.UserInfors;
-using DrareTra.Views;
 using TELNERIO.VLCPlayerForm;
 using IxmeFen.Event;
 using IxmeFen.Function;
-using IxmeFen.MultiLivePlay.Views;
 using IxmeFen.Net;
 using IxmeFen.RunData;
 using IxmeFen.SaveData;
-using IxmeFen.tySocket;
 using IxmeFen.Views.MultiLivePlay.Addins;
-using IxmeFen.Views.MultiLivePlay.NetLivePlay;
 
 namespace IxmeFen.Views.MultiLivePlay
 {

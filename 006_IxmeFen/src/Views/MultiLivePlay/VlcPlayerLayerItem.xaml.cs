@@ -14,7 +14,6 @@ using TreeView = System.Windows.Controls.TreeView;
 using DrareTra.Actions;
 
 
-using DrareTra.Device;
 using DrareTra.Enums;
 using DrareTra.Helpers;
 using DrareTra.Utilities;
@@ -26,7 +25,6 @@ using Path = System.IO.Path;
 using Application = System.Windows.Application;
 using StackPanel = System.Windows.Controls.StackPanel;
 using IxmeFen.ViewModels;
-using DrareTra.EntityModel;
 using IxmeFen.Device;
 using System.Net.NetworkInformation;
 using System.Windows.Interop;
@@ -152,6 +150,7 @@ namespace IxmeFen.Views.MultiLivePlay
         }
         private void btnFullWindow_Click(object sender, RoutedEventArgs e)
         {
+            MultiLivePlayersCtr.Current.SwitchFullScreen(true);
         }
 
         private void Flip(object sender, RoutedEventArgs e)

@@ -1,6 +1,4 @@
-using IxmeFen.Enums;
 using IxmeFen.Live;
-using IxmeFen.UC.TreeView;
 
 namespace IxmeFen.Views.MultiLivePlay.Addins
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DrareTra.Enums;
 using DrareTra.Net;
 using DrareTra.Helpers;
-using DrareTra.Models;
 using System.Threading.Tasks;
 using IxmeFen.Net;
 

@@ -2,7 +2,6 @@ using System;
 using DrareTra.Enums;
 using DrareTra.Net;
 using DrareTra.Helpers;
-using DrareTra.Models;
 using IxmeFen.Net;
 
 namespace IxmeFen.Views.MultiLivePlay.Addins
