@@ -15,6 +15,7 @@ namespace Airhack
         /// </summary>
         public readonly AirControlPlayer bckgnd;
         private Window m_Owner;
+        private bool m_IsClosed;
 
         public AlphaPlayer(AirControlPlayer airControl)
         {
@@ -27,6 +28,11 @@ namespace Airhack
             ResizeMode = ResizeMode.NoResize;
             airControl.Loaded += AirControl_Loaded;
             airControl.Unloaded += AirControl_Unloaded;
+            // 从未显示过（没有 Owner）的窗口也算在 Application.Windows 里，会让程序在主窗口关闭后不退出
+            Closed += (s, e) => m_IsClosed = true;
+            Window main = Application.Current.MainWindow;
+            if (main != null)
+                main.Closed += (s, e) => { if (!m_IsClosed) Close(); };
         }
 
         private void AirControl_Loaded(object sender, RoutedEventArgs e)

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Animation;
 using TELNERIO.VLCPlayerForm;
 using System.Linq;
 using DrareTra.Utilities;
@@ -19,7 +20,7 @@ namespace IxmeFen.Views.MultiLivePlay
         public MultiVlcPlayersLayer()
         {
             InitializeComponent();
-            System.Windows.Media.Animation.Storyboard.SetTarget((System.Windows.Media.Animation.Storyboard)Resources["StoryboardEnter"], this.grLayout);
+            Storyboard.SetTarget((Storyboard)Resources["StoryboardEnter"], this.grLayout);
 
 
             this.brLayout.Visibility = Visibility.Collapsed;
