@@ -5,18 +5,18 @@ using System.Windows.Media;
 namespace IxmeFen.Views.Airhack
 {
     /// <summary>
-    /// AirControl 的前景窗口：透明、无边框，盖在 AirControl 上（在播放器的窗口句柄之上），
-    /// 显示 Front。随 AirControl 加载/卸载显示/隐藏，随其大小与主窗口位置移动；透明处点击穿透到下面。
+    /// AirControl / AirControlPlayer 的前景窗口：透明、无边框，盖在宿主上（在播放器的窗口句柄之上），
+    /// 显示 Front。随宿主加载/卸载显示/隐藏，随其大小与所在窗口的位置移动；透明处点击穿透到下面。
     /// </summary>
     public class Alpha : Window
     {
-        private readonly AirControl m_AirControl;
+        private readonly FrameworkElement m_Host;
         private Window m_Owner;
         private bool m_IsClosed;
 
-        public Alpha(AirControl airControl)
+        public Alpha(FrameworkElement airControl)
         {
-            m_AirControl = airControl;
+            m_Host = airControl;
             WindowStyle = WindowStyle.None;
             AllowsTransparency = true;
             Background = Brushes.Transparent;
@@ -34,7 +34,8 @@ namespace IxmeFen.Views.Airhack
 
         private void AirControl_Loaded(object sender, RoutedEventArgs e)
         {
-            Window owner = Window.GetWindow(m_AirControl);
+            // 全屏时宿主换到全屏窗口里，跟着换 Owner
+            Window owner = Window.GetWindow(m_Host);
             if (owner == null)
                 return;
             if (m_Owner != owner)
@@ -55,18 +56,18 @@ namespace IxmeFen.Views.Airhack
         }
 
         /// <summary>
-        /// 与 AirControl 在屏幕上的位置和大小对齐
+        /// 与宿主在屏幕上的位置和大小对齐
         /// </summary>
         public void Wndhost_SizeChanged(object sender, EventArgs e)
         {
-            PresentationSource source = PresentationSource.FromVisual(m_AirControl);
+            PresentationSource source = PresentationSource.FromVisual(m_Host);
             if (source == null || source.CompositionTarget == null)
                 return;
-            Point topLeft = source.CompositionTarget.TransformFromDevice.Transform(m_AirControl.PointToScreen(new Point(0, 0)));
+            Point topLeft = source.CompositionTarget.TransformFromDevice.Transform(m_Host.PointToScreen(new Point(0, 0)));
             Left = topLeft.X;
             Top = topLeft.Y;
-            Width = m_AirControl.ActualWidth;
-            Height = m_AirControl.ActualHeight;
+            Width = m_Host.ActualWidth;
+            Height = m_Host.ActualHeight;
         }
     }
 }
