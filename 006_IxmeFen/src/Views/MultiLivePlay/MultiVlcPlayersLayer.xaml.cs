@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+using System.Windows.Media.Animation;
 using TELNERIO.VLCPlayerForm;
 using System.Linq;
-using IxmeFen.ViewModels.ViewModels.MultiLivePlay;
 using DrareTra.Utilities;
 using DrareTra.Enums;
 using System.Windows.Threading;
@@ -20,7 +20,7 @@ namespace IxmeFen.Views.MultiLivePlay
         public MultiVlcPlayersLayer()
         {
             InitializeComponent();
-
+            Storyboard.SetTarget((Storyboard)Resources["StoryboardEnter"], this.grLayout);
 
 
             this.brLayout.Visibility = Visibility.Collapsed;
@@ -105,6 +105,8 @@ namespace IxmeFen.Views.MultiLivePlay
             this.grLayout.Children.Add(item);
 
             item.MouseDown += this.Pb_MouseDown;
+            item.MouseUp += this.Pb_MouseUp;
+            item.MouseDoubleClick += this.VlcPlayerLayerItem_MouseDoubleClick;
             item.SizeChanged += Pb_SizeChanged;
             return item;
         }
