@@ -25,6 +25,9 @@ namespace CloudService
             ["pc/setPcAccount"] = r => null,
             ["app/judgeOnline"] = JudgeOnline,
             ["log/pubPcMsg"] = r => { File.AppendAllText(Program.Beside("analytics.log"), DateTime.Now.ToString("s") + "\t" + r.Text + "\n"); return null; },
+            // LiveMessages.cs: code 20004 is a device that isn't online
+            ["pc/logout"] = r => null,
+            ["device/mediaUrl"] = r => { Device d = r.Device(); if (d.State != 1) throw new Fail(20004, "设备不在线"); return new { url = r.FileUrl(d.liveFile) }; },
             // DeviceMessages.cs
             ["device/list"] = r => new { data = Store.devices.Select(d => DeviceData(r, d)) },
             ["device/state"] = DeviceState,
