@@ -632,7 +632,6 @@ namespace IxmeFen.ViewModels
                 bool isSDKDevice = (dGrid.SelectedItem as vm_SettingsMenuCtlModel).IsSDKDevice;
                 if (isSDKDevice)
                 {
-                    EventMgr.RemoveListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     EventMgr.AddListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     SDK_ZJ_RebootDevice sDK_Reboot = new SDK_ZJ_RebootDevice(deviceCode);
                     string url = string.Format("appKey={0}&clientType={1}&method={2}&nonce={3}&params={4}&signature={5}&timestamp={6}&version={7}"
@@ -649,7 +648,6 @@ namespace IxmeFen.ViewModels
                 }
                 else
                 {
-                    EventMgr.RemoveListener(S_RebootDevice._ID, CallBackRebootDevice);
                     EventMgr.AddListener(S_RebootDevice._ID, CallBackRebootDevice);
                     Dictionary<string, string> dic = new Dictionary<string, string>();
                     dic.Add("deviceCode", deviceCode);
