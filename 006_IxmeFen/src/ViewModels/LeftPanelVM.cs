@@ -856,7 +856,7 @@ namespace IxmeFen.ViewModels
                 return;
             }
 
-            // The item just selected: with several selected, SelectedValue is the first of them.
+            // The item just selected.
             CameraItemVM item = (e.AddedItems.Count > 0 ? e.AddedItems[0] : null) as CameraItemVM;
 
             if (item == null)

@@ -20,16 +20,10 @@ namespace IxmeFen.ViewModels
 
         private PreviewLivePlayFullScreenWindow m_FullScreenWindow;
 
-        /// <summary>
-        /// 选择画面布局，参数 "Squared1" / "Squared4"
-        /// </summary>
-        public CommandBase SquaredCmd { get; set; }
-
         public PreViewVM(PreViewCtl view)
         {
             m_View = view;
             this.MyBase = ((TY_MainWindow)Application.Current.MainWindow).CommonBase;
-            this.SquaredCmd = new CommandBase(p => this.MyBase.ChooseSquared = (string)p);
 
             SquaredAction.UserToMultiPlayHandler = this.UserToMultiPlay;
             EventMgr.AddListener(EventId.NotifySquaredInt, this.OnNotifySquaredInt);

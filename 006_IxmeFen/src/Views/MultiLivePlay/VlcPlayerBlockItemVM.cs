@@ -79,7 +79,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
         public IVlcPlayerCtl VlcPlayerCtl { get; private set; }
 
-        public bool IsPlaying => VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Playing || VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Record;
+        public bool IsPlaying => VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Playing || VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Living || VlcPlayerCtl.PlayerStateType == PlayerStateTypeEnum.Record;
 
         public VlcPlayerLayerItem LayerItem { get; private set; }
 
