@@ -91,7 +91,7 @@ namespace DrareTra.Enums
         NetUnstable = FrameLostALot,
         MediaPlayerStopped = Stopped,
         Stop = Stopped,
-        opening = Opening,
+        opening = Connecting,           //VLCPlayerV1 报 Connecting（libvlc 打开中）
         buffering = Buffering,
     }
 }

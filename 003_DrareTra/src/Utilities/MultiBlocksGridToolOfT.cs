@@ -6,7 +6,8 @@ namespace DrareTra.Utilities
 {
     /// <summary>
     /// 多视频宫格小工具：按宫格数把T宫格排在12×12的网格上，不在该宫格数中的宫格隐藏。
-    /// 宫格的排布顺序即BlockItemList的顺序，交换两个宫格即交换它们在列表中的位置。
+    /// 宫格按BlockItemList的顺序（即ID顺序）排布，所以一种宫格数显示的总是ID 0..N-1；交换两个宫格只交换它们的位置，
+    /// 切换宫格数时按ID重新排布。
     /// </summary>
     public class MultiBlocksGridTool<T> where T : IBlockGridItem
     {
@@ -187,7 +188,7 @@ namespace DrareTra.Utilities
         }
 
         /// <summary>
-        /// 交换两个宫格的位置、跨度和排布顺序
+        /// 交换两个宫格的位置和跨度（列表顺序不变：调用方按位置取宫格时位置即ID）
         /// </summary>
         private void ExchangeBlocks(int id1, int id2)
         {
@@ -197,8 +198,6 @@ namespace DrareTra.Utilities
             var cell1 = CellOf(b1);
             Place(b1, CellOf(b2));
             Place(b2, cell1);
-            BlockItemList[i1] = b2;
-            BlockItemList[i2] = b1;
         }
 
         private int[] CellOf(T item)

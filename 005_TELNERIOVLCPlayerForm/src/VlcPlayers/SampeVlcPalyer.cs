@@ -120,7 +120,9 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             // States with an active media stream are stopped normally.
             if ( _playerState == PlayerStateTypeEnum.playing 
                 || _playerState == PlayerStateTypeEnum.stopping || _playerState == PlayerStateTypeEnum.paused || ( _playerState == PlayerStateTypeEnum.registering || _playerState == PlayerStateTypeEnum.unknown)||
-                 _playerState == PlayerStateTypeEnum.buffering)
+                 _playerState == PlayerStateTypeEnum.buffering
+                 // VLCPlayer 在流打开后报的状态
+                 || _playerState == PlayerStateTypeEnum.MediaParsedChanged || _playerState == PlayerStateTypeEnum.Living || _playerState == PlayerStateTypeEnum.VLCFrameLost || _playerState == PlayerStateTypeEnum.Lost || _playerState == PlayerStateTypeEnum.Cantdecode)
             {
                 _playerState = PlayerStateTypeEnum.stopping;
                 VLCPlayer?.Stop();

@@ -50,6 +50,10 @@ namespace IxmeFen.Tests.PlayerForm
                 Assert.Equal(Tuple.Create(1, 5), exchanged);
                 Assert.Equal(new TableLayoutPanelCellPosition(8, 4), table.GetCellPosition(shown[1]));
                 Assert.Equal(new TableLayoutPanelCellPosition(4, 0), table.GetCellPosition(shown[5]));
+
+                // A mode still shows ids 0..N-1 after an exchange: the live grid stops and picks tiles by id.
+                tool.SwitchMode(4);
+                Assert.Equal(Enumerable.Range(0, 4), tool.BlockItemList.Where(c => c.Visible).Select(c => c.Id));
             }
             finally
             {
