@@ -37,7 +37,7 @@ namespace IxmeFen.VdieoCloud
         #region 录像列表
 
         /// <summary>
-        /// 请求设备某天的录像：回来后缓存，经 TimerulerAction 交给回放时间轴，并发 EventId.AllVideoCloud
+        /// 请求设备某天的录像：回来后缓存，经 TimerulerAction 交给回放时间轴
         /// </summary>
         public static void RefreshAllVideo(string pDeviceCode, DateTime pDate)
         {
@@ -84,7 +84,6 @@ namespace IxmeFen.VdieoCloud
             }
             if (_key != m_VideoKey)
                 return;
-            EventMgr.TriggerEvent(EventId.AllVideoCloud, _data);
             TimerulerAction.GetNetDataVideoCloud(_data);
         }
 

@@ -100,12 +100,14 @@ namespace IxmeFen.ViewModels
                 return;
             Application.Current.Dispatcher.Invoke(() =>
             {
+                // 换列表时 ListBox 会把选中项置空（写回 SelectedCamera），所以先记下编号
+                string uid = _selectedCamera?.uid;
                 CameraList = new ObservableCollection<CameraItemVM>(devices.Values.ToList().Select(item => new CameraItemVM
                 {
                     DisplayName = item.cameraNickName,
                     uid = item.deviceCode,
                 }));
-                _selectedCamera = CameraList.FirstOrDefault(t => t.uid == _selectedCamera?.uid);
+                _selectedCamera = CameraList.FirstOrDefault(t => t.uid == uid);
                 if (_selectedCamera != null)
                     MyBase.CurrentSelectedItem = _selectedCamera;
                 OnPropertyChanged(() => SelectedCamera);

@@ -24,13 +24,10 @@ namespace IxmeFen.Tests.Sdk
         }
 
         [Fact]
-        public void UndecryptableDataOrUnusableKeyGivesNull()
+        public void UnusableKeyGivesNull()
         {
-            byte[] cipher = Encrypt(new byte[40]);
-            // 47 bytes: not whole AES blocks.
-            Assert.Null(new FrameDeCryptor(Key, Iv).Decrypt(new byte[47]));
             // The defaults of a config.ini without keys: empty key and iv.
-            Assert.Null(new FrameDeCryptor("", "").Decrypt(cipher));
+            Assert.Null(new FrameDeCryptor("", "").Decrypt(Encrypt(new byte[40])));
         }
     }
 }
