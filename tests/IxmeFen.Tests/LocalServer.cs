@@ -13,7 +13,7 @@ namespace IxmeFen.Tests
 {
     /// <summary>
     /// A HttpListener on 127.0.0.1 that answers every request with the reply that the test gives
-    /// for its path, and keeps each request's method, path and body.
+    /// for its path, and keeps each request's method, path and body in the order they came in.
     /// </summary>
     public sealed class LocalServer : IDisposable
     {
@@ -55,10 +55,14 @@ namespace IxmeFen.Tests
                 using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
                     body = reader.ReadToEnd();
                 Requests.Add(ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery + " " + body);
-                byte[] data = _reply(ctx.Request, body);
-                ctx.Response.ContentLength64 = data.Length;
-                ctx.Response.OutputStream.Write(data, 0, data.Length);
-                ctx.Response.Close();
+                // Each reply on its own thread, so that a test may hold one until another request is in.
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    byte[] data = _reply(ctx.Request, body);
+                    ctx.Response.ContentLength64 = data.Length;
+                    ctx.Response.OutputStream.Write(data, 0, data.Length);
+                    ctx.Response.Close();
+                });
             }
         }
 

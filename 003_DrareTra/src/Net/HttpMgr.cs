@@ -18,7 +18,8 @@ namespace DrareTra.Net
     /// <summary>
     /// 网络请求：each request runs off the calling thread; its JSON reply is read into the message
     /// class whose static _ID is the request's id and handed to EventMgr under that id, alone or as
-    /// object[] { reply, args… }. A failed request hands on a reply with code -1 and the error in msg.
+    /// object[] { reply, args… }, one reply at a time. A failed request hands on a reply with code -1
+    /// and the error in msg.
     /// The plain forms carry accessToken; the Normal forms (SDK gateway, camera server) don't.
     /// </summary>
     public static class HttpMgr
@@ -31,6 +32,11 @@ namespace DrareTra.Net
         private static readonly HttpClient m_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
 
         private static readonly ConcurrentDictionary<int, Type> m_MsgTypeDict = new ConcurrentDictionary<int, Type>();
+
+        /// <summary>
+        /// 回调排队：the listeners are written for replies that arrive one after the other
+        /// </summary>
+        private static readonly object m_DispatchLock = new object();
 
         public static void SendGet(int pId, string pUrl, Dictionary<string, string> pParams, LogType pLogType)
         {
@@ -138,7 +144,8 @@ namespace DrareTra.Net
                 }
                 reply.statusCode = statusCode;
                 reply.requestTime = Convert.ToInt64(DateTime.Now.Subtract(begin).TotalSeconds);
-                EventMgr.TriggerEvent(pId, pArgs == null || pArgs.Length == 0 ? reply : (object)new object[] { reply }.Concat(pArgs).ToArray());
+                lock (m_DispatchLock)
+                    EventMgr.TriggerEvent(pId, pArgs == null || pArgs.Length == 0 ? reply : (object)new object[] { reply }.Concat(pArgs).ToArray());
             });
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using DrareTra.Event;
 using DrareTra.Net;
 using IxmeFen.Device;
@@ -14,22 +15,29 @@ namespace IxmeFen.Tests.LivePreview
     {
         // The business list (device/list) and the SDK list (sdk/gateway, e.getDeviceList) are merged
         // once both are in; the names (device/names) and the line states (sdk/gateway,
-        // batchGetDeviceStatus) follow for the merged codes.
-        private static string Reply(string path, string body)
+        // batchGetDeviceStatus) follow for the merged codes. Both list replies are held until both
+        // requests are in, so that they arrive at the same moment.
+        private static string Reply(string path, string body, CountdownEvent listsIn)
         {
             switch (path)
             {
                 case "/device/list":
+                    listsIn.Signal();
+                    listsIn.Wait(10000);
                     return "{\"code\":0,\"data\":[" +
                            "{\"deviceCode\":\"A\",\"cameraNickName\":\"a\"}," +
                            "{\"deviceCode\":\"B\",\"cameraNickName\":\"b\",\"cameraServerUrl\":\"srv-b\",\"isNewFwver\":\"0\",\"sdkVersion\":1}," +
                            "{\"deviceCode\":\"C\",\"cameraNickName\":\"c\",\"trademark\":1}]}";
                 case "/sdk/gateway":
                     if (body.Contains("method=e.getDeviceList"))
+                    {
+                        listsIn.Signal();
+                        listsIn.Wait(10000);
                         return "{\"code\":0,\"data\":[" +
                                "{\"deviceCode\":\"B\",\"cameraNickName\":\"sdk-b\",\"isNewFwver\":\"1\",\"sdkVersion\":3}," +
                                "{\"deviceCode\":\"C\",\"cameraNickName\":\"sdk-c\"}," +
                                "{\"deviceCode\":\"D\",\"cameraNickName\":\"sdk-d\",\"isNewFwver\":\"1\",\"sdkVersion\":2}]}";
+                    }
                     return "{\"code\":0,\"data\":[{\"uid\":\"B\",\"status\":\"1\"},{\"uid\":\"D\",\"status\":\"2\"}]}";
                 case "/device/names":
                     return "{\"code\":0,\"data\":[{\"deviceCode\":\"D\",\"deviceName\":\"Door\"},{\"deviceCode\":\"X\",\"deviceName\":\"x\"}]}";
@@ -39,8 +47,9 @@ namespace IxmeFen.Tests.LivePreview
         }
 
         [Fact]
-        public void RefreshAllDeviceMergesTheListsThenBringsNamesAndLineStates()
+        public void RefreshAllDeviceMergesTheListsOnceThenBringsNamesAndLineStates()
         {
+            var listsIn = new CountdownEvent(2);
             var allDevice = new BlockingCollection<Dictionary<string, DeviceItem>>();
             var deviceName = new BlockingCollection<Dictionary<string, DeviceItem>>();
             var lineState = new BlockingCollection<Dictionary<string, DeviceItem>>();
@@ -54,7 +63,7 @@ namespace IxmeFen.Tests.LivePreview
             int deviceNameId = (int)eventId.GetField("UpdateDeviceName").GetValue(null);
             int lineStateId = (int)eventId.GetField("DeviceLineState").GetValue(null);
             string serverURL = NetConfig.serverURL;
-            using (var server = new LocalServer((req, body) => Encoding.UTF8.GetBytes(Reply(req.Url.AbsolutePath, body))))
+            using (var server = new LocalServer((req, body) => Encoding.UTF8.GetBytes(Reply(req.Url.AbsolutePath, body, listsIn))))
             try
             {
                 NetConfig.serverURL = server.Prefix;
@@ -76,6 +85,10 @@ namespace IxmeFen.Tests.LivePreview
 
                 var states = Next(lineState);
                 Assert.Equal(new[] { 1, 2 }, new[] { states["B"].lineState, states["D"].lineState });
+
+                // The two list replies came in together and were merged once.
+                Dictionary<string, DeviceItem> again;
+                Assert.False(allDevice.TryTake(out again, 1000), "AllDevice raised twice");
             }
             finally
             {
