@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 
@@ -41,10 +42,14 @@ namespace IxmeFen.Views.Airhack
             if (m_Owner != owner)
             {
                 if (m_Owner != null)
+                {
                     m_Owner.LocationChanged -= Wndhost_SizeChanged;
+                    m_Owner.Closing -= Owner_Closing;
+                }
                 m_Owner = owner;
                 Owner = owner;
                 owner.LocationChanged += Wndhost_SizeChanged;
+                owner.Closing += Owner_Closing;
             }
             Show();
             Wndhost_SizeChanged(null, null);
@@ -53,6 +58,15 @@ namespace IxmeFen.Views.Airhack
         private void AirControl_Unloaded(object sender, RoutedEventArgs e)
         {
             Hide();
+        }
+
+        /// <summary>
+        /// 所在窗口关闭时不带走前景窗口（WPF 随 Owner 关闭所拥有的窗口）：退出全屏后宿主回到主窗口，
+        /// 其 Loaded 再换 Owner 并显示；主窗口关闭时由其 Closed 关闭
+        /// </summary>
+        private void Owner_Closing(object sender, CancelEventArgs e)
+        {
+            Owner = null;
         }
 
         /// <summary>
