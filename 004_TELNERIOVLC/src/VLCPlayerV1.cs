@@ -943,10 +943,9 @@ namespace TELNERIO.VLC
                     string[] temp = str4data.Split('|');
                     foreach (string item in temp)
                     {
-                        // The "id" test runs first and matches anywhere in the item. The text
-                        // after ':' in such an item must parse as an Int32, or Convert.ToInt32
-                        // throws.
-                        if (item.Contains("id"))
+                        // Only the item keyed "id" is the id; the DeviceCode item (a playback URL)
+                        // is read whatever it holds.
+                        if (item.StartsWith("id:"))
                         {
                             string str2 = item.Substring(item.IndexOf(":") + 1);
                             id = Convert.ToInt32(str2);
@@ -1099,7 +1098,7 @@ namespace TELNERIO.VLC
                 string[] temp = str.Split('|');
                 foreach (string s in temp)
                 {
-                    if (s.Contains("id"))
+                    if (s.StartsWith("id:"))
                     {
                         var str2 = s.Substring(s.IndexOf(":") + 1);
                         id = Convert.ToInt32(str2);

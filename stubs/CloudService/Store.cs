@@ -76,7 +76,7 @@ namespace CloudService
         public int cloudTag;
         public int trademark;
         public JObject featureSet = new JObject();
-        /// <summary>The file in files/ that its live stream plays (no "id" in its name, as for Recording.file).</summary>
+        /// <summary>The file in files/ that its live stream plays.</summary>
         public string liveFile;
         public DateTime? rebootUntil;
         public DateTime? upgradeStart;
@@ -121,10 +121,7 @@ namespace CloudService
         /// <summary>yyyyMMddHHmmss</summary>
         public string startTime;
         public string endTime;
-        /// <summary>
-        /// The file in files/ that it plays and downloads. Its name must not hold "id": the player
-        /// (VLCPlayerV1) carries the URL in its user data and reads any part holding "id" as its number.
-        /// </summary>
+        /// <summary>The file in files/ that it plays and downloads.</summary>
         public string file;
     }
 

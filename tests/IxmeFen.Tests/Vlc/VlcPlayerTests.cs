@@ -21,8 +21,8 @@ namespace IxmeFen.Tests.Vlc
 
         private static string ClipUrl()
         {
-            // Copied to a path of its own: VLCPlayerV1 reads a user-data part containing "id" as the id.
-            string path = Path.Combine(Path.GetTempPath(), "ixmefen_vlc_clip.mp4");
+            // Copied to a path that holds "video": VLCPlayerV1 carries the URL in its user data beside its id.
+            string path = Path.Combine(Path.GetTempPath(), "ixmefen_video_clip.mp4");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vlc", "clip.mp4"), path, true);
             return new Uri(path).AbsoluteUri;
         }
