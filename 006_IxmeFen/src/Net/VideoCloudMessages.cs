@@ -43,7 +43,7 @@ namespace IxmeFen.Net
     {
         public string id;
         /// <summary>
-        /// 文件名，如 xxx_01.mp4
+        /// 文件名：设备号_开始时间_01.mp4，如 IXF0000001_20261212080000_01.mp4（本地文件名取最后一个 '_' 之前）
         /// </summary>
         public string name;
         /// <summary>
