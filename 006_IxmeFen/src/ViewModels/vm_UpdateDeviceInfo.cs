@@ -57,6 +57,8 @@ namespace IxmeFen.ViewModels
 
         private bool m_IsDownLoading = false;
 
+        private int m_DownLoadHandle;
+
         public ICommand UpdateCommand => new CommandBase(UpdateExcute, o => !m_IsDownLoading);
 
         private void UpdateExcute(object obj)
@@ -66,7 +68,8 @@ namespace IxmeFen.ViewModels
                 string fileName = Path.GetFileName(new Uri(UpdateUrl).LocalPath);
                 string savePath = Path.Combine(Path.GetTempPath(), "IxmeFen", string.IsNullOrEmpty(fileName) ? "IxmeFenSetup.exe" : fileName);
                 Directory.CreateDirectory(Path.GetDirectoryName(savePath));
-                if (DownLoadMgr.CreateAndStartDownLoad(UpdateUrl, savePath, savePath, DownLoadProgress, DownLoadCompleted) > 0)
+                m_DownLoadHandle = DownLoadMgr.CreateAndStartDownLoad(UpdateUrl, savePath, savePath, DownLoadProgress, DownLoadCompleted);
+                if (m_DownLoadHandle > 0)
                 {
                     m_IsDownLoading = true;
                     DownLoadTips = "正在下载 0%";
@@ -79,6 +82,14 @@ namespace IxmeFen.ViewModels
                 DownLoadTips = "下载失败，请稍后重试！";
                 LogHelper.WriteLog("下载新版本失败：" + ex, LogType.Error);
             }
+        }
+
+        /// <summary>
+        /// 关闭对话框时停止下载：下载以取消结束，不再启动安装包
+        /// </summary>
+        public void CancelDownLoad()
+        {
+            DownLoadMgr.CancelDownLoad(m_DownLoadHandle);
         }
 
         private void DownLoadProgress(object sender, DownloadProgressChangedEventArgs pEvent)

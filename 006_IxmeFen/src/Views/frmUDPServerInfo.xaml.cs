@@ -1,4 +1,5 @@
 using System.Windows;
+using IxmeFen.ViewModels;
 
 namespace IxmeFen.Views
 {
@@ -12,6 +13,8 @@ namespace IxmeFen.Views
             InitializeComponent();
             // 取消/退出程序按钮与关闭按钮同样处理
             uc_AppUpdateCtl.btnCanel.Click += Close_Click;
+            // 关闭时停止正在进行的下载，已取消的更新不再安装
+            Closed += (s, e) => (uc_AppUpdateCtl.DataContext as vm_UpdateDeviceInfo)?.CancelDownLoad();
         }
 
         private void frmUpdateDeviceInfo_Load(object sender, RoutedEventArgs e)
