@@ -18,13 +18,26 @@ namespace IxmeFen.Tests
     public sealed class LocalServer : IDisposable
     {
         private readonly HttpListener _listener = new HttpListener();
-        private readonly Func<HttpListenerRequest, string, byte[]> _reply;
+        private readonly Action<HttpListenerContext, string> _answer;
         public readonly string Prefix;
         public readonly BlockingCollection<string> Requests = new BlockingCollection<string>();
 
         public LocalServer(Func<HttpListenerRequest, string, byte[]> reply)
+            : this((Action<HttpListenerContext, string>)((ctx, body) =>
+            {
+                byte[] data = reply(ctx.Request, body);
+                ctx.Response.ContentLength64 = data.Length;
+                ctx.Response.OutputStream.Write(data, 0, data.Length);
+            }))
         {
-            _reply = reply;
+        }
+
+        /// <summary>
+        /// A server whose test writes each response itself, as one that serves slowly.
+        /// </summary>
+        public LocalServer(Action<HttpListenerContext, string> answer)
+        {
+            _answer = answer;
             Prefix = "http://127.0.0.1:" + FreePort() + "/";
             _listener.Prefixes.Add(Prefix);
             _listener.Start();
@@ -58,10 +71,15 @@ namespace IxmeFen.Tests
                 // Each reply on its own thread, so that a test may hold one until another request is in.
                 ThreadPool.QueueUserWorkItem(_ =>
                 {
-                    byte[] data = _reply(ctx.Request, body);
-                    ctx.Response.ContentLength64 = data.Length;
-                    ctx.Response.OutputStream.Write(data, 0, data.Length);
-                    ctx.Response.Close();
+                    try
+                    {
+                        _answer(ctx, body);
+                        ctx.Response.Close();
+                    }
+                    // the client or the server went away
+                    catch (HttpListenerException) { }
+                    catch (IOException) { }
+                    catch (ObjectDisposedException) { }
                 });
             }
         }

@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Net;
 using System.Security.Cryptography;
 using System.Threading;
 using IxmeFen.ViewModels;
@@ -17,30 +15,20 @@ namespace IxmeFen.Tests.Update
             byte[] package = new byte[200000];
             new Random(7).NextBytes(package);
             var release = new ManualResetEventSlim();
-            string prefix = "http://127.0.0.1:" + LocalServer.FreePort() + "/";
-            var listener = new HttpListener();
-            listener.Prefixes.Add(prefix);
-            listener.Start();
-            ThreadPool.QueueUserWorkItem(_ =>
-            {
-                try
-                {
-                    HttpListenerContext ctx = listener.GetContext();
-                    ctx.Response.ContentLength64 = package.Length;
-                    ctx.Response.OutputStream.Write(package, 0, package.Length / 2);
-                    ctx.Response.OutputStream.Flush();
-                    release.Wait(10000);
-                    ctx.Response.OutputStream.Write(package, package.Length / 2, package.Length / 2);
-                    ctx.Response.Close();
-                }
-                catch (Exception) { }
-            });
             string md5;
             using (var hash = MD5.Create())
                 md5 = BitConverter.ToString(hash.ComputeHash(package)).Replace("-", "");
-            var vm = new vm_UpdateDeviceInfo { UpdateUrl = prefix + "IxmeFenSetup_test.exe", UrlMd5 = md5 };
+            using (var server = new LocalServer((ctx, body) =>
+            {
+                ctx.Response.ContentLength64 = package.Length;
+                ctx.Response.OutputStream.Write(package, 0, package.Length / 2);
+                ctx.Response.OutputStream.Flush();
+                release.Wait(10000);
+                ctx.Response.OutputStream.Write(package, package.Length / 2, package.Length / 2);
+            }))
             try
             {
+                var vm = new vm_UpdateDeviceInfo { UpdateUrl = server.Prefix + "IxmeFenSetup_test.exe", UrlMd5 = md5 };
                 vm.UpdateCommand.Execute(null);
                 Assert.True(SpinWait.SpinUntil(() => vm.DownLoadTips == "正在下载 50%", 10000), vm.DownLoadTips);
 
@@ -53,7 +41,6 @@ namespace IxmeFen.Tests.Update
             finally
             {
                 release.Set();
-                listener.Close();
             }
         }
     }
