@@ -201,16 +201,18 @@ namespace IxmeFen
 
         /// <summary>
         /// Each pass takes one frame into a fresh 400 * 1024 = 409,600-byte unmanaged buffer and
-        /// frees it at the end of the pass. Any exception ends the loop without a message.
+        /// frees it at the end of the pass. Any exception ends the loop: it is logged, and the
+        /// buffer of that pass is freed.
         /// </summary>
         private void bwLiveStream_DoWork(object sender, DoWorkEventArgs e)
         {
             System.Diagnostics.Trace.WriteLine("begin");
+            var pointer = IntPtr.Zero;
             try
             {
                 while (!this.bwLiveStream.CancellationPending)
                 {
-                    var pointer = Marshal.AllocHGlobal(400 * 1024);
+                    pointer = Marshal.AllocHGlobal(400 * 1024);
                     var pFrameLength = RayNetSdk.COM_AVD_DEV_GetVideoData(this._handle, pointer);
                     if (pFrameLength > 0)
                     {
@@ -245,10 +247,13 @@ namespace IxmeFen
 
                     }
                     Marshal.FreeHGlobal(pointer);
+                    pointer = IntPtr.Zero;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Marshal.FreeHGlobal(pointer);
+                LogHelper.WriteLog("视频流读取失败：" + ex, LogType.Error);
             }
             finally
             {

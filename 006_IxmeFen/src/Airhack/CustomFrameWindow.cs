@@ -67,8 +67,9 @@ namespace Airhack
                     if (DwmDefWindowProc(hwnd, msg, wParam, lParam, out result))
                         return result;
                     // lParam packs screen x in the low word and y in the high word. The short cast
-                    // keeps negative x, so 0xFFF6 gives -10 on a monitor left of the primary.
-                    Point p = this.PointFromScreen(new Point((short)(lParam.ToInt32() & 0xFFFF), lParam.ToInt32() >> 16));
+                    // keeps negative x, so 0xFFF6 gives -10 on a monitor left of the primary. Only
+                    // the low 32 bits are read: a 64-bit lParam with a negative y is above int's range.
+                    Point p = this.PointFromScreen(new Point((short)(unchecked((int)lParam.ToInt64()) & 0xFFFF), unchecked((int)lParam.ToInt64()) >> 16));
                     bool top = p.Y <= resizeFrameWidth;
                     bool bottom = p.Y >= this.ActualHeight - resizeFrameWidth;
                     bool left = p.X <= resizeFrameWidth;

@@ -1,9 +1,13 @@
+using System;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace IxmeFen.Configs
 {
     /// <summary>
     /// Settings live in config.ini in the executable's directory, in sections "Config" and "App".
+    /// The passwords and the AES key are written protected for the current Windows user.
     /// </summary>
     public class Config
     {
@@ -58,7 +62,7 @@ namespace IxmeFen.Configs
                 Ddns = ini.GetString("Config", "Ddns", "");
                 Uid = ini.GetString("Config", "Uid", "");
                 UserName = ini.GetString("Config", "UserName", "");
-                Password = ini.GetString("Config", "Password", "");
+                Password = Unprotect(ini.GetString("Config", "Password", ""));
                 Channel = ini.GetInt32("Config", "Channel", 0);
                 Model = ini.GetInt32("Config", "Model", 0);
                 Stream = ini.GetInt32("Config", "Stream", 0);
@@ -66,11 +70,11 @@ namespace IxmeFen.Configs
                 DrawMethod = ini.GetInt32("Config", "DrawMethod", 0);
                 // Only a stored 1 reads as true; 0 or any other number reads as false.
                 DecryptVideoStream = ini.GetInt32("Config", "DecryptVideoStream", 0) == 1;
-                AesKey = ini.GetString("Config", "AesKey", "");
+                AesKey = Unprotect(ini.GetString("Config", "AesKey", ""));
                 AesIv = ini.GetString("Config", "AesIv", "");
                 Remember = ini.GetInt32("App", "Remember", 0) == 1;
                 ClientUserName = ini.GetString("App", "UserName", "");
-                ClientPassword = ini.GetString("App", "Password", "");
+                ClientPassword = Unprotect(ini.GetString("App", "Password", ""));
                 return;
             }
             // Defaults are applied only when the file is absent.
@@ -89,7 +93,7 @@ namespace IxmeFen.Configs
             ini.WriteValue("Config", "Ddns", Ddns);
             ini.WriteValue("Config", "Uid", Uid);
             ini.WriteValue("Config", "UserName", UserName);
-            ini.WriteValue("Config", "Password", Password);
+            ini.WriteValue("Config", "Password", Protect(Password));
             ini.WriteValue("Config", "Stream", Stream);
             ini.WriteValue("Config", "Channel", Channel);
             ini.WriteValue("Config", "Model", Model);
@@ -97,11 +101,33 @@ namespace IxmeFen.Configs
             ini.WriteValue("Config", "DrawMethod", DrawMethod);
             // Booleans are stored as 1/0 to match the == 1 test in Load.
             ini.WriteValue("Config", "DecryptVideoStream", DecryptVideoStream ? 1 : 0);
-            ini.WriteValue("Config", "AesKey", AesKey);
+            ini.WriteValue("Config", "AesKey", Protect(AesKey));
             ini.WriteValue("Config", "AesIv", AesIv);
             ini.WriteValue("App", "Remember", Remember ? 1 : 0);
             ini.WriteValue("App", "UserName", ClientUserName);
-            ini.WriteValue("App", "Password", ClientPassword);
+            ini.WriteValue("App", "Password", Protect(ClientPassword));
+        }
+
+        private static string Protect(string pValue)
+        {
+            if (string.IsNullOrEmpty(pValue))
+                return pValue;
+            return Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(pValue), null, DataProtectionScope.CurrentUser));
+        }
+
+        /// <summary>
+        /// A value that was not written protected, as in a config.ini written by hand, is read as it stands.
+        /// </summary>
+        private static string Unprotect(string pValue)
+        {
+            try
+            {
+                return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(pValue), null, DataProtectionScope.CurrentUser));
+            }
+            catch (Exception)
+            {
+                return pValue;
+            }
         }
     }
 }

@@ -84,7 +84,7 @@ namespace IxmeFen.Device
                 return;
             Dictionary<string, string> lUrlParam = new Dictionary<string, string>();
             lUrlParam.Add("deviceCode", deviceCode);
-            HttpMgr.SendPost(S_PackageList._ID, S_PackageList._URL, "");
+            HttpMgr.SendPost(S_PackageList._ID, S_PackageList._URL, lUrlParam);
         }
 
         /// <summary>

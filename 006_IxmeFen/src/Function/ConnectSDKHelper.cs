@@ -78,7 +78,7 @@ namespace IxmeFen.Function
         /// </summary>
         public static long GetTimeStamp()
         {
-            TimeSpan ts = DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0);
+            TimeSpan ts = DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, 0);
             // Convert.ToInt64 rounds the seconds to the nearest whole number.
             return Convert.ToInt64(ts.TotalSeconds);
         }

@@ -66,7 +66,8 @@ namespace IxmeFen.Net
         {
             try
             {
-                S_JudgeOnline s2 = pArgList[0] as S_JudgeOnline;
+                // An empty reply is taken as a failed check, which the default branch logs.
+                S_JudgeOnline s2 = pArgList[0] as S_JudgeOnline ?? new S_JudgeOnline() { code = -1, msg = "空回应" };
                 Function.TalleViaLogHelper.AddTalleViaLog(s2, "50000", S_JudgeOnline._URL, "", "", null);
                 int enterControl = Convert.ToInt32(pArgList[1]);
                 if (s2.code == -1 && enterControl == 1)//网络连接失败
@@ -119,7 +120,7 @@ namespace IxmeFen.Net
                         }
                         break;
                     default:
-                        if (s2.msg.Contains("404"))
+                        if (s2.msg != null && s2.msg.Contains("404"))
                         {
                             MessageBox_Ext.Show("远程服务器发生错误，请稍后再试！");
                         }
@@ -130,8 +131,9 @@ namespace IxmeFen.Net
                         break;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                LogHelper.WriteLog($"检查客户端版本更新发生错误！\r\n{ex}", LogType.FileAndStackTrace);
                 Application.Current.Dispatcher.Invoke(new Action(delegate
                 {
                     Application.Current.Shutdown();

@@ -221,10 +221,11 @@ namespace IxmeFen.Sdk
 
         /// <summary>
         /// Takes no device handle, so the list comes from the library as a whole rather than from
-        /// one device.
+        /// one device. The text stays the library's: read it with Marshal.PtrToStringAnsi and
+        /// free nothing.
         /// </summary>
         [DllImport("RayNetSdk.dll", EntryPoint = "COM_AVD_DEV_Get_DevList", CallingConvention = CallingConvention.StdCall)]
-        public static extern string COM_AVD_DEV_Get_DevList();
+        public static extern IntPtr COM_AVD_DEV_Get_DevList();
 
         #endregion
         #region "新增"

@@ -853,7 +853,9 @@ namespace IxmeFen.ViewModels
                     //开始播放下一块
                     RegionItem item = _playRegion.RegionList[LastRegion.Count + 1];
                     // Each block chains to the next through PlayEnded, which calls EventClose,
-                    // which calls BeginPlayBack. The day plays through without further input.
+                    // which calls BeginPlayBack. The day plays through without further input, each
+                    // next block from its start, whatever offset a drag once left on it.
+                    item.startProgress = 0;
                     BeginPlayBack(item);
 
                     Trace.WriteLine(string.Format("{0} 开始播放，块号:{1}", item.pDeviceCode, item.Count));

@@ -468,8 +468,8 @@ namespace IxmeFen.ViewModels
                 S_CheckSchedule _S_CheckSchedule = parms[0] as S_CheckSchedule;
                 // CheckNewDeviceFailCount is static, so failures from every device and every
                 // instance of this view add to the same count. Once it passes 20 (the 21st failed
-                // reply), any later reply is forced to progress 6, which shows "升级失败" and stops
-                // polling. This class only ever increments the count.
+                // reply), the next reply is forced to progress 6, which shows "升级失败" and stops
+                // polling. Every reply handled here starts the count again.
                 if (_S_CheckSchedule.code == 0
                     || CheckNewDeviceFailCount > 20)    //允许20次失败
                 {
@@ -477,6 +477,7 @@ namespace IxmeFen.ViewModels
                     {
                         _S_CheckSchedule.progress = 6;
                     }
+                    CheckNewDeviceFailCount = 0;
 
                     vm_SettingsMenuCtlModel _SettingsMenuCtlModel = parms[1] as vm_SettingsMenuCtlModel;
                     //显示进度
@@ -632,6 +633,7 @@ namespace IxmeFen.ViewModels
                 bool isSDKDevice = (dGrid.SelectedItem as vm_SettingsMenuCtlModel).IsSDKDevice;
                 if (isSDKDevice)
                 {
+                    EventMgr.RemoveListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     EventMgr.AddListener(SDK_ZJ_RebootDevice._ID, CallBackSDKRebootDevice);
                     SDK_ZJ_RebootDevice sDK_Reboot = new SDK_ZJ_RebootDevice(deviceCode);
                     string url = string.Format("appKey={0}&clientType={1}&method={2}&nonce={3}&params={4}&signature={5}&timestamp={6}&version={7}"
@@ -648,6 +650,7 @@ namespace IxmeFen.ViewModels
                 }
                 else
                 {
+                    EventMgr.RemoveListener(S_RebootDevice._ID, CallBackRebootDevice);
                     EventMgr.AddListener(S_RebootDevice._ID, CallBackRebootDevice);
                     Dictionary<string, string> dic = new Dictionary<string, string>();
                     dic.Add("deviceCode", deviceCode);
@@ -955,6 +958,7 @@ namespace IxmeFen.ViewModels
                     {
                         _S_CheckSchedule.progress = 6;
                     }
+                    CheckNewDeviceFailCount = 0;
 
                     vm_SettingsMenuCtlModel _SettingsMenuCtlModel = parms[1] as vm_SettingsMenuCtlModel;
                     //显示进度

@@ -181,8 +181,8 @@ namespace IxmeFen.Views
             }
             #endregion
 
-            // Code 0 is success. Any other code logs 10008 and leaves this window open without
-            // reloading the page.
+            // Code 0 is success. Any other code logs 10008, shows the browser again and asks for a
+            // new login link, so the user can log in again.
             if (login.code == 0)
             {
                 // The token is stored before the main window opens, so requests sent from it carry
@@ -198,6 +198,9 @@ namespace IxmeFen.Views
             {
                 LogHelper.WriteLog("登录失败！" + JsonHelper.JsonSerializerByObj(pArg), LogType.Error);
                 TalleViaLogHelper.AddTalleViaLog(login, "10008", S_Login._URL, "pc_login", "", null);
+                m_HasSendLogin = false;
+                Dispatcher.Invoke(() => webBrowser.Visibility = Visibility.Visible);
+                TryConnectLogin();
             }
         }
 
@@ -305,6 +308,7 @@ namespace IxmeFen.Views
 
         private void TryConnectLogin()
         {
+            EventMgr.RemoveListener(S_LoginEncode._ID, this.CallBackLoginEncodeUrl);
             EventMgr.AddListener(S_LoginEncode._ID, this.CallBackLoginEncodeUrl);
             Dictionary<string, string> dicGo = new Dictionary<string, string>();
             // The same return URL that WebBrowser_TitleChanged watches for.
@@ -407,6 +411,7 @@ namespace IxmeFen.Views
         private void Window_Closed(object sender, EventArgs e)
         {
             EventMgr.RemoveListener(S_Login._ID, this.LoginPTCallBack);
+            EventMgr.RemoveListener(S_LoginEncode._ID, this.CallBackLoginEncodeUrl);
         }
         private void Min_Click(object sender, RoutedEventArgs e)
         {

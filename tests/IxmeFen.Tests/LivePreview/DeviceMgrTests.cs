@@ -99,6 +99,23 @@ namespace IxmeFen.Tests.LivePreview
             }
         }
 
+        [Fact]
+        public void RefreshPackagePostsTheDeviceCode()
+        {
+            string serverURL = NetConfig.serverURL;
+            using (var server = LocalServer.Json(path => "{\"code\":0}"))
+            try
+            {
+                NetConfig.serverURL = server.Prefix;
+                new DeviceItem { deviceCode = "A" }.RefreshPackage();
+                Assert.EndsWith(" deviceCode=A", server.NextRequest());
+            }
+            finally
+            {
+                NetConfig.serverURL = serverURL;
+            }
+        }
+
         // DeviceMgr hands on its live dictionary, so each event is copied as it arrives.
         private static Dictionary<string, DeviceItem> Snapshot(object pArgs)
         {

@@ -35,5 +35,25 @@ namespace IxmeFen.Tests.Settings
             Assert.Empty(keys.GroupBy(k => k.Id).Where(g => g.Count() > 1)
                 .Select(g => g.Key + ": " + string.Join(", ", g.Select(k => k.Name))));
         }
+
+        // The gateway checks the signed timestamp against its own clock: it is Unix time, whatever
+        // the machine's time zone.
+        [Fact]
+        public void SdkRequestTimestampIsUnixTimeOutsideUtc()
+        {
+            string tz = Environment.GetEnvironmentVariable("TZ");
+            try
+            {
+                Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
+                TimeZoneInfo.ClearCachedData();
+                var request = new SDK_ZJ_RebootDevice("A");
+                Assert.InRange(request.timestamp - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", tz);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
     }
 }

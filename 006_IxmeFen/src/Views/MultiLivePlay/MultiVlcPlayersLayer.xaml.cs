@@ -37,14 +37,17 @@ namespace IxmeFen.Views.MultiLivePlay
                 GetPositionOfGridHandler,
                 GetRowSpanHandler,
                 GetColumnSpanHander);
-            // ContextMenuRequest is a static event on MultiBlocksGridTool, and this handler is
-            // never removed, so each layer instance stays subscribed for the life of the process.
+            // ContextMenuRequest is a static event on MultiBlocksGridTool. The layer leaves it when
+            // it is unloaded and joins it again when it is loaded, so a discarded layer is not kept.
             MultiBlocksGridTool.ContextMenuRequest += new Action<int>(MultiBlocksGridTool_ContextMenuRequest);
 
             this.Loaded += MultiVlcPlayersLayer_Loaded;
+            this.Unloaded += (s, e) => MultiBlocksGridTool.ContextMenuRequest -= MultiBlocksGridTool_ContextMenuRequest;
         }
         private void MultiVlcPlayersLayer_Loaded(object sender, RoutedEventArgs e)
         {
+            MultiBlocksGridTool.ContextMenuRequest -= MultiBlocksGridTool_ContextMenuRequest;
+            MultiBlocksGridTool.ContextMenuRequest += MultiBlocksGridTool_ContextMenuRequest;
         }
         public void SwitchEscTips(bool? isShow = null)
         {

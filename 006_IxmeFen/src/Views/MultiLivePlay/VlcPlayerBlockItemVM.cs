@@ -59,10 +59,11 @@ namespace IxmeFen.Views.MultiLivePlay
                     _isVolumeEnable = value;
                     VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _tempVideoVolume : 0);
                 }
-                // Going through VideoVolume here sets the player volume again. Setting false
-                // passes 0, which leaves the stored volume untouched; setting true passes the
-                // stored volume, which can never switch mute back on.
-                VideoVolume = value ? _tempVideoVolume : 0;
+                // Setting true goes through VideoVolume, which sets the player volume again from
+                // the stored volume. Setting false leaves the stored volume as it is, so that
+                // turning sound back on restores it.
+                if (value)
+                    VideoVolume = _tempVideoVolume;
                 PropertyChanged?.Invoke(this, nameof(IsVolumeEnable));
                 // ScreenTalleViaLog is raised by the state handler so its automatic mute reapply is
                 // not logged as a user sound action.

@@ -65,6 +65,11 @@ namespace IxmeFen.Views.MultiLivePlay
         private bool _isRuningBlocksManagerTask;
 
         /// <summary>
+        /// 插件激活失败（PlayUrl不再等待播放器UI）
+        /// </summary>
+        private bool _isAddInFailed;
+
+        /// <summary>
         /// CancellationTokenSource主要用于取消异步操作、相关信息提供
         /// </summary>
         private CancellationTokenSource _cancellationTokenSource;
@@ -126,7 +131,8 @@ namespace IxmeFen.Views.MultiLivePlay
                 {
                     LogHelper.WriteLog($"宫格{Id}-未检测到播放器进程，等待一会", panel: LogType.LogType_Err);
                     // The three wait loops poll every 20 ms and have no upper bound. They end only
-                    // after LoadAddIn has assigned the process, the control and the player.
+                    // after LoadAddIn has assigned the process, the control and the player, or
+                    // has failed to activate the add-in, which is reported as an error.
                     while (_addInProcess == null)
                     {
                         Thread.Sleep(20);
@@ -135,9 +141,14 @@ namespace IxmeFen.Views.MultiLivePlay
                 if (m_PlayerCtl == null)
                 {
                     LogHelper.WriteLog($"宫格{Id}-PlayerCtl播放器UI没有初始化完成，等待一会", panel: LogType.LogType_Err);
-                    while (m_PlayerCtl == null)
+                    while (m_PlayerCtl == null && !_isAddInFailed)
                     {
                         Thread.Sleep(20);
+                    }
+                    if (m_PlayerCtl == null)
+                    {
+                        InvokePlayerStateChanged(PlayerStateTypeEnum.EvtEncounteredError);
+                        return false;
                     }
                 }
                 if (VlcPlayer == null)
@@ -333,6 +344,7 @@ namespace IxmeFen.Views.MultiLivePlay
                 // Clearing these first makes PlayUrl's wait loops block until this load completes.
                 m_PlayerCtl = null;
                 VlcPlayer = null;
+                _isAddInFailed = false;
 
                 // A ProcessId of -1 means the process was never started. A null or unstarted
                 // process is replaced with a new one, and KeepAlive keeps that process running
@@ -368,8 +380,8 @@ namespace IxmeFen.Views.MultiLivePlay
                         LogHelper.WriteLog("准备激活插件播放器,宫格：" + this.Id.ToString());
 
 
-                        // If activation or GetUI throws, the error is only logged and m_PlayerCtl
-                        // stays null. PlayUrl then keeps waiting.
+                        // If activation or GetUI throws, the error is logged and m_PlayerCtl stays
+                        // null. PlayUrl then stops waiting and reports an error.
                         _VlcPlayerAddin = _customPlayerAddInToken.Activate<AddinViews.IVlcPlayerCtlAddin>(m_AddInProcess, AddInSecurityLevel.FullTrust);
                         DateTime dtBegin = DateTime.Now;//获取当前时间
                         m_PlayerCtl = _VlcPlayerAddin.GetUI(this.Id);
@@ -382,6 +394,7 @@ namespace IxmeFen.Views.MultiLivePlay
                     catch (Exception ex)
                     {
                         LogHelper.WriteLog("准备激活插件播放器异常：" + ex.ToString() + ex.StackTrace, panel: LogType.LogType_Err);
+                        _isAddInFailed = true;
                     }
                 }));
 
