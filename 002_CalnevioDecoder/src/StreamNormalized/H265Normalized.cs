@@ -96,6 +96,7 @@ namespace Calnevio.Decoder.StreamNormalized
                                 break;
                             //IDR帧
                             case 0x13:
+                            case 0x14:
                                 // 帧本身要解码，同一缓冲区里在前的参数集或 SEI 不再让它返回 -1
                                 iData = length;
                                 if (_vps != null && _sps != null && _pps != null)
@@ -167,7 +168,7 @@ namespace Calnevio.Decoder.StreamNormalized
                 {
                     //当前data数据的nalu_type
                     int rtp_nalu_type = (data[item + 4] & 0X7E) >> 1;
-                    if (rtp_nalu_type == 0x13)
+                    if (rtp_nalu_type == 0x13 || rtp_nalu_type == 0x14)
                     {
                         return true;
                     }

@@ -122,8 +122,8 @@ namespace Calnevio.Decoder.Utils
                     u = (-38 * allRed - 74 * allGreen + 112 * allBlue + 128 >> 8) + 128;
                     v = (112 * allRed - 94 * allGreen - 18 * allBlue + 128 >> 8) + 128;
 
-                    yv12buffer[frameSize + uIndex++] = CheckValue(u);
-                    yv12buffer[frameSize + qFrameSize + vIndex++] = CheckValue(v);
+                    yv12buffer[frameSize + qFrameSize + uIndex++] = CheckValue(u);
+                    yv12buffer[frameSize + vIndex++] = CheckValue(v);
 
                 }
                 // Each cursor skips the row the other cursor already handled.
@@ -146,7 +146,7 @@ namespace Calnevio.Decoder.Utils
 
             int yuvStartIndex = 0;																				//yuv数据起始索引
             int argbBgraStartIndex = 0;																	//当前帧bgra数据起始索引
-            int uIndex = 0;																				//u分量写入索引
+            int uIndex = frameSize + frameSize / 4;														//u分量写入索引
             int vIndex = frameSize;																		//v分量写入索引
             int c1, c2, c3, c4;																			//原始分量
             int b1 = 0, g1 = 0, r1 = 0;
@@ -158,7 +158,7 @@ namespace Calnevio.Decoder.Utils
             int y1 = 0, y2 = 0, y3 = 0, y4 = 0, u = 0, v = 0;
 
             int bufferLastEndIndex = 4 * width;																	//上一行末位置增加量
-            int headBufferLastEndIndex = bufferLastEndIndex;													//已处理的数据长度
+            int headBufferLastEndIndex = bufferLastEndIndex;													//下一行读取索引
 
             int step2 = width;
 
@@ -180,12 +180,12 @@ namespace Calnevio.Decoder.Utils
                     y2 = (66 * b2 + 129 * g2 + 25 * r2 + 128 >> 8) + 16;
                     yv12Buffer[yuvStartIndex++] = y2 < 0 ? (byte)0 : y2 > 255 ? (byte)255 : (byte)y2;
 
-                    c1 = buffer[argbBgraStartIndex++]; c2 = buffer[argbBgraStartIndex++]; c3 = buffer[argbBgraStartIndex++]; c4 = buffer[argbBgraStartIndex++];
+                    c1 = buffer[headBufferLastEndIndex++]; c2 = buffer[headBufferLastEndIndex++]; c3 = buffer[headBufferLastEndIndex++]; c4 = buffer[headBufferLastEndIndex++];
                     CalcValue(c1, c2, c3, c4, ref b3, ref g3, ref r3);
                     y3 = (66 * b3 + 129 * g3 + 25 * r3 + 128 >> 8) + 16;
                     yv12Buffer[step2++] = y3 < 0 ? (byte)0 : y3 > 255 ? (byte)255 : (byte)y3;
 
-                    c1 = buffer[argbBgraStartIndex++]; c2 = buffer[argbBgraStartIndex++]; c3 = buffer[argbBgraStartIndex++]; c4 = buffer[argbBgraStartIndex++];
+                    c1 = buffer[headBufferLastEndIndex++]; c2 = buffer[headBufferLastEndIndex++]; c3 = buffer[headBufferLastEndIndex++]; c4 = buffer[headBufferLastEndIndex++];
                     CalcValue(c1, c2, c3, c4, ref b4, ref g4, ref r4);
                     y4 = (66 * b4 + 129 * g4 + 25 * r4 + 128 >> 8) + 16;
                     yv12Buffer[step2++] = y4 < 0 ? (byte)0 : y4 > 255 ? (byte)255 : (byte)y4;
@@ -242,9 +242,9 @@ namespace Calnevio.Decoder.Utils
                     // Inverse BT.601 scaled by 256, with 298 as the luma gain. These chroma terms
                     // are computed once per block. Example: Y=235 with neutral chroma gives
                     // (219*298+128)>>8 = 255.
-                    r = ((409 * u) + 128);//r
-                    g = ((-100 * v) + (-208 * u) + 128);//g
-                    b = ((516 * v) + 128);//b
+                    r = ((409 * v) + 128);//r
+                    g = ((-100 * u) + (-208 * v) + 128);//g
+                    b = ((516 * u) + 128);//b
 
                     y1 = (buffer[yi] & 0xff) - 16;
                     y1 = 298 * y1;
@@ -438,7 +438,7 @@ namespace Calnevio.Decoder.Utils
         internal static void CalcValue(int val1, int val2, int val3, int val4, ref int valOutPut1, ref int valOutput2, ref int valOutput3)
         {
             float tmp;
-            tmp = val1 / 255;
+            tmp = val1 / 255f;
             valOutPut1 = (byte)(tmp * val2);
             valOutput2 = (byte)(tmp * val3);
             valOutput3 = (byte)(tmp * val4);

@@ -52,14 +52,14 @@ namespace Calnevio.Decoder.Utils
             Bitmap bitmap = RgbToBitmapRgb24(input, (uint)width, (uint)height);
 
             // 90 and 270 degree rotations swap width and height, so the rectangle is taken from
-            // the rotated bitmap. The pixel count does not change, so input.Length is still the
-            // copy length.
+            // the rotated bitmap. Its row padding follows the new width, so the copy length is
+            // its stride times its height, not input.Length.
             bitmap.RotateFlip(rotation);
 
             //读取返回数据
             Rectangle rect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
             BitmapData bmpData = bitmap.LockBits(rect, ImageLockMode.ReadWrite, bitmap.PixelFormat);
-            byte[] rgbBuffer = new byte[input.Length];
+            byte[] rgbBuffer = new byte[bmpData.Stride * bitmap.Height];
             Marshal.Copy(bmpData.Scan0, rgbBuffer, 0, rgbBuffer.Length);
             bitmap.UnlockBits(bmpData);
             bitmap?.Dispose();

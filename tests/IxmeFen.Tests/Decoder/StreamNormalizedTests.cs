@@ -1,7 +1,10 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Calnevio.Decoder.Algorithm;
 using Calnevio.Decoder.StreamNormalized;
+using Calnevio.Decoder.StreamNormalized.ParameterSet;
 using Calnevio.Decoder.StreamNormalized.ParameterSet.H265;
 using Xunit;
 
@@ -39,6 +42,24 @@ namespace IxmeFen.Tests.Decoder
             var normalized = new H264Normalized();
             Assert.True(KeyFrame(normalized, Nal.Join(Sps, Pps, Idr)));
             Assert.False(KeyFrame(normalized, Nal.Join(Sei, P)));
+        }
+
+        [Fact]
+        public void H265IdrWithoutLeadingPicturesIsAKeyFrameThatGetsTheHeldSets()
+        {
+            var normalized = new H265Normalized();
+            byte[] idrNLp = Nal.Unit(40, 0x28, 0x01);
+            Assert.Null(Nal.NeedDecode(normalized, Nal.HevcParameterSets));
+            Assert.Equal(Nal.Join(Nal.HevcParameterSets, idrNLp), Nal.NeedDecode(normalized, idrNLp));
+            Assert.True(KeyFrame(normalized, idrNLp));
+        }
+
+        [Fact]
+        public void GetBufferStartsWithTheBytesTheReaderAlreadyHolds()
+        {
+            var reader = new BitStreamReader(new MemoryStream(new byte[] { 1, 2, 3, 4 }));
+            typeof(BitStreamReader).GetMethod("ShowBits", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(reader, new object[] { 16 });
+            Assert.Equal(new byte[] { 1, 2, 3 }, reader.GetBuffer(3));
         }
 
         [Fact]

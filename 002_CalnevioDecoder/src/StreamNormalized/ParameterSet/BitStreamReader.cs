@@ -118,7 +118,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet
 
 			while( _pointer != 0 )
 			{
-				buffer[ i ] = (byte)NextBits( 8 );
+				buffer[ i++ ] = (byte)ShowBits( 8 );
 				_pointer -= 8;
 			}
 
