@@ -78,6 +78,10 @@ namespace TELNERIO.VLC
         /// </summary>
         public static IntPtr lit = IntPtr.Zero;
         /// <summary>
+        /// How many players have a media player on lit; release frees lit only with the last one.
+        /// </summary>
+        private static int litPlayerCount = 0;
+        /// <summary>
         /// The delegates live in static fields so the garbage collector cannot collect them while
         /// libvlc holds their function pointers.
         /// </summary>
@@ -121,7 +125,10 @@ namespace TELNERIO.VLC
             LogHelper.WriteLog("[" + DeviceCode + "]:createPlayer：" + id + arg?.ToString(), LogType.VLCPlayer);
             arguments = arg;
             squareNumber = id;
-            VLCActions.PlayerTimeHandler = OnPlayerTimeStats;
+            // Added, not assigned, so every player gets its timing notifications; removed first so a
+            // createPlayer repeated by playUrl does not add it twice.
+            VLCActions.PlayerTimeHandler -= OnPlayerTimeStats;
+            VLCActions.PlayerTimeHandler += OnPlayerTimeStats;
             if (_vlcPlayerDict.ContainsKey(id))
             {
                 _vlcPlayerDict[id] = this;
@@ -161,6 +168,7 @@ namespace TELNERIO.VLC
             {
                 return;
             }
+            Interlocked.Increment(ref litPlayerCount);
 
             // All player events go to the one static EventCallback with the same userData; the
             // switch there decides what each one means.
@@ -326,6 +334,8 @@ namespace TELNERIO.VLC
             // Setting play here is what lets the Get_stats loop run for this stream.
             isStop = VLCActions.MediaStatusEnum.play;
             statsrunTimer = 0;
+            // A failure recorded for the previous stream does not hide this stream's stop or error.
+            m_PlayerState = null;
             if (lit != IntPtr.Zero)
                 SafeNativeMethods.libvlc_log_set(lit, LogCallbackHandle, Data);//打印日志
 
@@ -369,10 +379,13 @@ namespace TELNERIO.VLC
                     return null;
                 }
                 LogHelper.WriteLog("vlcplayer-release", LogType.VLCPlayer);
+                // A stop queued earlier by Stop or OtherStop is waited for as well.
+                stopTask?.Wait();
                 MediaPlayer_Stop(lmpt);
                 stopTask?.Wait();
-                // lit is static, so this frees the instance shared with every other player.
-                Release_Media_Instance(lit);
+                // lit is static and shared with every other player, so only the last one frees it.
+                if (Interlocked.Decrement(ref litPlayerCount) == 0)
+                    Release_Media_Instance(lit);
                 Release_MediaPlayer(lmpt);
                 return true;
             }
@@ -414,7 +427,7 @@ namespace TELNERIO.VLC
         {
             statsrunTimer = 0;
             LogHelper.WriteLog("VlcPlayer--OtherStop 标识：" + DeviceCode, LogType.Info);
-            Task.Run(() =>
+            stopTask = Task.Run(() =>
             {
                 SafeNativeMethods.libvlc_media_player_stop(lmpt);
             });
@@ -886,7 +899,7 @@ namespace TELNERIO.VLC
                         string[] result = str.Split('|');
                         foreach (string c in result)
                         {
-                            if (c.Contains("id"))
+                            if (c.StartsWith("id:"))
                             {
                                 string d = c.Substring(c.IndexOf(":") + 1);
                                 id = Convert.ToInt32(d);
@@ -1034,7 +1047,7 @@ namespace TELNERIO.VLC
                     string[] result = str.Split('|');
                     foreach (string c in result)
                     {
-                        if (c.Contains("id"))
+                        if (c.StartsWith("id:"))
                         {
                             string d = c.Substring(c.IndexOf(":") + 1);
                             id = Convert.ToInt32(d);
@@ -1491,7 +1504,7 @@ namespace TELNERIO.VLC
                         Task.Run(() =>
                         {
                             SafeNativeMethods.libvlc_media_player_stop(lmpt);
-                        });
+                        }).Wait();
                     }
                     SafeNativeMethods.libvlc_media_player_release(libvlc_media_player);
                 }
@@ -1815,7 +1828,8 @@ namespace TELNERIO.VLC
         }
 
         /// <summary>
-        /// Blocks in a loop while isStop is play, so it needs a thread of its own. The loop ends
+        /// Blocks in a loop while isStop is play, polling once a second, so it needs a thread of its
+        /// own and 60 idle polls are 60 seconds without a new picture. The loop ends
         /// when isStop changes (play-stop, pause, Stop, release, stopTimerStop), when the player or
         /// media handle is zero, when stats cannot be read, or on any exception.
         /// </summary>
@@ -1865,6 +1879,7 @@ namespace TELNERIO.VLC
                     {
                         return;
                     }
+                    Thread.Sleep(1000);
                 }
                 catch (Exception)
                 {
@@ -1974,12 +1989,12 @@ namespace TELNERIO.VLC
             SafeNativeMethods.libvlc_video_set_adjust_float(libvlc_media_player, libvlc_video_adjust_option_t.libvlc_adjust_Gamma, value);
         }
         /// <summary>
-        /// Requires both the shared instance and a nonzero handle; otherwise nothing changes.
+        /// Requires the shared instance, this player and a nonzero handle; otherwise nothing changes.
         /// </summary>
         private void Set_Render_Window(int wndHandle)
         {
 
-            if (lit != IntPtr.Zero && wndHandle != 0)
+            if (lit != IntPtr.Zero && lmpt != IntPtr.Zero && wndHandle != 0)
             {
                 SafeNativeMethods.libvlc_media_player_set_hwnd(lmpt, (IntPtr)wndHandle);
             }

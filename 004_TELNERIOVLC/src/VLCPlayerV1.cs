@@ -168,6 +168,8 @@ namespace TELNERIO.VLC
                 SafeNativeMethodsV1.libvlc_log_set(lit, LogCallbackHandle, data4Log);
 
             //创建媒体播放器
+            // The player of an earlier call is released, not left running beside the new one.
+            Release_MediaPlayer(lmpt);
             lmpt = Create_MediaPlayer(lit, handle);
 
             // With no instance or no player no events are attached; a log callback set on an
@@ -2020,8 +2022,8 @@ namespace TELNERIO.VLC
 
         private void Set_Render_Window(int wndHandle)
         {
-            // A zero handle is ignored.
-            if (lit != IntPtr.Zero && wndHandle != 0)
+            // A zero handle, or no player, is ignored.
+            if (lit != IntPtr.Zero && lmpt != IntPtr.Zero && wndHandle != 0)
             {
                 SafeNativeMethodsV1.libvlc_media_player_set_hwnd(lmpt, (IntPtr)wndHandle);
             }

@@ -61,6 +61,92 @@ namespace IxmeFen.Tests.Vlc
         }
 
         [Fact]
+        public void TwoVLCPlayersKeepTheirTimingAndTheSharedInstance()
+        {
+            var lost = new ManualResetEventSlim();
+            var first = new VLCPlayer();
+            var second = new VLCPlayer();
+            first.PlayerStateChanged += s => { if (s == PlayerStateTypeEnum.VLCFrameLost) lost.Set(); };
+            var ended = new ManualResetEventSlim();
+            second.PlayerStateChanged += s => { if (s == PlayerStateTypeEnum.MediaPlayerEnd) ended.Set(); };
+            try
+            {
+                first.createPlayer(Window, Args, 61);
+                second.createPlayer(Window, Args, 62);
+                // Six late-frame reports in a row make the first player report frame loss.
+                for (int i = 0; i < 6; i++)
+                    VLCActions.PlayerTime(61, VLCActions.PlayerTimeTypeEnum.FrameLostALotTimes, DateTime.Now, "61");
+                Assert.True(lost.IsSet);
+                // Releasing the first player leaves the second one playable.
+                first.release();
+                Assert.True(second.playUrl(ClipUrl()));
+                Assert.True(ended.Wait(20000));
+            }
+            finally
+            {
+                first.release();
+                second.release();
+            }
+        }
+
+        [Fact]
+        public void VLCPlayerReportsTheStopOfAStreamAfterAFailedOne()
+        {
+            var states = new BlockingCollection<PlayerStateTypeEnum>();
+            var player = new VLCPlayer();
+            player.PlayerStateChanged += states.Add;
+            try
+            {
+                player.createPlayer(Window, Args, 63);
+                // DeviceCode becomes "/video_stream_0", which holds "id".
+                player.playUrl("rtsp://127.0.0.1:1/ixmefen/video_stream_001?token=1");
+                Assert.True(WaitFor(states, PlayerStateTypeEnum.Offline));
+                Thread.Sleep(1000);
+                Assert.True(player.playUrl(ClipUrl()));
+                Assert.True(WaitFor(states, PlayerStateTypeEnum.Open));
+                player.Stop();
+                Assert.True(WaitFor(states, PlayerStateTypeEnum.MediaPlayerStopped));
+            }
+            finally
+            {
+                player.release();
+            }
+        }
+
+        [Fact]
+        public void GetStatsDoesNotReportAPlayingClipAsStalled()
+        {
+            var states = new ConcurrentQueue<PlayerStateTypeEnum>();
+            var ended = new ManualResetEventSlim();
+            var player = new VLCPlayer();
+            player.PlayerStateChanged += s => { states.Enqueue(s); if (s == PlayerStateTypeEnum.MediaPlayerEnd) ended.Set(); };
+            try
+            {
+                player.createPlayer(Window, Args, 64);
+                Assert.True(player.playUrl(ClipUrl()));
+                var stats = new Thread(player.Get_stats);
+                stats.Start();
+                Assert.True(ended.Wait(20000));
+                player.Stop();
+                Assert.True(stats.Join(5000));
+            }
+            finally
+            {
+                player.release();
+            }
+            Assert.DoesNotContain(PlayerStateTypeEnum.MediaPlayerRefuseData, states);
+        }
+
+        private static bool WaitFor(BlockingCollection<PlayerStateTypeEnum> states, PlayerStateTypeEnum wanted)
+        {
+            PlayerStateTypeEnum s;
+            while (states.TryTake(out s, 20000))
+                if (s == wanted)
+                    return true;
+            return false;
+        }
+
+        [Fact]
         public void VLCPlayerV1PlaysAClipToItsEnd()
         {
             var seen = new ConcurrentQueue<string>();
@@ -86,6 +172,27 @@ namespace IxmeFen.Tests.Vlc
             Assert.Contains("Connecting", seen);
             Assert.Contains("playing53", seen);
             Assert.Contains("second53", seen);
+        }
+
+        [Fact]
+        public void VLCPlayerV1CreatedTwiceReleasesItsFirstPlayer()
+        {
+            var ended = new ManualResetEventSlim();
+            VLCActions.PlayEndedHandler = id => ended.Set();
+            var player = new VLCPlayerV1();
+            try
+            {
+                player.createPlayer(Window, Args, 54);
+                Assert.True(player.playUrl(ClipUrl()));
+                player.createPlayer(Window, Args, 54);
+                // The first player no longer plays the clip to its end.
+                Assert.False(ended.Wait(5000));
+            }
+            finally
+            {
+                player.release();
+                VLCActions.PlayEndedHandler = null;
+            }
         }
     }
 }
