@@ -54,8 +54,8 @@ namespace TELNERIO.VLCPlayerForm
 
         public int GetVideoVolume()
         {
-            // Unlike Pause, Stop and volume set, this call has no null check on VlcPlayer.
-            return VlcPlayer.GetVideoVolume();
+            // With no add-in loaded there is no volume to read, so -1 is returned.
+            return VlcPlayer?.GetVideoVolume() ?? -1;
         }
 
         public void Pause()
@@ -66,7 +66,7 @@ namespace TELNERIO.VLCPlayerForm
         public bool PlayUrl(string url)
         {
             Url = url;
-            return VlcPlayer.PlayUrl(url);
+            return VlcPlayer?.PlayUrl(url) ?? false;
         }
 
         public void SetVideoVolume(int value)
@@ -82,17 +82,17 @@ namespace TELNERIO.VLCPlayerForm
 
         public void VideoSetAspectRatio(string aRatio)
         {
-            VlcPlayer.VideoSetAspectRatio(aRatio);
+            VlcPlayer?.VideoSetAspectRatio(aRatio);
         }
 
         public bool VideoTakeSnapShot(string path, string name)
         {
-            return VlcPlayer.VideoTakeSnapShot(path, name);
+            return VlcPlayer?.VideoTakeSnapShot(path, name) ?? false;
         }
 
         public bool VideoToggleRecord(string path, string name)
         {
-            return VlcPlayer.VideoToggleRecord(path, name);
+            return VlcPlayer?.VideoToggleRecord(path, name) ?? false;
         }
 
         public void SetMute(bool isMute)

@@ -12,10 +12,10 @@ namespace TELNERIO.VLCPlayerForm
     public class VlcPlayerFromCtl : UserControl, IBlockGridItem, IVlcPlayerCtl
     {
         /// <summary>
-        /// With this set to 0, the retry check in VLCPlayer_PlayerStateChanged passes on every
-        /// Error while a URL is known.
+        /// How many times in a row VLCPlayer_PlayerStateChanged replays a known URL after an Error
+        /// before the Error is raised.
         /// </summary>
-        public const int MAX_RETRY_COUNT = 0;
+        public const int MAX_RETRY_COUNT = 3;
         public Panel _panel { get; private set; }
 
         public PictureBox Pb { get; private set; }
@@ -156,6 +156,7 @@ namespace TELNERIO.VLCPlayerForm
                 VlcPlayer.Dispose();
                 Pb.SizeChanged -= Pb_SizeChanged;
                 _panel.Controls.Remove(Pb);
+                Pb.Dispose();
             }
             Pb = CreatePb();
             // The name uses the panel's child count after the old box was removed, so new boxes
@@ -296,17 +297,18 @@ namespace TELNERIO.VLCPlayerForm
             if (stateType == PlayerStateTypeEnum.Error)
             {
                 // On Error with a known URL, playback restarts from PlayUrl, which makes a new
-                // picture box and player, and the state is not raised.
-                if (_retryCount >= MAX_RETRY_COUNT && !string.IsNullOrWhiteSpace(_playingUrl))
+                // picture box and player, and the state is not raised, up to MAX_RETRY_COUNT times.
+                if (_retryCount < MAX_RETRY_COUNT && !string.IsNullOrWhiteSpace(_playingUrl))
                 {
+                    _retryCount++;
                     Console.WriteLine($"Block{Id}PlayError--播放失败重试");
                     PlayUrl(_playingUrl);
                     return;
                 }
-                _retryCount--;
+                // The retries are spent: the Error is raised, and a later failure starts a new round.
+                _retryCount = 0;
             }
-            // Only reached when there is no URL; stops an Error from being raised while
-            // _retryCount is above zero.
+            // _retryCount is zero after an Error gets here, so this never holds back an Error.
             if (_retryCount > 0 && stateType == PlayerStateTypeEnum.Error)
             {
                 return;

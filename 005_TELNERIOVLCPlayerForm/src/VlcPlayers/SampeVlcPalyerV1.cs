@@ -102,6 +102,8 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         /// </summary>
         bool _isStoped=true;
         string _openingUrl;
+        // True while one deferred open waits for the stop; further calls only update _openingUrl.
+        bool _isOpenWaiting;
         public bool PlayUrl(string url)
         {
             // Remembered so the most recent request wins: a Stop in the meantime sets this to null
@@ -113,6 +115,8 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             if (!_isStoped)
             {
                 bool res = false;
+                if (_isOpenWaiting) return res;
+                _isOpenWaiting = true;
                 Task.Run(() =>{
                     while (!_isStoped)
                     {
@@ -120,6 +124,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
                         Console.WriteLine("PlayUrl-不是我不想打开，我是在等上一个视频关闭吖！！！！-"+url);
                         System.Threading.Thread.Sleep(10);
                     }
+                    _isOpenWaiting = false;
                     if (!string.IsNullOrEmpty(_openingUrl))
                     {
                        res= PlayUrl(_openingUrl);
@@ -148,7 +153,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
             
             //设置成等待释放
             if ((_playerState == PlayerStateTypeEnum.playing 
-                || _playerState == PlayerStateTypeEnum.paused) || _playerState== PlayerStateTypeEnum.registering)
+                || _playerState == PlayerStateTypeEnum.paused) || _playerState== PlayerStateTypeEnum.registering || _playerState == PlayerStateTypeEnum.buffering)
             {
                 _playerState =PlayerStateTypeEnum.stopping;
                 VLCPlayer?.Stop();

@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using DrareTra.Contracts;
+using DrareTra.Enums;
 using DrareTra.Utilities;
+using TELNERIO.VLC;
 using TELNERIO.VLCPlayerForm;
+using TELNERIO.VLCPlayerForm.VlcPlayers;
 using Xunit;
 
 namespace IxmeFen.Tests.PlayerForm
@@ -61,6 +66,45 @@ namespace IxmeFen.Tests.PlayerForm
                 MultiBlocksGridTool.ExchangeBlockRequest -= onExchange;
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void ReplayDisposesTheOldPictureBoxAndErrorsAreRetriedUpToTheLimit()
+        {
+            var form = new Form();
+            var cell = new VlcPlayerFromCtl();
+            form.Controls.Add(cell);
+            var raised = new List<PlayerStateTypeEnum>();
+            cell.PlayerStateChanged += raised.Add;
+            try
+            {
+                form.Show();
+                var firstPb = cell.Pb;
+                cell.PlayUrl("rtsp://127.0.0.1:1/none");
+                cell.PlayUrl("rtsp://127.0.0.1:1/none");
+                Assert.True(firstPb.IsDisposed);
+
+                // The player reports playing, then an error (the wrapper holds back an error while opening):
+                // each of the first MAX_RETRY_COUNT errors replays on a new player, the next is raised.
+                for (int i = 0; i <= VlcPlayerFromCtl.MAX_RETRY_COUNT; i++)
+                {
+                    var player = cell.VlcPlayer;
+                    Report(player, PlayerStateTypeEnum.playing);
+                    Report(player, PlayerStateTypeEnum.Error);
+                    Assert.Equal(i < VlcPlayerFromCtl.MAX_RETRY_COUNT, cell.VlcPlayer != player);
+                }
+                Assert.Equal(PlayerStateTypeEnum.Error, raised.Last());
+            }
+            finally
+            {
+                form.Close();
+            }
+        }
+
+        private static void Report(IVlcPlayer player, PlayerStateTypeEnum state)
+        {
+            var stateChanged = typeof(VLCPlayerV1).GetField("PlayerStateChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((Action<PlayerStateTypeEnum>)stateChanged.GetValue(((SampeVlcPalyerV1)player).VLCPlayer))(state);
         }
 
         private static void Raise(Control control, string method, EventArgs e)
