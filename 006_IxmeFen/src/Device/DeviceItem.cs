@@ -57,7 +57,7 @@ namespace IxmeFen.Device
 
             string lUrl = cameraServerUrl;
 
-            if (!lUrl.StartsWith("http://"))
+            if (!lUrl.StartsWith("http://") && !lUrl.StartsWith("https://"))
                 lUrl = "http://" + lUrl;
             if (!lUrl.EndsWith("/"))
                 lUrl += "/";

@@ -477,7 +477,7 @@ namespace IxmeFen.Live
             var featureSet = DeviceMgr.GetFeatureSet(m_Data.deviceCode);
             if (featureSet != null)
             {
-                featureSet.IsHDFlag = m_Data.channelNo;
+                featureSet.IsHDFlag = channelNo;
             }
         }
 

@@ -135,11 +135,12 @@ namespace IxmeFen.Live
                 return;
             }
 
+            IntPtr zDataPtr = IntPtr.Zero;
             try
             {
-                // A 400 KB buffer is allocated and freed on every pass. A length of 0 or less
-                // means no frame and skips writing and decoding.
-                IntPtr zDataPtr = Marshal.AllocHGlobal(400 * 1024);
+                // A 400 KB buffer is allocated and freed on every pass, also when writing or
+                // decoding throws. A length of 0 or less means no frame and skips both.
+                zDataPtr = Marshal.AllocHGlobal(400 * 1024);
 
                 int zDataLen = RayNetSdk.COM_AVD_DEV_GetVideoData(m_Data.deviceHD, zDataPtr);
 
@@ -159,6 +160,7 @@ namespace IxmeFen.Live
             }
             catch (Exception e)
             {
+                Marshal.FreeHGlobal(zDataPtr);
                 LogHelper.WriteLog(e.ToString(), LogType.ERROR);
             }
         }

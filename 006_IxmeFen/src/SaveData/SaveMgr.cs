@@ -77,6 +77,9 @@ namespace IxmeFen.SaveData
         {
             if (!m_NeedSave)
                 return;
+            // Cleared before the data is read, so a Save made while this pass writes is written by
+            // the next pass; a pass that fails is not tried again until the next Save.
+            m_NeedSave = false;
             string sValue = string.Empty;
             try
             {
@@ -106,9 +109,6 @@ namespace IxmeFen.SaveData
             {
                 LogHelper.WriteLog(ex.ToString(), LogType.Error);
             }
-            // Cleared even when the write threw, so that data is not written again until the next
-            // Save.
-            m_NeedSave = false;
         }
 
         void ReadData()

@@ -44,7 +44,7 @@ namespace IxmeFen.ViewModels
 
                     if (cell == null)
                     {
-                        datagrid.ScrollIntoView(row, datagrid.Columns[columnIndex]);
+                        datagrid.ScrollIntoView(row.Item, datagrid.Columns[columnIndex]);
                         cell = (DataGridCell)presenter.ItemContainerGenerator.ContainerFromIndex(columnIndex);
                     }
                     return cell;

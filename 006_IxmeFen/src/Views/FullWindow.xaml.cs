@@ -61,7 +61,9 @@ namespace IxmeFen.Views
 
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-         
+            // A closed window gives the slot up, unless a newer window has taken it already.
+            if (DrareTra.Actions.SquaredAction.FullSquared4LoadedHandler == (Action<bool>)FullSquared4Loaded)
+                DrareTra.Actions.SquaredAction.FullSquared4LoadedHandler = null;
         }
 
         private void ModifyPrice_KeyDown(object sender, KeyEventArgs e)

@@ -80,10 +80,9 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
                 return RstpUrl;
             }
             //存在多次播放，只取最后那个
-            GetLiveUrl(UserDeviceCode, (ResolutionTypeEnum)PBlock.PlayInfo.resolution);
-
-            // The return value of GetLiveUrl is ignored. If the request fails, the wait below runs
-            // until it times out.
+            // A request that could not be issued gives null at once, as a wait that times out does.
+            if (!GetLiveUrl(UserDeviceCode, (ResolutionTypeEnum)PBlock.PlayInfo.resolution))
+                return null;
             System.DateTime dtTaskWaitBegin = System.DateTime.Now;
 
             await Task.Run(() =>
