@@ -8,7 +8,7 @@ namespace DrareTra.Helpers
     public class DateTimeHelper
     {
         // 获取日期时间
-        static DateTime dt = DateTime.Now;
+        static DateTime dt { get { return DateTime.Now; } }
 
         // 单例
         private static DateTimeHelper instance = null;
@@ -39,8 +39,8 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetDateTimeNow()
         {
-            // dt is read once when the class is first used, so this and every other method that
-            // reads dt report that same fixed moment, not the time of the call.
+            // dt reads the clock at each use, so this and every other method that reads dt report
+            // the time of the call.
             return dt.ToString();
         }
 
@@ -484,7 +484,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetEquals(string dateTime)
         {
-            return dt.Equals(dateTime).ToString();
+            return dt.Equals(Convert.ToDateTime(dateTime)).ToString();
         }
 
         /// <summary>
@@ -670,7 +670,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('r')[0].ToString();
+                return dt.ToUniversalTime().GetDateTimeFormats('r')[0].ToString();
             }
             catch (Exception)
             { throw; }
@@ -688,7 +688,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.ToString("{0}", System.Globalization.DateTimeFormatInfo.InvariantInfo);
+                return dt.ToString(System.Globalization.DateTimeFormatInfo.InvariantInfo);
             }
             catch (Exception)
             { throw; }
@@ -800,7 +800,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return string.Format("{0:R}", dt);
+                return string.Format("{0:R}", dt.ToUniversalTime());
             }
             catch (Exception)
             { throw; }
@@ -856,7 +856,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return string.Format("{0:u}", dt);
+                return string.Format("{0:u}", dt.ToUniversalTime());
             }
             catch (Exception)
             { throw; }
@@ -1047,7 +1047,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return DateTime.Now.Year.ToString() + DateTime.Now.Month.ToString() + "1";
+                return DateTime.Parse(DateTime.Now.ToString("yyyy-MM-01")).ToShortDateString();
             }
             catch (Exception)
             {
@@ -1302,14 +1302,15 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static DateTime ConvertStringToDateTime(string timeStamp)
         {
-            // The epoch is shifted to local time, so the result is a local DateTime.
-            DateTime dtStart = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1));
+            // The epoch is taken in UTC and the sum is shifted to local time, so the result is a
+            // local DateTime with the offset of its own date.
+            DateTime dtStart = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Appending "0000" multiplies by 10000, turning the millisecond timestamp into 100 ns
             // ticks. For example 1500 ms becomes 15000000 ticks. A non-numeric string throws
             // FormatException.
             long lTime = long.Parse(timeStamp + "0000");
             TimeSpan toNow = new TimeSpan(lTime);
-            return dtStart.Add(toNow);
+            return dtStart.Add(toNow).ToLocalTime();
         }
     }
 }

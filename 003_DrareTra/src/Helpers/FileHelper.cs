@@ -21,15 +21,18 @@ namespace DrareTra.Helpers
             try
             {
 
+                byte[] retVal;
+
                 // FileMode.Open throws if the file does not exist. Any failure is rethrown as a
                 // plain Exception carrying only the inner message.
-                System.IO.FileStream file = new System.IO.FileStream(fileName, System.IO.FileMode.Open);
+                using (System.IO.FileStream file = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite))
+                {
 
-                System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
+                    System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
 
-                byte[] retVal = md5.ComputeHash(file);
+                    retVal = md5.ComputeHash(file);
 
-                file.Close();
+                }
 
 
 

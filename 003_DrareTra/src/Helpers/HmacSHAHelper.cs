@@ -18,17 +18,19 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string HMACSHA1TextToString(string text, string key)
         {
-            HMACSHA1 hmacsha1 = new HMACSHA1();
-            hmacsha1.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] rgbText = System.Text.Encoding.UTF8.GetBytes(text);
-            byte[] hash = hmacsha1.ComputeHash(rgbText);
-            StringBuilder sb = new StringBuilder();
-            foreach (byte b in hash)
+            using (HMACSHA1 hmacsha1 = new HMACSHA1())
             {
-                // The 20-byte HMAC-SHA1 digest becomes 40 lowercase hex characters.
-                sb.AppendFormat("{0:x2}", b);
+                hmacsha1.Key = System.Text.Encoding.UTF8.GetBytes(key);
+                byte[] rgbText = System.Text.Encoding.UTF8.GetBytes(text);
+                byte[] hash = hmacsha1.ComputeHash(rgbText);
+                StringBuilder sb = new StringBuilder();
+                foreach (byte b in hash)
+                {
+                    // The 20-byte HMAC-SHA1 digest becomes 40 lowercase hex characters.
+                    sb.AppendFormat("{0:x2}", b);
+                }
+                return sb.ToString();
             }
-            return sb.ToString();
         }
 
         /// <summary>
@@ -39,12 +41,14 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string HMACSHA1TextToBase64(string text, string key)
         {
-            HMACSHA1 hmacsha1 = new HMACSHA1();
-            hmacsha1.Key = System.Text.Encoding.UTF8.GetBytes(key);
-            byte[] rgbText = System.Text.Encoding.UTF8.GetBytes(text);
-            byte[] hash = hmacsha1.ComputeHash(rgbText);
-            // 20 bytes encode to 28 Base64 characters.
-            return Convert.ToBase64String(hash);
+            using (HMACSHA1 hmacsha1 = new HMACSHA1())
+            {
+                hmacsha1.Key = System.Text.Encoding.UTF8.GetBytes(key);
+                byte[] rgbText = System.Text.Encoding.UTF8.GetBytes(text);
+                byte[] hash = hmacsha1.ComputeHash(rgbText);
+                // 20 bytes encode to 28 Base64 characters.
+                return Convert.ToBase64String(hash);
+            }
         }
 
         /// <summary>

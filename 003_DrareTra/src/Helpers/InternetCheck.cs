@@ -42,25 +42,27 @@ namespace DrareTra.Helpers
         {
             try
             {
-                Ping objPingSender = new Ping();
-                PingOptions objPinOptions = new PingOptions();
-                objPinOptions.DontFragment = true;
-                string data = "";
-                // The empty string gives a zero-length echo payload, sent with DontFragment set.
-                byte[] buffer = Encoding.UTF8.GetBytes(data);
-                // The reply must arrive within 120 ms, or the status is not Success and the method
-                // returns false.
-                int intTimeout = 120;
-                PingReply objPinReply = objPingSender.Send(strIpOrDName, intTimeout, buffer, objPinOptions);
-                string strInfo = objPinReply.Status.ToString();
+                using (Ping objPingSender = new Ping())
+                {
+                    PingOptions objPinOptions = new PingOptions();
+                    objPinOptions.DontFragment = true;
+                    string data = "";
+                    // The empty string gives a zero-length echo payload, sent with DontFragment set.
+                    byte[] buffer = Encoding.UTF8.GetBytes(data);
+                    // The reply must arrive within 120 ms, or the status is not Success and the method
+                    // returns false.
+                    int intTimeout = 120;
+                    PingReply objPinReply = objPingSender.Send(strIpOrDName, intTimeout, buffer, objPinOptions);
+                    string strInfo = objPinReply.Status.ToString();
 
-                if (strInfo == "Success")
-                {
-                    return true;
-                }
-                else
-                {
-                    return false;
+                    if (strInfo == "Success")
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
             }
             catch (Exception)
