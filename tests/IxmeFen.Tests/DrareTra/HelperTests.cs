@@ -48,14 +48,17 @@ namespace IxmeFen.Tests.DrareTra
             Assert.Equal(new DateTime(now.Year, now.Month, 1).ToShortDateString(), DateTimeHelper.GetCurrentMonthFirstDay());
         }
 
-        // Shows its faults only where the local zone is not UTC (e.g. TZ=Europe/Berlin).
+        // In a zone with an offset and summer time, as Europe/Berlin.
         [Fact]
         public void GmtAndUtcGettersAndTimestampsUseUniversalTime()
         {
-            var styles = DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal;
-            foreach (var text in new[] { DateTimeHelper.GetFromat_R(), DateTimeHelper.GetDateTimeFormats_R(), DateTimeHelper.GetFromat_u() })
-                Assert.InRange(DateTime.UtcNow - DateTime.Parse(text, CultureInfo.InvariantCulture, styles), TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
-            Assert.Equal(new DateTime(2024, 7, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime(), DateTimeHelper.ConvertStringToDateTime("1719792000000"));
+            using (new LocalZone("Europe/Berlin"))
+            {
+                var styles = DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal;
+                foreach (var text in new[] { DateTimeHelper.GetFromat_R(), DateTimeHelper.GetDateTimeFormats_R(), DateTimeHelper.GetFromat_u() })
+                    Assert.InRange(DateTime.UtcNow - DateTime.Parse(text, CultureInfo.InvariantCulture, styles), TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
+                Assert.Equal(new DateTime(2024, 7, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime(), DateTimeHelper.ConvertStringToDateTime("1719792000000"));
+            }
         }
 
         [Fact]

@@ -41,18 +41,10 @@ namespace IxmeFen.Tests.Settings
         [Fact]
         public void SdkRequestTimestampIsUnixTimeOutsideUtc()
         {
-            string tz = Environment.GetEnvironmentVariable("TZ");
-            try
+            using (new LocalZone("Asia/Shanghai"))
             {
-                Environment.SetEnvironmentVariable("TZ", "Asia/Shanghai");
-                TimeZoneInfo.ClearCachedData();
                 var request = new SDK_ZJ_RebootDevice("A");
                 Assert.InRange(request.timestamp - DateTimeOffset.UtcNow.ToUnixTimeSeconds(), -5, 5);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TZ", tz);
-                TimeZoneInfo.ClearCachedData();
             }
         }
     }
