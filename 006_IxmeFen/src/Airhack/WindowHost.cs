@@ -10,6 +10,8 @@ namespace Airhack
         [DllImport("user32.dll", SetLastError = true)]
         static extern IntPtr CreateWindowEx(IntPtr exStyle, string lpClassName, string lpWindowName,
        int dwStyle, int x, int y, int nWidth, int nHeight, IntPtr hWndParent, IntPtr hMenu, IntPtr hInstance, IntPtr lpParam);
+        [DllImport("user32.dll", SetLastError = true)]
+        static extern bool DestroyWindow(IntPtr hwnd);
         const int WS_CHILD = 0x40000000;
         protected override HandleRef BuildWindowCore(HandleRef hwndParent)
         {
@@ -20,6 +22,7 @@ namespace Airhack
         }
         protected override void DestroyWindowCore(HandleRef hwnd)
         {
+            DestroyWindow(hwnd.Handle);
         }
     }
 }

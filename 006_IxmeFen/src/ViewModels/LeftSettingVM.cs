@@ -341,7 +341,7 @@ namespace IxmeFen.ViewModels
         /// Zips the plain .txt files directly under filesPath into zipFilePath. The zip sits in the
         /// logs\Zip subfolder, and GetFiles reads only the top level, so earlier zips never get
         /// packed again. It returns without creating anything if the folder is missing, and errors
-        /// are only logged.
+        /// are logged and the unfinished zip deleted.
         /// </summary>
         private void CreateZipFile(string filesPath, string zipFilePath)
         {
@@ -423,6 +423,7 @@ namespace IxmeFen.ViewModels
             {
                 Console.WriteLine("Exception during processing {0}", ex);
                 LogHelper.WriteLog("压缩日志文件发生异常：" + ex.ToString(), LogType.ERROR);
+                File.Delete(zipFilePath);
             }
 
         }
