@@ -5,7 +5,6 @@ using System.Windows;
 using AddinViews;
 using DrareTra.Contracts;
 using DrareTra.Helpers;
-using VlcPlayerAddin;
 
 namespace VlcPlayerAddin
 {
