@@ -42,9 +42,9 @@ namespace Calnevio.Decoder.StreamNormalized
                 foreach (var item in indexList)
                 {
                     //当前data数据的nalu_type
-                    int rtp_nalu_type = data[item + 4] & 0x1f;
+                    int naluType = data[item + 4] & 0x1f;
 
-                    if (rtp_nalu_type == 0x05)
+                    if (naluType == 0x05)
                     {
                         return true;
                     }
@@ -110,7 +110,7 @@ namespace Calnevio.Decoder.StreamNormalized
         /// </summary>
         public int IsNeedDecode(ref IntPtr pData, int length)
         {
-            var iData = length;
+            var decodeLength = length;
             byte[] bytes = new byte[length];
             Marshal.Copy(pData, bytes, 0, length);
 
@@ -142,23 +142,23 @@ namespace Calnevio.Decoder.StreamNormalized
                     // skipped.
                     if (packet.Length > 4)
                     {
-                        int rtp_nalu_type = packet[4] & 0x1F;
-                        switch (rtp_nalu_type)
+                        int naluType = packet[4] & 0x1F;
+                        switch (naluType)
                         {
                             case 0x07:
                                 _sps = new byte[packet.Length];
                                 Array.Copy(packet, 0, _sps, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             case 0x08:
                                 _pps = new byte[packet.Length];
                                 Array.Copy(packet, 0, _pps, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             case 0x06:
                                 _sei = new byte[packet.Length];
                                 Array.Copy(packet, 0, _sei, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             // With SPS and PPS cached, builds SPS+PPS[+SEI]+IDR so that the key
                             // frame carries its parameter sets. Example: SPS 12, PPS 8 and IDR
@@ -166,7 +166,7 @@ namespace Calnevio.Decoder.StreamNormalized
                             // through unchanged.
                             case 0x05:
                                 // 帧本身要解码，同一缓冲区里在前的参数集或 SEI 不再让它返回 -1
-                                iData = length;
+                                decodeLength = length;
                                 if (_sps != null && _pps != null)
                                 {
                                     byte[] dstArr;
@@ -198,13 +198,13 @@ namespace Calnevio.Decoder.StreamNormalized
                                     Marshal.FreeHGlobal(pData);
                                     pData = Marshal.AllocHGlobal(dstArr.Length);
                                     Marshal.Copy(dstArr, 0, pData, dstArr.Length);
-                                    iData = dstArr.Length;
+                                    decodeLength = dstArr.Length;
                                 }
                                 break;
                             // Any other type drops the cache. Parameter sets are therefore
                             // attached only to an IDR that arrives with no other unit in between.
                             default:
-                                iData = length;
+                                decodeLength = length;
                                 _sps = null;
                                 _pps = null;
                                 _sei = null;
@@ -213,7 +213,7 @@ namespace Calnevio.Decoder.StreamNormalized
                     }
                 }
             }
-            return iData;
+            return decodeLength;
         }
     }
 }

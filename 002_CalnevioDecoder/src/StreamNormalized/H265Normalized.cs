@@ -26,7 +26,7 @@ namespace Calnevio.Decoder.StreamNormalized
 
         public int IsNeedDecode(ref IntPtr pData, int length)
         {
-            var iData = length;
+            var decodeLength = length;
 
             byte[] bytes = new byte[length];
             Marshal.Copy(pData, bytes, 0, length);
@@ -66,39 +66,39 @@ namespace Calnevio.Decoder.StreamNormalized
                         // and shifting by 1 gives nal_unit_type from the first header byte.
                         // Example: 0x40 gives 0x20 (VPS), 0x42 gives 0x21, 0x44 gives 0x22, and
                         // 0x26 gives 0x13.
-                        ushort rtp_indicator = BitConverter.ToUInt16(packet, 4);
-                        int rtp_nalu_type = (rtp_indicator & 0X7E) >> 1;
+                        ushort nalHeader = BitConverter.ToUInt16(packet, 4);
+                        int naluType = (nalHeader & 0X7E) >> 1;
 
-                        switch (rtp_nalu_type)
+                        switch (naluType)
                         {
                             //VPS
                             case 0x20:
                                 _vps = new byte[packet.Length];
                                 Array.Copy(packet, 0, _vps, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             //SPS
                             case 0x21:
                                 _sps = new byte[packet.Length];
                                 Array.Copy(packet, 0, _sps, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             //PPS
                             case 0x22:
                                 _pps = new byte[packet.Length];
                                 Array.Copy(packet, 0, _pps, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             case 0x27:
                                 _sei = new byte[packet.Length];
                                 Array.Copy(packet, 0, _sei, 0, packet.Length);
-                                iData = -1;
+                                decodeLength = -1;
                                 break;
                             //IDR帧
                             case 0x13:
                             case 0x14:
                                 // 帧本身要解码，同一缓冲区里在前的参数集或 SEI 不再让它返回 -1
-                                iData = length;
+                                decodeLength = length;
                                 if (_vps != null && _sps != null && _pps != null)
                                 {
                                     byte[] dstArr;
@@ -135,12 +135,12 @@ namespace Calnevio.Decoder.StreamNormalized
                                     Marshal.FreeHGlobal(pData);
                                     pData = Marshal.AllocHGlobal(dstArr.Length);
                                     Marshal.Copy(dstArr, 0, pData, dstArr.Length);
-                                    iData = dstArr.Length;
+                                    decodeLength = dstArr.Length;
                                 }
                                 break;
                             // Any other unit type drops all cached sets.
                             default:
-                                iData = length;
+                                decodeLength = length;
                                 _vps = null;
                                 _sps = null;
                                 _pps = null;
@@ -150,7 +150,7 @@ namespace Calnevio.Decoder.StreamNormalized
                     }
                 }
             }
-            return iData;
+            return decodeLength;
         }
 
         public bool IsKeyFrame(IntPtr pData, int length)
@@ -167,8 +167,8 @@ namespace Calnevio.Decoder.StreamNormalized
                 foreach (var item in indexList)
                 {
                     //当前data数据的nalu_type
-                    int rtp_nalu_type = (data[item + 4] & 0X7E) >> 1;
-                    if (rtp_nalu_type == 0x13 || rtp_nalu_type == 0x14)
+                    int naluType = (data[item + 4] & 0X7E) >> 1;
+                    if (naluType == 0x13 || naluType == 0x14)
                     {
                         return true;
                     }
