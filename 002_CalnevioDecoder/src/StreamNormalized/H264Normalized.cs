@@ -34,8 +34,7 @@ namespace Calnevio.Decoder.StreamNormalized
             // slice). The type is the low five bits of the header byte.
             Marshal.Copy(pData, data, 0, length);
 
-            byte[] startCodePattern = new byte[] { 0x00, 0x00, 0x00, 0x01 };
-            BoyerMoore bm = new BoyerMoore(startCodePattern);
+            BoyerMoore bm = new BoyerMoore(_pattern);
             List<int> indexList = bm.SearchAll(data, 0);
             if (indexList.Count >= 0)
             {

@@ -159,8 +159,7 @@ namespace Calnevio.Decoder.StreamNormalized
             byte[] data = new byte[length];
             Marshal.Copy(pData, data, 0, length);
 
-            byte[] startCodePattern = new byte[] { 0x00, 0x00, 0x00, 0x01 };
-            BoyerMoore bm = new BoyerMoore(startCodePattern);
+            BoyerMoore bm = new BoyerMoore(_pattern);
             List<int> indexList = bm.SearchAll(data, 0);
             if (indexList.Count >= 0)
             {
