@@ -166,14 +166,14 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 				for( long stRpsIdx = 0; stRpsIdx < sps.NumShortTermRefPicSets; stRpsIdx++ )
 
 				{
-					ShortTermRecPicSet( _reader, sps, stRpsIdx );
+					ShortTermRefPicSet( _reader, sps, stRpsIdx );
 				}
 			}
 
 			return sps;
 		}
 
-		private void ShortTermRecPicSet(BitStreamReader bitStreamReader, H265SequenceParameterSet sps, long stRpsIdx)
+		private void ShortTermRefPicSet(BitStreamReader bitStreamReader, H265SequenceParameterSet sps, long stRpsIdx)
 		{
 			if (stRpsIdx != 0)
 			{
@@ -284,7 +284,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 				profile.ProgressiveSourceFlag = reader.NextBit();
 				profile.InterlacedSourceFlag = reader.NextBit();
 				profile.NonPackedConstraintFlag = reader.NextBit();
-				profile.FrameOnlyConstraintflag = reader.NextBit();
+				profile.FrameOnlyConstraintFlag = reader.NextBit();
 
 				if( ( profile.ProfileIdc == 4 || profile.ProfileCompatibilityFlag[ 4 ] ) ||
 					( profile.ProfileIdc == 5 || profile.ProfileCompatibilityFlag[ 5 ] ) ||
@@ -299,7 +299,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 					profile.MaxMonochromeConstraintFlag = reader.NextBit();
 					profile.IntraConstraintFlag = reader.NextBit();
 					profile.OnePictureOnlyConstraintFlag = reader.NextBit();
-					profile.LowerBitrateConstrainerFlag = reader.NextBit();
+					profile.LowerBitrateConstraintFlag = reader.NextBit();
 
 					reader.NextBits( 34 );
 				}
@@ -351,7 +351,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 						profile.ProgressiveSourceFlag = reader.NextBit();
 						profile.InterlacedSourceFlag = reader.NextBit();
 						profile.NonPackedConstraintFlag = reader.NextBit();
-						profile.FrameOnlyConstraintflag = reader.NextBit();
+						profile.FrameOnlyConstraintFlag = reader.NextBit();
 
 						Precondition.Evaluate( reader.NextBits( 44 ) == 0, "sub Profile tier expected 44 zeros" );
 					}

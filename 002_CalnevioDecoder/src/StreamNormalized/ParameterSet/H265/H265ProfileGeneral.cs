@@ -20,7 +20,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 
 		public bool NonPackedConstraintFlag { get; internal set; }
 
-		public bool FrameOnlyConstraintflag { get; internal set; }
+		public bool FrameOnlyConstraintFlag { get; internal set; }
 
 		public long LevelIdc { get; internal set; }
 
@@ -40,7 +40,7 @@ namespace Calnevio.Decoder.StreamNormalized.ParameterSet.H265
 
 		public bool OnePictureOnlyConstraintFlag { get; internal set; }
 
-		public bool LowerBitrateConstrainerFlag { get; internal set; }
+		public bool LowerBitrateConstraintFlag { get; internal set; }
 
 		public bool InbldFlag { get; internal set; }
 	}
