@@ -94,9 +94,9 @@ namespace TELNERIO.VLC
         /// </summary>
         private bool isOpen = false;
         /// <summary>
-        /// 视频播放是否已经停止
+        /// 视频播放的状态
         /// </summary>
-        private VLCActions.MediaStatusEnum isStop = VLCActions.MediaStatusEnum.none;
+        private VLCActions.MediaStatusEnum mediaStatus = VLCActions.MediaStatusEnum.none;
         /// <summary>
         /// 播放器对象
         /// </summary>
@@ -277,7 +277,7 @@ namespace TELNERIO.VLC
                         break;
                    
                     case VLCActions.PlayerTimeTypeEnum.stopTimerStop:
-                        isStop = VLCActions.MediaStatusEnum.stop;
+                        mediaStatus = VLCActions.MediaStatusEnum.stop;
                         break;
                     default:
                         break;
@@ -332,7 +332,7 @@ namespace TELNERIO.VLC
             if (lit != IntPtr.Zero)
                 SafeNativeMethods.libvlc_log_unset(lit);
             // Setting play here is what lets the Get_stats loop run for this stream.
-            isStop = VLCActions.MediaStatusEnum.play;
+            mediaStatus = VLCActions.MediaStatusEnum.play;
             statsrunTimer = 0;
             // A failure recorded for the previous stream does not hide this stream's stop or error.
             m_PlayerState = null;
@@ -367,7 +367,7 @@ namespace TELNERIO.VLC
             try
             {
                 VLCActions.PlayerTimeHandler -= OnPlayerTimeStats;
-                isStop = VLCActions.MediaStatusEnum.stopping;
+                mediaStatus = VLCActions.MediaStatusEnum.stopping;
                 statsrunTimer = 0;
                 if (lit != IntPtr.Zero)
                 {
@@ -417,7 +417,7 @@ namespace TELNERIO.VLC
         {
             LogHelper.WriteLog("VlcPlayer--Stop 标识：" + DeviceCode, LogType.Info);
             statsrunTimer = 0;
-            isStop = VLCActions.MediaStatusEnum.stopping;
+            mediaStatus = VLCActions.MediaStatusEnum.stopping;
             return MediaPlayer_Stop(lmpt);
         }
         /// <summary>
@@ -443,9 +443,9 @@ namespace TELNERIO.VLC
             {
                 if (lmpt != IntPtr.Zero && lit != IntPtr.Zero)
                 {
-                    // isStop becomes pause even when the stream cannot pause. That also ends a
+                    // mediaStatus becomes pause even when the stream cannot pause. That also ends a
                     // running Get_stats loop.
-                    isStop = VLCActions.MediaStatusEnum.pause;
+                    mediaStatus = VLCActions.MediaStatusEnum.pause;
                     LogHelper.WriteLog("暂停播放");
                     LogHelper.WriteLog("暂停播放", LogType.Debug);
                     bool re =  MediaPlayer_Pause(lmpt);
@@ -1118,7 +1118,7 @@ namespace TELNERIO.VLC
                     break;
                 //视频播放丢失（这里的丢失指的是VLC控件会在open的上下文中重置为null或者视频文件被删除）
                 case EventType.MediaPlayerStopped:
-                    // stopTimerStop sets isStop to stop, which ends the Get_stats loop.
+                    // stopTimerStop sets mediaStatus to stop, which ends the Get_stats loop.
                     VLCActions.PlayerTime(id, VLCActions.PlayerTimeTypeEnum.stopTimerStop, DateTime.Now, devicecode);
                     LogHelper.WriteLog("[" + devicecode + "]停止错误回调MediaPlayerStopped", LogType.Info);
                     // A stop that follows an already reported error or Offline is not passed on,
@@ -1828,16 +1828,16 @@ namespace TELNERIO.VLC
         }
 
         /// <summary>
-        /// Blocks in a loop while isStop is play, polling once a second, so it needs a thread of its
+        /// Blocks in a loop while mediaStatus is play, polling once a second, so it needs a thread of its
         /// own and 60 idle polls are 60 seconds without a new picture. The loop ends
-        /// when isStop changes (play-stop, pause, Stop, release, stopTimerStop), when the player or
+        /// when mediaStatus changes (play-stop, pause, Stop, release, stopTimerStop), when the player or
         /// media handle is zero, when stats cannot be read, or on any exception.
         /// </summary>
         public void Get_stats()
         {
             IntPtr media = IntPtr.Zero;
             libvlc_media_stats_t libvlc_Media_Stats = new libvlc_media_stats_t();
-            while (isStop == VLCActions.MediaStatusEnum.play)
+            while (mediaStatus == VLCActions.MediaStatusEnum.play)
             {
                 try
                 {
