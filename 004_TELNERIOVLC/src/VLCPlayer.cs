@@ -251,8 +251,8 @@ namespace TELNERIO.VLC
                     case VLCActions.PlayerTimeTypeEnum.logstartTime:
                         logstartTime = DateTime.Now; break;
                     case VLCActions.PlayerTimeTypeEnum.VoutTime:
-                        DateTime t2 = DateTime.Now;
-                        TimeSpan ts = t2.Subtract(logstartTime);
+                        DateTime voutTime = DateTime.Now;
+                        TimeSpan ts = voutTime.Subtract(logstartTime);
                         LogHelper.WriteLog("[" + deviceCodestr + "]--------打开播放器到画面输出的耗时::" + ts);
                         break;
                     case VLCActions.PlayerTimeTypeEnum.FrameLostALotTimes:
@@ -746,7 +746,7 @@ namespace TELNERIO.VLC
         /// </summary>
         public void ConvertVideo(string ipf, string opf)
         {
-            string intputPath = ipf;//输入文件的地址
+            string inputPath = ipf;//输入文件的地址
             string outputPath = opf;//输出文件的地址
             // Runs ffmpeg.exe, resolved from the working directory or PATH, and blocks until it
             // exits. Failures are only printed to the console.
@@ -757,7 +757,7 @@ namespace TELNERIO.VLC
                 p.StartInfo.FileName = "ffmpeg.exe";
                 // Both paths go through QuoteArgument so spaces and quotes in them survive as
                 // single arguments.
-                p.StartInfo.Arguments = "-i " + QuoteArgument(intputPath) + " " + QuoteArgument(outputPath);
+                p.StartInfo.Arguments = "-i " + QuoteArgument(inputPath) + " " + QuoteArgument(outputPath);
                 p.StartInfo.CreateNoWindow = true;
                 p.StartInfo.RedirectStandardOutput = true;
                 p.StartInfo.RedirectStandardInput = true;
@@ -1761,8 +1761,8 @@ namespace TELNERIO.VLC
                     Directory.CreateDirectory(path);
                 }
                 p = path + "\\" + name;
-                byte[] btyes = StringHelper.ToUtf8(p);
-                if (SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, btyes, 0, 0) == 0)
+                byte[] bytes = StringHelper.ToUtf8(p);
+                if (SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, bytes, 0, 0) == 0)
                 {
                     return true;
                 }

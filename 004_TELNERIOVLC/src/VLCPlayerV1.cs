@@ -256,17 +256,17 @@ namespace TELNERIO.VLC
                         break;
                     case VLCActions.PlayerTimeTypeEnum.ppsFrameTime:
                         DateTime ppsFrameTime = System.DateTime.Now;
-                        TimeSpan totalTimeppsfirstFrame = ppsFrameTime.Subtract(firstFrameTime);
-                        TimeSpan totalTimeppsstF = ppsFrameTime.Subtract(rtspEndTime);
+                        TimeSpan totalTimePPSfirstFrame = ppsFrameTime.Subtract(firstFrameTime);
+                        TimeSpan totalTimePPSRtsp = ppsFrameTime.Subtract(rtspEndTime);
                         TimeSpan totalTimePPSlog = ppsFrameTime.Subtract(logstartTime);
-                        LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + totalTimeppsfirstFrame.TotalSeconds.ToString() + ",sendOptionsCommand to PPS arrive: " + totalTimeppsstF.TotalSeconds.ToString() + ",init to PPS arrive:" + totalTimePPSlog.TotalSeconds.ToString(), LogType.Error);
+                        LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to PPS arrive:" + totalTimePPSfirstFrame.TotalSeconds.ToString() + ",sendOptionsCommand to PPS arrive: " + totalTimePPSRtsp.TotalSeconds.ToString() + ",init to PPS arrive:" + totalTimePPSlog.TotalSeconds.ToString(), LogType.Error);
                         break;
                     case VLCActions.PlayerTimeTypeEnum.spsFrameTime:
                         DateTime spsFrameTime= System.DateTime.Now;
-                        TimeSpan totalTimpssfirstFrame = spsFrameTime.Subtract(firstFrameTime);
-                        TimeSpan totalTimspsstF = spsFrameTime.Subtract(rtspEndTime);
+                        TimeSpan totalTimeSPSfirstFrame = spsFrameTime.Subtract(firstFrameTime);
+                        TimeSpan totalTimeSPSRtsp = spsFrameTime.Subtract(rtspEndTime);
                         TimeSpan totalTimeSPSlog = spsFrameTime.Subtract(logstartTime);
-                        LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + totalTimpssfirstFrame.TotalSeconds.ToString() + ",sendOptionsCommand to SPS arrive: " + totalTimspsstF.TotalSeconds.ToString() + ",init to SPS arrive:" + totalTimeSPSlog.TotalSeconds.ToString(), LogType.Error);
+                        LogHelper.WriteLog("[" + deviceCodestr + "]:" + "first i frame to SPS arrive:" + totalTimeSPSfirstFrame.TotalSeconds.ToString() + ",sendOptionsCommand to SPS arrive: " + totalTimeSPSRtsp.TotalSeconds.ToString() + ",init to SPS arrive:" + totalTimeSPSlog.TotalSeconds.ToString(), LogType.Error);
 
                         break;
                     case VLCActions.PlayerTimeTypeEnum.logstartTime:
@@ -920,18 +920,18 @@ namespace TELNERIO.VLC
             int capacity = BUFFER_SIZE * sizeof(char) - 1;
             // fmt and args come from libvlc as a format string and a va_list. Only a
             // vprintf-family function can expand them, so args cannot be read from managed code.
-            int lenght = _vsnprintf(buf, new UIntPtr((uint)capacity), fmt, args);
+            int length = _vsnprintf(buf, new UIntPtr((uint)capacity), fmt, args);
             // _vsnprintf returns a negative value when the message was cut off, and then may leave
             // it unterminated. The length is therefore clamped to the buffer, and a zero byte is
             // always written at that index.
-            if (lenght < 0 || lenght > capacity)
+            if (length < 0 || length > capacity)
             {
-                lenght = capacity;
+                length = capacity;
             }
-            ((byte*)buf)[lenght] = 0;
+            ((byte*)buf)[length] = 0;
             // The explicit length stops the read at the formatted text, even when the message was
             // cut at 20479 bytes.
-            var str = Marshal.PtrToStringAnsi(new IntPtr(buf), lenght);
+            var str = Marshal.PtrToStringAnsi(new IntPtr(buf), length);
 
             var deviceCode = "";
             int id = 0;
@@ -1379,7 +1379,7 @@ namespace TELNERIO.VLC
         /// </summary>
         private IntPtr Create_Media_Instance(string[] args)
         {
-            IntPtr hMedia = IntPtr.Zero;
+            IntPtr hInstance = IntPtr.Zero;
             IntPtr ptrArr = IntPtr.Zero;
             try
             {
@@ -1394,14 +1394,14 @@ namespace TELNERIO.VLC
                 {
                     return IntPtr.Zero;
                 }
-                hMedia = SafeNativeMethodsV1.libvlc_new(args.Length, ptrArr);
-                if (hMedia == IntPtr.Zero)
+                hInstance = SafeNativeMethodsV1.libvlc_new(args.Length, ptrArr);
+                if (hInstance == IntPtr.Zero)
                 {
                     return IntPtr.Zero;
                 }
                 LogHelper.WriteLog("Create_Media_Instance -- 4", LogType.FirstFrame);
 
-                return hMedia;
+                return hInstance;
             }
             catch
             {
@@ -2211,11 +2211,11 @@ namespace TELNERIO.VLC
 
         private unsafe mediaSize media_get_size(IntPtr libvlc_media_player)
         {
-            uint wight;
+            uint width;
             uint height;
             // Asks for the size of video output 0.
-            SafeNativeMethodsV1.libvlc_video_get_size(libvlc_media_player, 0, &wight, &height);
-            return new mediaSize { width = wight, height = height };
+            SafeNativeMethodsV1.libvlc_video_get_size(libvlc_media_player, 0, &width, &height);
+            return new mediaSize { width = width, height = height };
         }
 
         private void media_add_option(IntPtr libvlc_media, byte[] value)
