@@ -448,8 +448,7 @@ namespace TELNERIO.VLC
                     mediaStatus = VLCActions.MediaStatusEnum.pause;
                     LogHelper.WriteLog("暂停播放");
                     LogHelper.WriteLog("暂停播放", LogType.Debug);
-                    bool re =  MediaPlayer_Pause(lmpt);
-                    return re;
+                    return MediaPlayer_Pause(lmpt);
                 }
             }
             else
@@ -763,7 +762,6 @@ namespace TELNERIO.VLC
                 p.StartInfo.RedirectStandardInput = true;
                 p.Start();
                 p.StandardInput.AutoFlush = true;
-                StreamReader reader = p.StandardOutput;
                 p.WaitForExit();
             }
             catch (Exception e)
@@ -1230,7 +1228,6 @@ namespace TELNERIO.VLC
                 //声音改变
                 case EventType.MediaPlayerAudioVolume:
                     Console.WriteLine(string.Format("MediaPlayerAudioVolumeCallback--newcount:{0}", evt.MediaDescriptor.media_player_audio_volume.volume));
-                    float volume = evt.MediaDescriptor.media_player_audio_volume.volume;
                     vlc?.VolumeStateChanged?.Invoke(evt.MediaDescriptor.media_player_audio_volume.volume);
                     break;
                 //一个新的音频输出设置时调用
@@ -1841,7 +1838,7 @@ namespace TELNERIO.VLC
             {
                 try
                 {
-                    if (lmpt == IntPtr.Zero || null == lmpt)
+                    if (lmpt == IntPtr.Zero)
                     {
                         return;
                     }
@@ -1929,7 +1926,6 @@ namespace TELNERIO.VLC
         {
             try
             {
-                string p = null;
                 if (libvlc_media_player == IntPtr.Zero)
                 {
                     return false;
@@ -1938,8 +1934,7 @@ namespace TELNERIO.VLC
                 {
                     Directory.CreateDirectory(path);
                 }
-                p = path;
-                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, StringHelper.ToUtf8(p), StringHelper.ToUtf8(name)) == 0)
+                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, StringHelper.ToUtf8(path), StringHelper.ToUtf8(name)) == 0)
                 {
 
                     return true;

@@ -504,8 +504,7 @@ namespace TELNERIO.VLC
                 {
                     Console.WriteLine("暂停播放");
                     DrareTra.Helpers.LogHelper.WriteLog("暂停播放", LogType.Error);
-                    bool s = MediaPlayer_Pause(lmpt);
-                    return s;
+                    return MediaPlayer_Pause(lmpt);
                 }
             }
             return false;
@@ -818,9 +817,6 @@ namespace TELNERIO.VLC
                 p.StartInfo.CreateNoWindow = true;
                 p.StartInfo.RedirectStandardOutput = true;
                 p.Start();
-
-                //获取输出信息
-                System.IO.StreamReader reader = p.StandardOutput;//截取输出流
 
                 // Blocks until ffmpeg exits. A failure to start ends in the catch and is only
                 // written to the console.
@@ -1929,7 +1925,6 @@ namespace TELNERIO.VLC
         {
             try
             {
-                string filePath = null;
                 if (libvlc_media_player == IntPtr.Zero)
                 {
                     return false;
@@ -1941,9 +1936,8 @@ namespace TELNERIO.VLC
                 {
                     Directory.CreateDirectory(path);
                 }
-                filePath = path;
 
-                byte[] file = StringHelper.ToUtf8(filePath);
+                byte[] file = StringHelper.ToUtf8(path);
                 byte[] fileName = StringHelper.ToUtf8(name);
                 if (0 == SafeNativeMethodsV1.libvlc_video_toggle_record(libvlc_media_player, file, fileName))
                 {
