@@ -24,9 +24,9 @@ namespace TELNERIO.VLC
         }
 
         public static Action<IntPtr, string, long> OnPlayUrlHandler = null;
-        public static void OnPlayUrl(IntPtr handle, string t, long l)
+        public static void OnPlayUrl(IntPtr handle, string url, long progress)
         {
-            OnPlayUrlHandler?.Invoke(handle, t, l);
+            OnPlayUrlHandler?.Invoke(handle, url, progress);
         }
 
         public static Action Notify2ReleaseHandler = null;
@@ -176,21 +176,21 @@ namespace TELNERIO.VLC
         }
 
         public static Action<int> SetVolumeHandler = null;
-        public static void SetVolume(int i)
+        public static void SetVolume(int volume)
         {
-            SetVolumeHandler?.Invoke(i);
+            SetVolumeHandler?.Invoke(volume);
         }
 
         public static Action<int> MuteHandler = null;
-        public static void Mute(int i)
+        public static void Mute(int status)
         {
-            MuteHandler?.Invoke(i);
+            MuteHandler?.Invoke(status);
         }
 
         public static Action<int> SendVideoCountHandler = null;
-        public static void SendVideoCount(int i)
+        public static void SendVideoCount(int count)
         {
-            SendVideoCountHandler?.Invoke(i);
+            SendVideoCountHandler?.Invoke(count);
         }
 
         public static Action<int> MediaParsedChangedEndHandler = null;
