@@ -94,9 +94,9 @@ namespace TELNERIO.VLC
         /// </summary>
         private bool isOpen = false;
         /// <summary>
-        /// 视频播放是否已经停止
+        /// 视频播放的状态
         /// </summary>
-        private VLCActions.MediaStatusEnum isStop = VLCActions.MediaStatusEnum.none;
+        private VLCActions.MediaStatusEnum mediaStatus = VLCActions.MediaStatusEnum.none;
         /// <summary>
         /// 播放器对象
         /// </summary>
@@ -251,8 +251,8 @@ namespace TELNERIO.VLC
                     case VLCActions.PlayerTimeTypeEnum.logstartTime:
                         logstartTime = DateTime.Now; break;
                     case VLCActions.PlayerTimeTypeEnum.VoutTime:
-                        DateTime t2 = DateTime.Now;
-                        TimeSpan ts = t2.Subtract(logstartTime);
+                        DateTime voutTime = DateTime.Now;
+                        TimeSpan ts = voutTime.Subtract(logstartTime);
                         LogHelper.WriteLog("[" + deviceCodestr + "]--------打开播放器到画面输出的耗时::" + ts);
                         break;
                     case VLCActions.PlayerTimeTypeEnum.FrameLostALotTimes:
@@ -277,7 +277,7 @@ namespace TELNERIO.VLC
                         break;
                    
                     case VLCActions.PlayerTimeTypeEnum.stopTimerStop:
-                        isStop = VLCActions.MediaStatusEnum.stop;
+                        mediaStatus = VLCActions.MediaStatusEnum.stop;
                         break;
                     default:
                         break;
@@ -332,7 +332,7 @@ namespace TELNERIO.VLC
             if (lit != IntPtr.Zero)
                 SafeNativeMethods.libvlc_log_unset(lit);
             // Setting play here is what lets the Get_stats loop run for this stream.
-            isStop = VLCActions.MediaStatusEnum.play;
+            mediaStatus = VLCActions.MediaStatusEnum.play;
             statsrunTimer = 0;
             // A failure recorded for the previous stream does not hide this stream's stop or error.
             m_PlayerState = null;
@@ -367,7 +367,7 @@ namespace TELNERIO.VLC
             try
             {
                 VLCActions.PlayerTimeHandler -= OnPlayerTimeStats;
-                isStop = VLCActions.MediaStatusEnum.stopping;
+                mediaStatus = VLCActions.MediaStatusEnum.stopping;
                 statsrunTimer = 0;
                 if (lit != IntPtr.Zero)
                 {
@@ -417,7 +417,7 @@ namespace TELNERIO.VLC
         {
             LogHelper.WriteLog("VlcPlayer--Stop 标识：" + DeviceCode, LogType.Info);
             statsrunTimer = 0;
-            isStop = VLCActions.MediaStatusEnum.stopping;
+            mediaStatus = VLCActions.MediaStatusEnum.stopping;
             return MediaPlayer_Stop(lmpt);
         }
         /// <summary>
@@ -443,13 +443,12 @@ namespace TELNERIO.VLC
             {
                 if (lmpt != IntPtr.Zero && lit != IntPtr.Zero)
                 {
-                    // isStop becomes pause even when the stream cannot pause. That also ends a
+                    // mediaStatus becomes pause even when the stream cannot pause. That also ends a
                     // running Get_stats loop.
-                    isStop = VLCActions.MediaStatusEnum.pause;
+                    mediaStatus = VLCActions.MediaStatusEnum.pause;
                     LogHelper.WriteLog("暂停播放");
                     LogHelper.WriteLog("暂停播放", LogType.Debug);
-                    bool re =  MediaPlayer_Pause(lmpt);
-                    return re;
+                    return MediaPlayer_Pause(lmpt);
                 }
             }
             else
@@ -746,7 +745,7 @@ namespace TELNERIO.VLC
         /// </summary>
         public void ConvertVideo(string ipf, string opf)
         {
-            string intputPath = ipf;//输入文件的地址
+            string inputPath = ipf;//输入文件的地址
             string outputPath = opf;//输出文件的地址
             // Runs ffmpeg.exe, resolved from the working directory or PATH, and blocks until it
             // exits. Failures are only printed to the console.
@@ -757,13 +756,12 @@ namespace TELNERIO.VLC
                 p.StartInfo.FileName = "ffmpeg.exe";
                 // Both paths go through QuoteArgument so spaces and quotes in them survive as
                 // single arguments.
-                p.StartInfo.Arguments = "-i " + QuoteArgument(intputPath) + " " + QuoteArgument(outputPath);
+                p.StartInfo.Arguments = "-i " + QuoteArgument(inputPath) + " " + QuoteArgument(outputPath);
                 p.StartInfo.CreateNoWindow = true;
                 p.StartInfo.RedirectStandardOutput = true;
                 p.StartInfo.RedirectStandardInput = true;
                 p.Start();
                 p.StandardInput.AutoFlush = true;
-                StreamReader reader = p.StandardOutput;
                 p.WaitForExit();
             }
             catch (Exception e)
@@ -1118,7 +1116,7 @@ namespace TELNERIO.VLC
                     break;
                 //视频播放丢失（这里的丢失指的是VLC控件会在open的上下文中重置为null或者视频文件被删除）
                 case EventType.MediaPlayerStopped:
-                    // stopTimerStop sets isStop to stop, which ends the Get_stats loop.
+                    // stopTimerStop sets mediaStatus to stop, which ends the Get_stats loop.
                     VLCActions.PlayerTime(id, VLCActions.PlayerTimeTypeEnum.stopTimerStop, DateTime.Now, devicecode);
                     LogHelper.WriteLog("[" + devicecode + "]停止错误回调MediaPlayerStopped", LogType.Info);
                     // A stop that follows an already reported error or Offline is not passed on,
@@ -1230,7 +1228,6 @@ namespace TELNERIO.VLC
                 //声音改变
                 case EventType.MediaPlayerAudioVolume:
                     Console.WriteLine(string.Format("MediaPlayerAudioVolumeCallback--newcount:{0}", evt.MediaDescriptor.media_player_audio_volume.volume));
-                    float volume = evt.MediaDescriptor.media_player_audio_volume.volume;
                     vlc?.VolumeStateChanged?.Invoke(evt.MediaDescriptor.media_player_audio_volume.volume);
                     break;
                 //一个新的音频输出设置时调用
@@ -1761,8 +1758,8 @@ namespace TELNERIO.VLC
                     Directory.CreateDirectory(path);
                 }
                 p = path + "\\" + name;
-                byte[] btyes = StringHelper.ToUtf8(p);
-                if (SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, btyes, 0, 0) == 0)
+                byte[] bytes = StringHelper.ToUtf8(p);
+                if (SafeNativeMethods.libvlc_video_take_snapshot(libvlc_media_player, 0, bytes, 0, 0) == 0)
                 {
                     return true;
                 }
@@ -1828,20 +1825,20 @@ namespace TELNERIO.VLC
         }
 
         /// <summary>
-        /// Blocks in a loop while isStop is play, polling once a second, so it needs a thread of its
+        /// Blocks in a loop while mediaStatus is play, polling once a second, so it needs a thread of its
         /// own and 60 idle polls are 60 seconds without a new picture. The loop ends
-        /// when isStop changes (play-stop, pause, Stop, release, stopTimerStop), when the player or
+        /// when mediaStatus changes (play-stop, pause, Stop, release, stopTimerStop), when the player or
         /// media handle is zero, when stats cannot be read, or on any exception.
         /// </summary>
         public void Get_stats()
         {
             IntPtr media = IntPtr.Zero;
             libvlc_media_stats_t libvlc_Media_Stats = new libvlc_media_stats_t();
-            while (isStop == VLCActions.MediaStatusEnum.play)
+            while (mediaStatus == VLCActions.MediaStatusEnum.play)
             {
                 try
                 {
-                    if (lmpt == IntPtr.Zero || null == lmpt)
+                    if (lmpt == IntPtr.Zero)
                     {
                         return;
                     }
@@ -1929,7 +1926,6 @@ namespace TELNERIO.VLC
         {
             try
             {
-                string p = null;
                 if (libvlc_media_player == IntPtr.Zero)
                 {
                     return false;
@@ -1938,8 +1934,7 @@ namespace TELNERIO.VLC
                 {
                     Directory.CreateDirectory(path);
                 }
-                p = path;
-                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, StringHelper.ToUtf8(p), StringHelper.ToUtf8(name)) == 0)
+                if (SafeNativeMethods.libvlc_video_toggle_record(libvlc_media_player, StringHelper.ToUtf8(path), StringHelper.ToUtf8(name)) == 0)
                 {
 
                     return true;
