@@ -9,11 +9,11 @@ namespace TELNERIO.VLCPlayerForm
     {
         private TableLayoutPanel _table = new TableLayoutPanel();
 
-        public MultiBlocksGridTool<VlcPlayerFromCtl> MultiBlocksTool { get; private set; }
+        public MultiBlocksGridTool<VlcPlayerFormCtl> MultiBlocksTool { get; private set; }
 
         public MultiVlcPlayersFormCtl()
         {
-            BackColor = VlcPlayerFromCtl.PanelBgColor;
+            BackColor = VlcPlayerFormCtl.PanelBgColor;
             // Same fixed 12 by 12 grid of equal percent rows and columns as the single-grid
             // control.
             DynamicLayout(_table, 12, 12);
@@ -21,7 +21,7 @@ namespace TELNERIO.VLCPlayerForm
 
             Load += MultiVlcPlayersFormCtl_Load;
             //初始化BlockTools
-            MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerFromCtl>(
+            MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerFormCtl>(
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
@@ -31,34 +31,34 @@ namespace TELNERIO.VLCPlayerForm
                 GetColumnSpanHander);
         }
 
-        private void SetPositionOfGridHandler(VlcPlayerFromCtl item, int column, int row)
+        private void SetPositionOfGridHandler(VlcPlayerFormCtl item, int column, int row)
         {
             _table.SetCellPosition(item, new TableLayoutPanelCellPosition(column, row));
         }
 
-        private void SetRowSpanHandler(VlcPlayerFromCtl item, int rowSpan)
+        private void SetRowSpanHandler(VlcPlayerFormCtl item, int rowSpan)
         {
             _table.SetRowSpan(item, rowSpan);
         }
 
-        private void SetColumnSpanHander(VlcPlayerFromCtl item, int columnSpan)
+        private void SetColumnSpanHander(VlcPlayerFormCtl item, int columnSpan)
         {
             _table.SetColumnSpan(item, columnSpan);
         }
 
-        private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFromCtl item)
+        private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFormCtl item)
         {
             var cellPosition = _table.GetCellPosition(item);
             var tuple = new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
             return tuple;
         }
 
-        private int GetRowSpanHandler(VlcPlayerFromCtl item)
+        private int GetRowSpanHandler(VlcPlayerFormCtl item)
         {
             return _table.GetRowSpan(item);
         }
 
-        private int GetColumnSpanHander(VlcPlayerFromCtl item)
+        private int GetColumnSpanHander(VlcPlayerFormCtl item)
         {
             return _table.GetColumnSpan(item);
         }
@@ -68,9 +68,9 @@ namespace TELNERIO.VLCPlayerForm
         /// </summary>
         /// <param name="id">识别码</param>
         /// <returns></returns>
-        private VlcPlayerFromCtl CreateTHandler(int id)
+        private VlcPlayerFormCtl CreateTHandler(int id)
         {
-            var item = new VlcPlayerFromCtl()
+            var item = new VlcPlayerFormCtl()
             {
                 Id = id,
             };
@@ -89,7 +89,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_Click(object sender, EventArgs e)
         {
-            var p = sender as Control as VlcPlayerFromCtl;
+            var p = sender as Control as VlcPlayerFormCtl;
             // Selection goes out through the static tool first; afterwards exactly one cell, the
             // clicked one, is painted as selected.
             MultiBlocksGridTool.InvokeSelectedItemChanged(p.Id);
@@ -105,7 +105,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            var p = sender as Control as VlcPlayerFromCtl;
+            var p = sender as Control as VlcPlayerFormCtl;
             MultiBlocksGridTool.InvokeItemDoubleClicked(p, p.Id);
             System.Diagnostics.Debug.WriteLine("Pb_MouseDoubleClick " + p.Id);
             _lastMouseIsClick = true;
@@ -115,7 +115,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            var p = sender as Control as VlcPlayerFromCtl;
+            var p = sender as Control as VlcPlayerFormCtl;
             // A right click only opens the context menu when the cell is already selected, so the
             // first right click on an unselected cell does nothing.
             if (_lastMouseIsClick)
@@ -131,7 +131,7 @@ namespace TELNERIO.VLCPlayerForm
                 var screenPoint = p.PointToScreen(e.Location);
                 //3.把鼠标相对桌面的坐标转换成相对于TableLayoutPanel的坐标
                 var clientPoint = _table.PointToClient(screenPoint);
-                var item = _table.GetChildAtPoint(clientPoint) as VlcPlayerFromCtl;
+                var item = _table.GetChildAtPoint(clientPoint) as VlcPlayerFormCtl;
                 // Releasing over the same cell, a gap, or a non-cell control asks for no swap.
                 if (p == item || item == null) return;
                 System.Diagnostics.Debug.WriteLine($"InvokeExchangeBlockRequest{p.Id}");

@@ -9,11 +9,11 @@ namespace TELNERIO.VLCPlayerForm
     {
         private TableLayoutPanel _table = new TableLayoutPanel();
 
-        public SingleBlocksGridTool<VlcPlayerFromCtl> SingleBlocksTool { get; private set; }
+        public SingleBlocksGridTool<VlcPlayerFormCtl> SingleBlocksTool { get; private set; }
 
         public SingleVlcPlayersFormCtl()
         {
-            BackColor = VlcPlayerFromCtl.PanelBgColor;
+            BackColor = VlcPlayerFormCtl.PanelBgColor;
             // Twelve rows and twelve columns are fixed here; every row and column gets the same
             // percent weight, so cells split the area evenly.
             DynamicLayout(_table, 12, 12);
@@ -23,7 +23,7 @@ namespace TELNERIO.VLCPlayerForm
             // control is being shown.
             Load += SingleVlcPlayersFormCtl_Load;
             //初始化BlockTools
-            SingleBlocksTool = new SingleBlocksGridTool<VlcPlayerFromCtl>(
+            SingleBlocksTool = new SingleBlocksGridTool<VlcPlayerFormCtl>(
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
@@ -33,34 +33,34 @@ namespace TELNERIO.VLCPlayerForm
                 GetColumnSpanHander);
         }
 
-        private void SetPositionOfGridHandler(VlcPlayerFromCtl item, int column, int row)
+        private void SetPositionOfGridHandler(VlcPlayerFormCtl item, int column, int row)
         {
             _table.SetCellPosition(item, new TableLayoutPanelCellPosition(column, row));
         }
 
-        private void SetRowSpanHandler(VlcPlayerFromCtl item, int rowSpan)
+        private void SetRowSpanHandler(VlcPlayerFormCtl item, int rowSpan)
         {
             _table.SetRowSpan(item, rowSpan);
         }
 
-        private void SetColumnSpanHander(VlcPlayerFromCtl item, int columnSpan)
+        private void SetColumnSpanHander(VlcPlayerFormCtl item, int columnSpan)
         {
             _table.SetColumnSpan(item, columnSpan);
         }
 
-        private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFromCtl item)
+        private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFormCtl item)
         {
             var cellPosition = _table.GetCellPosition(item);
             var tuple = new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
             return tuple;
         }
 
-        private int GetRowSpanHandler(VlcPlayerFromCtl item)
+        private int GetRowSpanHandler(VlcPlayerFormCtl item)
         {
             return _table.GetRowSpan(item);
         }
 
-        private int GetColumnSpanHander(VlcPlayerFromCtl item)
+        private int GetColumnSpanHander(VlcPlayerFormCtl item)
         {
             return _table.GetColumnSpan(item);
         }
@@ -70,11 +70,11 @@ namespace TELNERIO.VLCPlayerForm
         /// </summary>
         /// <param name="id">识别码</param>
         /// <returns></returns>
-        private VlcPlayerFromCtl CreateTHandler(int id)
+        private VlcPlayerFormCtl CreateTHandler(int id)
         {
             // New cells start hidden, so only cells the grid tool lays out and shows become
             // visible.
-            var item = new VlcPlayerFromCtl()
+            var item = new VlcPlayerFormCtl()
             {
                 Id = id,
             };
@@ -90,9 +90,9 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            // A sender that is not a VlcPlayerFromCtl gives null here and p.Id would throw; only
+            // A sender that is not a VlcPlayerFormCtl gives null here and p.Id would throw; only
             // cells made by CreateTHandler subscribe.
-            var p = sender as Control as VlcPlayerFromCtl;
+            var p = sender as Control as VlcPlayerFormCtl;
             if (e.Button == MouseButtons.Right)
             {
                 // The request goes through the static MultiBlocksGridTool, not through the

@@ -72,7 +72,7 @@ namespace IxmeFen.Tests.PlayerForm
         public void ReplayDisposesTheOldPictureBoxAndErrorsAreRetriedUpToTheLimit()
         {
             var form = new Form();
-            var cell = new VlcPlayerFromCtl();
+            var cell = new VlcPlayerFormCtl();
             form.Controls.Add(cell);
             var raised = new List<PlayerStateTypeEnum>();
             cell.PlayerStateChanged += raised.Add;
@@ -86,12 +86,12 @@ namespace IxmeFen.Tests.PlayerForm
 
                 // The player reports playing, then an error (the wrapper holds back an error while opening):
                 // each of the first MAX_RETRY_COUNT errors replays on a new player, the next is raised.
-                for (int i = 0; i <= VlcPlayerFromCtl.MAX_RETRY_COUNT; i++)
+                for (int i = 0; i <= VlcPlayerFormCtl.MAX_RETRY_COUNT; i++)
                 {
                     var player = cell.VlcPlayer;
                     Report(player, PlayerStateTypeEnum.playing);
                     Report(player, PlayerStateTypeEnum.Error);
-                    Assert.Equal(i < VlcPlayerFromCtl.MAX_RETRY_COUNT, cell.VlcPlayer != player);
+                    Assert.Equal(i < VlcPlayerFormCtl.MAX_RETRY_COUNT, cell.VlcPlayer != player);
                 }
                 Assert.Equal(PlayerStateTypeEnum.Error, raised.Last());
             }

@@ -16,7 +16,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// Exposes the grid tool of the hosted Windows Forms control, so callers reach its blocks
         /// without touching the WindowsFormsHost.
         /// </summary>
-        public MultiBlocksGridTool<VlcPlayerFromCtl> MultiBlocksTool { get { return this.MultiVlcPlayersFormCtl.MultiBlocksTool; } }
+        public MultiBlocksGridTool<VlcPlayerFormCtl> MultiBlocksTool { get { return this.MultiVlcPlayersFormCtl.MultiBlocksTool; } }
         public MultiVlcPlayersHost()
         {
             InitializeComponent();

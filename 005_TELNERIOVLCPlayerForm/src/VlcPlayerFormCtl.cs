@@ -9,7 +9,7 @@ using TELNERIO.VLCPlayerForm.VlcPlayers;
 
 namespace TELNERIO.VLCPlayerForm
 {
-    public class VlcPlayerFromCtl : UserControl, IBlockGridItem, IVlcPlayerCtl
+    public class VlcPlayerFormCtl : UserControl, IBlockGridItem, IVlcPlayerCtl
     {
         /// <summary>
         /// How many times in a row VLCPlayer_PlayerStateChanged replays a known URL after an Error
@@ -166,7 +166,7 @@ namespace TELNERIO.VLCPlayerForm
         }
         #endregion
 
-        public VlcPlayerFromCtl()
+        public VlcPlayerFormCtl()
         {
             _panel = new Panel
             {
