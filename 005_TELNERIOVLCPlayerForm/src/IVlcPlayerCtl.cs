@@ -16,8 +16,8 @@ namespace TELNERIO.VLCPlayerForm
         event Action<PlayerStateTypeEnum> PlayerStateChanged;
         event Action<object, object> CallBackTrigger;
         /// <summary>
-        /// Identifies the control; the SampeVlcPalyer wrapper passes its id to createPlayer, while
-        /// SampeVlcPalyerV1 assigns its own.
+        /// Identifies the control; the SampleVlcPlayer wrapper passes its id to createPlayer, while
+        /// SampleVlcPlayerV1 assigns its own.
         /// </summary>
         int Id { get; set; }
         bool IsPictureShow { get; set; }//图片是否显示

@@ -273,7 +273,7 @@ namespace TELNERIO.VLCPlayerForm
         private void InitVLCPlayer()
         {
             var t1 = DateTime.Now;
-            VlcPlayer = new SampeVlcPalyerV1();
+            VlcPlayer = new SampleVlcPlayerV1();
             VlcPlayer.InitVLCPlayer(
                 Pb.Handle,
                 TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1,

@@ -99,7 +99,7 @@ namespace VlcPlayerAddin
 
         private void InitVLCPlayer(int id)
         {
-            VLCPlayer = new TELNERIO.VLCPlayerForm.VlcPlayers.SampeVlcPalyer();
+            VLCPlayer = new TELNERIO.VLCPlayerForm.VlcPlayers.SampleVlcPlayer();
             // The window handle is read on the UI thread before the background task, because the
             // native player draws into it.
             var handle = Pb.Handle;

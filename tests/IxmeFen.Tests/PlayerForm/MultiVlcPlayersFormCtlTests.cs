@@ -104,7 +104,7 @@ namespace IxmeFen.Tests.PlayerForm
         private static void Report(IVlcPlayer player, PlayerStateTypeEnum state)
         {
             var stateChanged = typeof(VLCPlayerV1).GetField("PlayerStateChanged", BindingFlags.NonPublic | BindingFlags.Instance);
-            ((Action<PlayerStateTypeEnum>)stateChanged.GetValue(((SampeVlcPalyerV1)player).VLCPlayer))(state);
+            ((Action<PlayerStateTypeEnum>)stateChanged.GetValue(((SampleVlcPlayerV1)player).VLCPlayer))(state);
         }
 
         private static void Raise(Control control, string method, EventArgs e)

@@ -13,7 +13,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
     /// Wraps VLCPlayerV1 and serializes opening against stopping: a new URL waits until the
     /// previous stream has been stopped.
     /// </summary>
-    public class SampeVlcPalyerV1 : IVlcPlayer
+    public class SampleVlcPlayerV1 : IVlcPlayer
     {
 
         public VLCPlayerV1 VLCPlayer

@@ -12,7 +12,7 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
     /// Wraps VLCPlayer directly: PlayUrl and Stop act at once, with no waiting for an earlier stop
     /// to finish.
     /// </summary>
-    public class SampeVlcPalyer : IVlcPlayer
+    public class SampleVlcPlayer : IVlcPlayer
     {
         public void InitVLCPlayer(IntPtr handle,int id, Action<PlayerStateTypeEnum> stateChangedCallback,Action<object,object> callBackTriggerObj)
         {
