@@ -49,8 +49,7 @@ namespace TELNERIO.VLCPlayerForm
         private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFormCtl item)
         {
             var cellPosition = _table.GetCellPosition(item);
-            var tuple = new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
-            return tuple;
+            return new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
         }
 
         private int GetRowSpanHandler(VlcPlayerFormCtl item)
@@ -89,7 +88,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_Click(object sender, EventArgs e)
         {
-            var p = sender as Control as VlcPlayerFormCtl;
+            var p = sender as VlcPlayerFormCtl;
             // Selection goes out through the static tool first; afterwards exactly one cell, the
             // clicked one, is painted as selected.
             MultiBlocksGridTool.InvokeSelectedItemChanged(p.Id);
@@ -105,7 +104,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseDoubleClick(object sender, MouseEventArgs e)
         {
-            var p = sender as Control as VlcPlayerFormCtl;
+            var p = sender as VlcPlayerFormCtl;
             MultiBlocksGridTool.InvokeItemDoubleClicked(p, p.Id);
             System.Diagnostics.Debug.WriteLine("Pb_MouseDoubleClick " + p.Id);
             _lastMouseIsClick = true;
@@ -115,7 +114,7 @@ namespace TELNERIO.VLCPlayerForm
 
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            var p = sender as Control as VlcPlayerFormCtl;
+            var p = sender as VlcPlayerFormCtl;
             // A right click only opens the context menu when the cell is already selected, so the
             // first right click on an unselected cell does nothing.
             if (_lastMouseIsClick)

@@ -51,8 +51,7 @@ namespace TELNERIO.VLCPlayerForm
         private Tuple<int, int> GetPositionOfGridHandler(VlcPlayerFormCtl item)
         {
             var cellPosition = _table.GetCellPosition(item);
-            var tuple = new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
-            return tuple;
+            return new Tuple<int, int>(cellPosition.Column, cellPosition.Row);
         }
 
         private int GetRowSpanHandler(VlcPlayerFormCtl item)
@@ -92,7 +91,7 @@ namespace TELNERIO.VLCPlayerForm
         {
             // A sender that is not a VlcPlayerFormCtl gives null here and p.Id would throw; only
             // cells made by CreateTHandler subscribe.
-            var p = sender as Control as VlcPlayerFormCtl;
+            var p = sender as VlcPlayerFormCtl;
             if (e.Button == MouseButtons.Right)
             {
                 // The request goes through the static MultiBlocksGridTool, not through the
