@@ -272,17 +272,16 @@ namespace TELNERIO.VLCPlayerForm
         /// </summary>
         private void InitVLCPlayer()
         {
-            var t1 = DateTime.Now;
+            var startTime = DateTime.Now;
             VlcPlayer = new SampleVlcPlayerV1();
             VlcPlayer.InitVLCPlayer(
                 Pb.Handle,
                 TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1,
                 VLCPlayer_PlayerStateChanged,
                 VLCPlayer_CallBackTrigger);
-            var t4 = DateTime.Now;
-            var t5 = t4.Subtract(t1).TotalSeconds;
-            System.Console.WriteLine($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
-            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
+            var seconds = DateTime.Now.Subtract(startTime).TotalSeconds;
+            System.Console.WriteLine($"初始化播放器对象V1耗时：{seconds}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
+            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{seconds}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
         }
 
         /// <summary>
@@ -373,7 +372,7 @@ namespace TELNERIO.VLCPlayerForm
                 using (System.IO.FileStream fs = new System.IO.FileStream(GifFilePath, System.IO.FileMode.Open))
                 {
                     byte[] infoBin = new byte[fs.Length];
-                    var length = fs.Read(infoBin, 0, infoBin.Length);
+                    fs.Read(infoBin, 0, infoBin.Length);
                     // The whole file is read into memory first, so the image does not keep the
                     // file open.
                     fs.Seek(0, System.IO.SeekOrigin.Begin);
