@@ -17,33 +17,33 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         public void InitVLCPlayer(IntPtr handle,int id, Action<PlayerStateTypeEnum> stateChangedCallback,Action<object,object> callBackTriggerObj)
         {
             VLCPlayer = new VLCPlayer();
-            var baseDictionary = AppDomain.CurrentDomain.BaseDirectory;
+            var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
-            string pluginsPath = baseDictionary + @"\AddIns\VlcPlayerAddin\plugins\";
+            string pluginsPath = baseDirectory + @"\AddIns\VlcPlayerAddin\plugins\";
             // When the app already runs from inside the add-in folder, plugins are looked up
             // directly below it, so the path is not doubled.
             if (AppDomain.CurrentDomain.BaseDirectory.Contains(@"\AddIns\VlcPlayerAddin"))
                 pluginsPath = AppDomain.CurrentDomain.BaseDirectory + @"\plugins\";
             string plugin = "--plugin-path=" + pluginsPath;
 
-            string[] vlcParams1 =
+            string[] vlcParams =
             {
                 plugin,//改成自已的目录
             };
 
-            // The plugin path stays first in the argument list because vlcParams1[0] is logged as
+            // The plugin path stays first in the argument list because vlcParams[0] is logged as
             // that path.
-            List<string> ps = new List<string>(vlcParams1);
+            List<string> ps = new List<string>(vlcParams);
 
-            LogHelper.WriteLog("InitVLCPlayer--参数1：" + vlcParams1[0]);
+            LogHelper.WriteLog("InitVLCPlayer--参数1：" + vlcParams[0]);
             // Forces RTSP over TCP and turns off the on-screen display and snapshot preview.
             ps.Add("--rtsp-tcp");
             ps.Add("--no-osd");
             ps.Add("--no-snapshot-preview");
             ps.Add("--swscale-mode=0");
-            vlcParams1 = ps.ToArray();
+            vlcParams = ps.ToArray();
 
-            VLCPlayer.createPlayer(handle, vlcParams1, id);
+            VLCPlayer.createPlayer(handle, vlcParams, id);
             LogHelper.WriteLog($"InitVLCPlayer--标识：{id}");
 
             _stateChanged = stateChangedCallback;

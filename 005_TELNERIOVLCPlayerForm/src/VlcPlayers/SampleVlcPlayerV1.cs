@@ -37,21 +37,21 @@ namespace TELNERIO.VLCPlayerForm.VlcPlayers
         public void InitVLCPlayer(IntPtr handle, int id,Action<PlayerStateTypeEnum> stateChangedCallback, Action<object, object> callBackTriggerObj)
         {
             VLCPlayer = new VLCPlayerV1();
-            var baseDictionary = AppDomain.CurrentDomain.BaseDirectory;
+            var baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
 
-            string pluginsPath = baseDictionary + @"\AddIns\VlcPlayerAddin\plugins\";
+            string pluginsPath = baseDirectory + @"\AddIns\VlcPlayerAddin\plugins\";
             string plugin = "--plugin-path=" + pluginsPath;
 
-            string[] vlcParams1 =
+            string[] vlcParams =
             {
                 "--no-osd",
                 "--no-snapshot-preview",        // Hide the snapshot image preview  隐藏截取视频时的预览提示    
                 "--high-priority",              // 优先级提高， 但会导致无法拖动边框改变窗体大小  
                 plugin,//改到最下面
             };
-            LogHelper.WriteLog("InitVLCPlayer--参数：" + vlcParams1[0]);
+            LogHelper.WriteLog("InitVLCPlayer--参数：" + vlcParams[0]);
             // The id is incremented before use, so the first player gets 1.
-            VLCPlayer.createPlayer(handle, vlcParams1, ++_idCount);
+            VLCPlayer.createPlayer(handle, vlcParams, ++_idCount);
             LogHelper.WriteLog($"InitVLCPlayer--标识：{_idCount}");
             _stateChanged = stateChangedCallback;
             VLCPlayer.PlayerStateChanged += VLCPlayer_PlayerStateChanged;
