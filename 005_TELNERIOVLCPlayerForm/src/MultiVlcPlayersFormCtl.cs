@@ -16,7 +16,7 @@ namespace TELNERIO.VLCPlayerForm
             BackColor = VlcPlayerFormCtl.PanelBgColor;
             // Same fixed 12 by 12 grid of equal percent rows and columns as the single-grid
             // control.
-            DynamicLayout(_table, 12, 12);
+            DynamicLayout(_table, MultiBlocksGridTool<VlcPlayerFormCtl>.GridSize, MultiBlocksGridTool<VlcPlayerFormCtl>.GridSize);
             this.Controls.Add(_table);
 
             Load += MultiVlcPlayersFormCtl_Load;

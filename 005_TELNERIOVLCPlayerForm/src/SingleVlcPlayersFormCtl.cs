@@ -16,7 +16,7 @@ namespace TELNERIO.VLCPlayerForm
             BackColor = VlcPlayerFormCtl.PanelBgColor;
             // Twelve rows and twelve columns are fixed here; every row and column gets the same
             // percent weight, so cells split the area evenly.
-            DynamicLayout(_table, 12, 12);
+            DynamicLayout(_table, SingleBlocksGridTool<VlcPlayerFormCtl>.GridSize, SingleBlocksGridTool<VlcPlayerFormCtl>.GridSize);
             this.Controls.Add(_table);
 
             // Double buffering is switched on at Load rather than in the constructor, once the
