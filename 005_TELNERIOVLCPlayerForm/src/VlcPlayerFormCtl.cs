@@ -16,7 +16,7 @@ namespace TELNERIO.VLCPlayerForm
         /// before the Error is raised.
         /// </summary>
         public const int MAX_RETRY_COUNT = 3;
-        public Panel _panel { get; private set; }
+        public Panel ContentPanel { get; private set; }
 
         public PictureBox Pb { get; private set; }
 
@@ -155,27 +155,27 @@ namespace TELNERIO.VLCPlayerForm
                 VlcPlayer.Stop();
                 VlcPlayer.Dispose();
                 Pb.SizeChanged -= Pb_SizeChanged;
-                _panel.Controls.Remove(Pb);
+                ContentPanel.Controls.Remove(Pb);
                 Pb.Dispose();
             }
             Pb = CreatePb();
             // The name uses the panel's child count after the old box was removed, so new boxes
             // can get a name that was used before.
-            Pb.Name = "PictureBox" + _panel.Controls.Count;
-            _panel.Controls.Add(Pb);
+            Pb.Name = "PictureBox" + ContentPanel.Controls.Count;
+            ContentPanel.Controls.Add(Pb);
         }
         #endregion
 
         public VlcPlayerFormCtl()
         {
-            _panel = new Panel
+            ContentPanel = new Panel
             {
                 BackColor = ItemBgColor,
                 Dock = DockStyle.Fill,
                 Margin = new Padding(BorderThickness),
                 Enabled = false,
             };
-            Controls.Add(_panel);
+            Controls.Add(ContentPanel);
 
             // Paints the cell with the unselected colour at the start.
             IsSelected = false;
