@@ -239,7 +239,7 @@ namespace TELNERIO.VLCPlayerForm
         {
         }
 
-        public void ResetStaus()
+        public void ResetStatus()
         {
             // Only the image goes back to the default; the player state is not changed.
             Pb.Image = _default;
