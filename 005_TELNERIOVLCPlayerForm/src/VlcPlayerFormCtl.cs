@@ -9,14 +9,14 @@ using TELNERIO.VLCPlayerForm.VlcPlayers;
 
 namespace TELNERIO.VLCPlayerForm
 {
-    public class VlcPlayerFromCtl : UserControl, IBlockGridItem, IVlcPlayerCtl
+    public class VlcPlayerFormCtl : UserControl, IBlockGridItem, IVlcPlayerCtl
     {
         /// <summary>
         /// How many times in a row VLCPlayer_PlayerStateChanged replays a known URL after an Error
         /// before the Error is raised.
         /// </summary>
         public const int MAX_RETRY_COUNT = 3;
-        public Panel _panel { get; private set; }
+        public Panel ContentPanel { get; private set; }
 
         public PictureBox Pb { get; private set; }
 
@@ -155,27 +155,27 @@ namespace TELNERIO.VLCPlayerForm
                 VlcPlayer.Stop();
                 VlcPlayer.Dispose();
                 Pb.SizeChanged -= Pb_SizeChanged;
-                _panel.Controls.Remove(Pb);
+                ContentPanel.Controls.Remove(Pb);
                 Pb.Dispose();
             }
             Pb = CreatePb();
             // The name uses the panel's child count after the old box was removed, so new boxes
             // can get a name that was used before.
-            Pb.Name = "PictureBox" + _panel.Controls.Count;
-            _panel.Controls.Add(Pb);
+            Pb.Name = "PictureBox" + ContentPanel.Controls.Count;
+            ContentPanel.Controls.Add(Pb);
         }
         #endregion
 
-        public VlcPlayerFromCtl()
+        public VlcPlayerFormCtl()
         {
-            _panel = new Panel
+            ContentPanel = new Panel
             {
                 BackColor = ItemBgColor,
                 Dock = DockStyle.Fill,
                 Margin = new Padding(BorderThickness),
                 Enabled = false,
             };
-            Controls.Add(_panel);
+            Controls.Add(ContentPanel);
 
             // Paints the cell with the unselected colour at the start.
             IsSelected = false;
@@ -239,7 +239,7 @@ namespace TELNERIO.VLCPlayerForm
         {
         }
 
-        public void ResetStaus()
+        public void ResetStatus()
         {
             // Only the image goes back to the default; the player state is not changed.
             Pb.Image = _default;
@@ -272,17 +272,16 @@ namespace TELNERIO.VLCPlayerForm
         /// </summary>
         private void InitVLCPlayer()
         {
-            var t1 = DateTime.Now;
-            VlcPlayer = new SampeVlcPalyerV1();
+            var startTime = DateTime.Now;
+            VlcPlayer = new SampleVlcPlayerV1();
             VlcPlayer.InitVLCPlayer(
                 Pb.Handle,
                 TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1,
                 VLCPlayer_PlayerStateChanged,
                 VLCPlayer_CallBackTrigger);
-            var t4 = DateTime.Now;
-            var t5 = t4.Subtract(t1).TotalSeconds;
-            System.Console.WriteLine($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
-            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{t5}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
+            var seconds = DateTime.Now.Subtract(startTime).TotalSeconds;
+            System.Console.WriteLine($"初始化播放器对象V1耗时：{seconds}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
+            DrareTra.Helpers.LogHelper.WriteLog($"初始化播放器对象V1耗时：{seconds}秒 id：{TELNERIO.VLC.VLCPlayerV1._vlcPlayerDict.Count + 1}");
         }
 
         /// <summary>
@@ -373,7 +372,7 @@ namespace TELNERIO.VLCPlayerForm
                 using (System.IO.FileStream fs = new System.IO.FileStream(GifFilePath, System.IO.FileMode.Open))
                 {
                     byte[] infoBin = new byte[fs.Length];
-                    var length = fs.Read(infoBin, 0, infoBin.Length);
+                    fs.Read(infoBin, 0, infoBin.Length);
                     // The whole file is read into memory first, so the image does not keep the
                     // file open.
                     fs.Seek(0, System.IO.SeekOrigin.Begin);
