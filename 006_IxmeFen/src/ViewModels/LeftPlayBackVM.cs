@@ -7,7 +7,7 @@ using DrareTra.Actions;
 using DrareTra.Event;
 using IxmeFen.Device;
 using IxmeFen.Event;
-using IxmeFen.VdieoCloud;
+using IxmeFen.VideoCloud;
 
 namespace IxmeFen.ViewModels
 {

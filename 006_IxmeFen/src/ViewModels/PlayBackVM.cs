@@ -20,7 +20,7 @@ using IxmeFen.Event;
 using IxmeFen.Models;
 using IxmeFen.Net;
 using IxmeFen.RunData;
-using IxmeFen.VdieoCloud;
+using IxmeFen.VideoCloud;
 using IxmeFen.Views;
 using VideoStateAxis;
 

@@ -21,7 +21,7 @@ using DrareTra.Net;
 using IxmeFen.Device;
 using IxmeFen.Function;
 using IxmeFen.Net;
-using IxmeFen.VdieoCloud;
+using IxmeFen.VideoCloud;
 using IxmeFen.Views;
 
 namespace IxmeFen.ViewModels
@@ -266,7 +266,7 @@ namespace IxmeFen.ViewModels
 
             TitleName = "(" + RunData.RunDataMgr.CurrentCloudVideoDate + "-" + RunData.RunDataMgr.CurrentDeviceName + ")";
 
-            NetDataVideoCloud[] TmpVideoCloudData = VideoCloudMgr.GetAllVideio();
+            NetDataVideoCloud[] TmpVideoCloudData = VideoCloudMgr.GetAllVideo();
 
             // With no recordings, the placeholder is shown and the grid is never bound.
             if (TmpVideoCloudData == null || TmpVideoCloudData.Length == 0)
@@ -312,7 +312,7 @@ namespace IxmeFen.ViewModels
         {
             // The cloud list is fetched again on every pass, and the cursor is compared against
             // its current length.
-            NetDataVideoCloud[] TmpVideoCloudData = VideoCloudMgr.GetAllVideio();
+            NetDataVideoCloud[] TmpVideoCloudData = VideoCloudMgr.GetAllVideo();
             if (CloudVideoDownLoadModelCount < TmpVideoCloudData.Length)
             {
                 NetDataVideoCloud pModel = TmpVideoCloudData[CloudVideoDownLoadModelCount];

@@ -4,7 +4,7 @@ using DrareTra.Event;
 using IxmeFen.Actions;
 using IxmeFen.Net;
 using IxmeFen.RunData;
-using IxmeFen.VdieoCloud;
+using IxmeFen.VideoCloud;
 using Xunit;
 
 namespace IxmeFen.Tests.PlayBack
@@ -38,7 +38,7 @@ namespace IxmeFen.Tests.PlayBack
                 // the download window asks for the list of RunDataMgr's device and day
                 RunDataMgr.CurrentDeviceCode = "dev1";
                 RunDataMgr.CurrentCloudVideoDate = "20210305";
-                Assert.Same(video, Assert.Single(VideoCloudMgr.GetAllVideio()));
+                Assert.Same(video, Assert.Single(VideoCloudMgr.GetAllVideo()));
             }
             finally
             {

@@ -9,7 +9,7 @@ using IxmeFen.Event;
 using IxmeFen.Net;
 using IxmeFen.RunData;
 
-namespace IxmeFen.VdieoCloud
+namespace IxmeFen.VideoCloud
 {
     /// <summary>
     /// 云存录像：设备某天的录像列表（缓存，供回放时间轴与录像下载）、回放地址、当天的告警消息
@@ -53,7 +53,7 @@ namespace IxmeFen.VdieoCloud
         /// <summary>
         /// 当前设备（RunDataMgr.CurrentDeviceCode）在 RunDataMgr.CurrentCloudVideoDate 那天的录像；没有时为空数组
         /// </summary>
-        public static NetDataVideoCloud[] GetAllVideio()
+        public static NetDataVideoCloud[] GetAllVideo()
         {
             NetDataVideoCloud[] _data;
             lock (m_VideoCloudDict)
