@@ -26,7 +26,7 @@ namespace IxmeFen
 
         private void Window_Closing(object sender, CancelEventArgs e)
         {
-            EventMgr.TriggerEvent(EventId.WindowCloing, null);
+            EventMgr.TriggerEvent(EventId.WindowClosing, null);
         }
     }
 }

@@ -77,12 +77,12 @@ namespace IxmeFen.Event
         /// <summary>
         /// 窗口关闭前通知
         /// </summary>
-        public static int WindowCloing = 204;
+        public static int WindowClosing = 204;
 
         /// <summary>
         /// Uses the next free number in the 200 block, after the window-closing notice.
         /// </summary>
-        public static int ToMulitLivingFullScreen = 205;
+        public static int ToMultiLivingFullScreen = 205;
 
 
         ////////////////

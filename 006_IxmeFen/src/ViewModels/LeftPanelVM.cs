@@ -291,7 +291,7 @@ namespace IxmeFen.ViewModels
         {
             EventMgr.AddListener(EventId.AllDevice, this.CallBackAllDevice);
             EventMgr.AddListener(EventId.DeviceLineState, this.CallDeviceState);
-            EventMgr.AddListener(EventId.WindowCloing, this.WindowCloing);
+            EventMgr.AddListener(EventId.WindowClosing, this.WindowCloing);
             EventMgr.AddListener(EventId.UpdateDeviceName, this.CallDeviceName);
             EventMgr.AddListener(EventId.PlayLastDevice, this.CallPlayLastDevices);
             EventMgr.AddListener(EventId.StopPlayDevice, this.CallDeviceStopPlay);
@@ -300,7 +300,7 @@ namespace IxmeFen.ViewModels
 
         private void RemoveListener()
         {
-            EventMgr.RemoveListener(EventId.WindowCloing, this.WindowCloing);
+            EventMgr.RemoveListener(EventId.WindowClosing, this.WindowCloing);
             EventMgr.RemoveListener(EventId.AllDevice, this.CallBackAllDevice);
             EventMgr.RemoveListener(EventId.DeviceLineState, this.CallDeviceState);
             EventMgr.RemoveListener(EventId.UpdateDeviceName, this.CallDeviceName);

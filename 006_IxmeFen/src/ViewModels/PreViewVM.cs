@@ -12,7 +12,7 @@ namespace IxmeFen.ViewModels
 {
     /// <summary>
     /// 实时预览页：设备列表要播放的设备交给宫格，宫格随单/四画面（CommonBase.ChooseSquared）切换，
-    /// EventId.ToMulitLivingFullScreen 打开/关闭全屏窗口
+    /// EventId.ToMultiLivingFullScreen 打开/关闭全屏窗口
     /// </summary>
     public class PreViewVM : ViewModelBase
     {
@@ -27,7 +27,7 @@ namespace IxmeFen.ViewModels
 
             SquaredAction.UserToMultiPlayHandler = this.UserToMultiPlay;
             EventMgr.AddListener(EventId.NotifySquaredInt, this.OnNotifySquaredInt);
-            EventMgr.AddListener(EventId.ToMulitLivingFullScreen, this.OnToMulitLivingFullScreen);
+            EventMgr.AddListener(EventId.ToMultiLivingFullScreen, this.OnToMulitLivingFullScreen);
             this.OnNotifySquaredInt(null);
         }
 

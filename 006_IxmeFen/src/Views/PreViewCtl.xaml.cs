@@ -50,7 +50,7 @@ namespace IxmeFen.Views
             VM = new IxmeFen.ViewModels.PreViewVM(this);
 
             // Key handling is attached to the shared AirControlPlayer AlphaWindow rather than to
-            // this control. Escape raises ToMulitLivingFullScreen with false.
+            // this control. Escape raises ToMultiLivingFullScreen with false.
             AirControlPlayer.Current.AlphaWindow.KeyUp += AlphaWindow_KeyUp;
         }
 
@@ -58,7 +58,7 @@ namespace IxmeFen.Views
         {
             if (e.Key == Key.Escape)
             {
-                EventMgr.TriggerEvent(EventId.ToMulitLivingFullScreen, false);
+                EventMgr.TriggerEvent(EventId.ToMultiLivingFullScreen, false);
             }
         }
     }

@@ -668,7 +668,7 @@ namespace IxmeFen.Views.MultiLivePlay
         public void SwitchFullScreen(bool isFullScreen)
         {
             if (PreviewLivePlayFullScreenWindow.Current != null) return;
-            EventMgr.TriggerEvent(EventId.ToMulitLivingFullScreen, isFullScreen);
+            EventMgr.TriggerEvent(EventId.ToMultiLivingFullScreen, isFullScreen);
 
             Current.SwitchEscTips(true);
 
