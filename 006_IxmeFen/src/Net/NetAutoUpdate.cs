@@ -67,13 +67,13 @@ namespace IxmeFen.Net
             try
             {
                 // An empty reply is taken as a failed check, which the default branch logs.
-                S_JudgeOnline s2 = pArgList[0] as S_JudgeOnline ?? new S_JudgeOnline() { code = -1, msg = "空回应" };
-                Function.TalleViaLogHelper.AddTalleViaLog(s2, "50000", S_JudgeOnline._URL, "", "", null);
+                S_JudgeOnline reply = pArgList[0] as S_JudgeOnline ?? new S_JudgeOnline() { code = -1, msg = "空回应" };
+                Function.TalleViaLogHelper.AddTalleViaLog(reply, "50000", S_JudgeOnline._URL, "", "", null);
                 int enterControl = Convert.ToInt32(pArgList[1]);
-                if (s2.code == -1 && enterControl == 1)//网络连接失败
+                if (reply.code == -1 && enterControl == 1)//网络连接失败
                 {
                     MessageBox_Ext.Show("网络连接失败，请检查网络后重试！");
-                    LogHelper.WriteLog($"网络连接失败，请检查网络后重试！\r\n{JsonHelper.JsonSerializerByObj(s2)}", LogType.FileAndStackTrace);
+                    LogHelper.WriteLog($"网络连接失败，请检查网络后重试！\r\n{JsonHelper.JsonSerializerByObj(reply)}", LogType.FileAndStackTrace);
 
                     Application.Current.Dispatcher.Invoke(new Action(delegate
                     {
@@ -84,17 +84,17 @@ namespace IxmeFen.Net
                     return;
                 }
 
-                switch (s2.code)
+                switch (reply.code)
                 {
                     case 0:
                     case 1://发现新版本
                         vm_UpdateDeviceInfo _UpdateDeviceInfo = new vm_UpdateDeviceInfo();
                         _UpdateDeviceInfo.CurrentVersion = System.Configuration.ConfigurationManager.AppSettings["windowAppVersion"].ToString();
-                        _UpdateDeviceInfo.UpdateVersion = s2.version;
-                        _UpdateDeviceInfo.ForceFlag = s2.forceFlage;
-                        _UpdateDeviceInfo.UpdateReMark = s2.remarks;
-                        _UpdateDeviceInfo.UpdateUrl = s2.url;
-                        _UpdateDeviceInfo.UrlMd5 = s2.md5;
+                        _UpdateDeviceInfo.UpdateVersion = reply.version;
+                        _UpdateDeviceInfo.ForceFlag = reply.forceFlage;
+                        _UpdateDeviceInfo.UpdateReMark = reply.remarks;
+                        _UpdateDeviceInfo.UpdateUrl = reply.url;
+                        _UpdateDeviceInfo.UrlMd5 = reply.md5;
                         Application.Current.Dispatcher.Invoke(new Action(delegate
                         {
                             frmUpdateDeviceInfo frm = new frmUpdateDeviceInfo();
@@ -120,13 +120,13 @@ namespace IxmeFen.Net
                         }
                         break;
                     default:
-                        if (s2.msg != null && s2.msg.Contains("404"))
+                        if (reply.msg != null && reply.msg.Contains("404"))
                         {
                             MessageBox_Ext.Show("远程服务器发生错误，请稍后再试！");
                         }
                         else
                         {
-                            LogHelper.WriteLog($"检查客户端版本更新发生错误！\r\n{JsonHelper.JsonSerializerByObj(s2)}", LogType.FileAndStackTrace);
+                            LogHelper.WriteLog($"检查客户端版本更新发生错误！\r\n{JsonHelper.JsonSerializerByObj(reply)}", LogType.FileAndStackTrace);
                         }
                         break;
                 }
