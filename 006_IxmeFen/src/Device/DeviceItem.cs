@@ -62,7 +62,7 @@ namespace IxmeFen.Device
             if (!lUrl.EndsWith("/"))
                 lUrl += "/";
 
-            string lUrlParh = lUrl + S_DeviceState._URL;
+            string lUrlPath = lUrl + S_DeviceState._URL;
             Dictionary<string, string> lUrlParam = new Dictionary<string, string>();
             // The server identifies the device by its code in the ddns field.
             lUrlParam.Add("bean.ddns", deviceCode);
@@ -71,7 +71,7 @@ namespace IxmeFen.Device
 
             // Only sends the request. The reply comes back later under S_DeviceState._ID, not from
             // this call.
-            HttpMgr.SendGetNormal(S_DeviceState._ID, lUrlParh, lUrlParam);
+            HttpMgr.SendGetNormal(S_DeviceState._ID, lUrlPath, lUrlParam);
         }
 
         /// <summary>

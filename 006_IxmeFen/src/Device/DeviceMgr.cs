@@ -21,7 +21,7 @@ namespace IxmeFen.Device
 
         #region 20210816 优化刷新几秒不显示设备问题
 
-        private static Dictionary<string, DeviceItem> m_DeviceDictBussniness = new Dictionary<string, DeviceItem>();
+        private static Dictionary<string, DeviceItem> m_DeviceDictBusiness = new Dictionary<string, DeviceItem>();
         private static Dictionary<string, DeviceList_SDK> m_DeviceDictSDK = new Dictionary<string, DeviceList_SDK>();
         private static int m_DeviceListCallBackTime = 0;
         #endregion
@@ -176,7 +176,7 @@ namespace IxmeFen.Device
             TalleViaLogHelper.AddTalleViaLog(_res, "20000", S_DeviceList._URL);
 
 
-            m_DeviceDictBussniness.Clear();
+            m_DeviceDictBusiness.Clear();
             foreach (NetDataDevice _device in _res.data)
             {
                 if (_device != null)
@@ -184,7 +184,7 @@ namespace IxmeFen.Device
                     DeviceItem _item = new DeviceItem();
                     _item.CopyFieldValue(_device);
 
-                    m_DeviceDictBussniness[_device.deviceCode] = _item;
+                    m_DeviceDictBusiness[_device.deviceCode] = _item;
                 }
             }
             SetDeviceList();        // 20210805
@@ -227,7 +227,7 @@ namespace IxmeFen.Device
 
             // 1.遍历设备列表，存储已商标的设备列表，优先获取SDK设备列表。
             var outerGroup = from sdk in m_DeviceDictSDK
-                             join buss in m_DeviceDictBussniness
+                             join buss in m_DeviceDictBusiness
                                   on sdk.Key equals buss.Key into totalData
 
                              from temp in totalData.DefaultIfEmpty()            // defaultIfEmpty可以解决 右连接对应的数据库集合为null的情况
