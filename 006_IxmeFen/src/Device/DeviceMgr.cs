@@ -335,7 +335,7 @@ namespace IxmeFen.Device
                 List<string> _item = new List<string>();
                 if (i == _count - 1)
                 {
-                    _item = deviceCodeList.GetRange(_reqCount * i, Convert.ToInt32(maxCount));
+                    _item = deviceCodeList.GetRange(_reqCount * i, maxCount);
                 }
                 else
                 {
