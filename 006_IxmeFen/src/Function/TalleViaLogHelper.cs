@@ -51,7 +51,7 @@ namespace IxmeFen.Function
                 TalleViaCommon.appType = "公众版PC端";
                 TalleViaCommon.appVersion = ConfigurationManager.AppSettings["windowAppVersion"].ToString() ?? "";
                 TalleViaCommon.appChannel = "其他";
-                TalleViaCommon.appAdreessIP = ComputerSignHelper.GetLocalIp() ?? "";
+                TalleViaCommon.appAddressIP = ComputerSignHelper.GetLocalIp() ?? "";
                 TalleViaCommon.appResolutionRatio = Screen.PrimaryScreen.Bounds.Width.ToString() + "*" + Screen.PrimaryScreen.Bounds.Height.ToString();
                 TalleViaCommon.appScreenSize = ComputerSignHelper.GetScreenSize() ?? "";
                 TalleViaCommon.appOSName = ComputerSignHelper.GetOSName() ?? "";
@@ -84,7 +84,7 @@ namespace IxmeFen.Function
                     netData = new NetDataBase();
                 }
 
-                TalleViaLogModel TalleViaLogModel = new TalleViaLogModel()
+                TalleViaLogModel talleViaLogModel = new TalleViaLogModel()
                 {
                     pt = System.DateTime.Now.ToString("yyyyMMdd-HHmmss.fff"),
                     dc = deviceCode ?? "",
@@ -101,7 +101,7 @@ namespace IxmeFen.Function
                     tdi = netData.tdi,
                     et = et ?? "",
                 };
-                SendTalleViaLog(TalleViaLogModel);
+                SendTalleViaLog(talleViaLogModel);
             }
             catch (Exception ex)
             {
@@ -129,7 +129,7 @@ namespace IxmeFen.Function
                     talleViaLogModel.ct = TalleViaCommon.appType;
                     talleViaLogModel.vs = TalleViaCommon.appVersion;
                     talleViaLogModel.ch = TalleViaCommon.appChannel;
-                    talleViaLogModel.ip = TalleViaCommon.appAdreessIP;
+                    talleViaLogModel.ip = TalleViaCommon.appAddressIP;
                     talleViaLogModel.mac = TalleViaCommon.appMacId;
                     talleViaLogModel.scrrs = TalleViaCommon.appResolutionRatio;
                     talleViaLogModel.scrsz = TalleViaCommon.appScreenSize;
@@ -233,7 +233,7 @@ namespace IxmeFen.Function
         public static string appType;
         public static string appVersion;
         public static string appChannel;
-        public static string appAdreessIP;
+        public static string appAddressIP;
         public static string appMacId;
         public static string appResolutionRatio;
         public static string appScreenSize;
