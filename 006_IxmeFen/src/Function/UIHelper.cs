@@ -63,17 +63,17 @@ namespace IxmeFen.Function
             }
             value0x16 = value0x16.ToUpper();
             value0x16 = value0x16.Replace("#", "");
-            int lenth = value0x16.Length - 8;
+            int length = value0x16.Length - 8;
             string value0x16ARGB = value0x16;
-            if (lenth > 0)
+            if (length > 0)
             {
                 value0x16ARGB = value0x16.Substring(0, 8);
             }
-            else if (lenth < 0)
+            else if (length < 0)
             {
                 // Input shorter than 2 digits makes this Substring throw. Non-hex digits throw in
                 // Convert.ToByte.
-                value0x16ARGB = value0x16.Insert(0, "000000".Substring(0, Math.Abs(lenth)));
+                value0x16ARGB = value0x16.Insert(0, "000000".Substring(0, Math.Abs(length)));
             }
             byte aa = Convert.ToByte(value0x16ARGB.Substring(0, 2), 16);
             byte rr = Convert.ToByte(value0x16ARGB.Substring(2, 2), 16);
