@@ -21,7 +21,7 @@ namespace IxmeFen.Function
         /// <summary>
         /// 签名&验签
         /// </summary>
-        public static string SetSignature(string method, string nonce, string params_1, long timestamp)
+        public static string SetSignature(string method, string nonce, string params_, long timestamp)
         {
             string retSign = "";
             try
@@ -30,7 +30,7 @@ namespace IxmeFen.Function
                 // the signed text is key names glued to values, such as
                 // "clientType3000version1.0". The appKey label carries appId. On error "" is
                 // returned.
-                retSign = HmacSHA256ToString((string.Format("appKey={0}clientType={1}method={2}nonce={3}params={4}timestamp{5}version={6}", appId, clientType, method, nonce, params_1, timestamp, version)).Replace("=", "").Replace("&", ""), appKey);
+                retSign = HmacSHA256ToString((string.Format("appKey={0}clientType={1}method={2}nonce={3}params={4}timestamp{5}version={6}", appId, clientType, method, nonce, params_, timestamp, version)).Replace("=", "").Replace("&", ""), appKey);
             }
             catch (Exception ex)
             {
@@ -90,7 +90,7 @@ namespace IxmeFen.Function
         {
             long i = 1;
             foreach (byte b in Guid.NewGuid().ToByteArray())
-                i *= ((int)b + 1);
+                i *= (b + 1);
             return string.Format("{0:x}", i - DateTime.Now.Ticks);
         }
 
