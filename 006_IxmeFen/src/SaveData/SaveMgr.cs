@@ -44,8 +44,6 @@ namespace IxmeFen.SaveData
 
         private string m_SavePath = null;
 
-        public object Newtonsoft { get; private set; }
-
         private void SetSaveMark()
         {
             m_NeedSave = true;
