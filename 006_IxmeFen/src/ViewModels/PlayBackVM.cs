@@ -614,7 +614,7 @@ namespace IxmeFen.ViewModels
                 return;
             }
             _playRegion.netDataVideoCloud = obj;
-            int Count = 0;  //块指标
+            int blockIndex = 0;  //块指标
 
             // The count is sent before the empty check, so the player is told even when there are
             // zero recordings.
@@ -649,17 +649,17 @@ namespace IxmeFen.ViewModels
                         // Count is the block's index in RegionList. EventClose uses
                         // LastRegion.Count + 1 as the index of the next block, so the order of obj
                         // sets the playback order.
-                        _playRegion.RegionList[Count].Count = Count;
-                        _playRegion.RegionList[Count].beginSecond = beginTime;
-                        _playRegion.RegionList[Count].endSecond = endTime;
+                        _playRegion.RegionList[blockIndex].Count = blockIndex;
+                        _playRegion.RegionList[blockIndex].beginSecond = beginTime;
+                        _playRegion.RegionList[blockIndex].endSecond = endTime;
                         // Every block belongs to the camera selected at the time the list was
                         // received.
-                        _playRegion.RegionList[Count].pDeviceCode = MyBase.CurrentSelectedItem.uid;
-                        _playRegion.RegionList[Count].pFileId = item.id;
+                        _playRegion.RegionList[blockIndex].pDeviceCode = MyBase.CurrentSelectedItem.uid;
+                        _playRegion.RegionList[blockIndex].pFileId = item.id;
 
                         // The midnight of the block's own start day is the base that
                         // RefreshAxisDate adds seconds to.
-                        _playRegion.RegionList[Count].datetime000 = DateTimeHelper.GetTimeof000(item.startTime);
+                        _playRegion.RegionList[blockIndex].datetime000 = DateTimeHelper.GetTimeof000(item.startTime);
 
                         //开始分钟数
                         long beginCount = beginTime / 60;
@@ -672,7 +672,7 @@ namespace IxmeFen.ViewModels
                             // keep the default '\0' of a new char array.
                             playBackList[i] = '1';
                         }
-                        Count++;
+                        blockIndex++;
                     }
 
                     //在UI线程给时间轴赋值
@@ -755,9 +755,9 @@ namespace IxmeFen.ViewModels
             // A URL reply is ignored until a block has been chosen. Replies with a nonzero code
             // are also ignored, and playback does not start.
             if (LastRegion == null) return;
-            S_VideoCloudURL eturnValue = pArgs as S_VideoCloudURL;
+            S_VideoCloudURL returnValue = pArgs as S_VideoCloudURL;
 
-            if (eturnValue.code == 0)
+            if (returnValue.code == 0)
             {
                 //开始播放
                 Trace.WriteLine(string.Format("OnPlayUrl 块号:{0} 开始进度:{1}", LastRegion.Count, LastRegion.startProgress));
@@ -769,7 +769,7 @@ namespace IxmeFen.ViewModels
 
                 // startProgress is passed to the player as the position to start from in this
                 // block.
-                OnPlayUrl(eturnValue.url, LastRegion.startProgress);
+                OnPlayUrl(returnValue.url, LastRegion.startProgress);
 
                 DateTime afterDT = System.DateTime.Now;
                 LogHelper.WriteLog("Vlc 云回放-触发Url播放后：" + afterDT.ToString(), LogType.Debug);
