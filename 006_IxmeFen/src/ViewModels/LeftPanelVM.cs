@@ -43,7 +43,7 @@ namespace IxmeFen.ViewModels
         private ImageSource _faceBitmapImage;
 
         /// <summary> 清晰度 </summary>
-        private int falsetwise;
+        private int resolution;
 
         private bool _isPopUp;
 
@@ -390,8 +390,8 @@ namespace IxmeFen.ViewModels
                     // The user entry is blanked before the file is deleted, so if the delete fails
                     // the next start still finds no saved user. Errors are ignored so logout
                     // always continues.
-                    var log = new IniHelper(AppDomain.CurrentDomain.BaseDirectory + "user.ini");
-                    log.IniWriteValue("user", "user", "");
+                    var ini = new IniHelper(AppDomain.CurrentDomain.BaseDirectory + "user.ini");
+                    ini.IniWriteValue("user", "user", "");
                     System.IO.File.Delete(AppDomain.CurrentDomain.BaseDirectory + "user.ini");
                 }
                 catch
@@ -739,15 +739,15 @@ namespace IxmeFen.ViewModels
                 }
             }
 
-            SaveDataPlayDevice d = SaveMgr.data.playDevice;
+            SaveDataPlayDevice playDevice = SaveMgr.data.playDevice;
             // Single view selects only the first playing device; grid view highlights and selects
             // every device currently playing.
             if (this.MyBase.ChooseSquared == "Squared1")
             {
-                string a = SaveMgr.data.playDevice.GetFirstPlayDevice();
+                string firstPlayDevice = SaveMgr.data.playDevice.GetFirstPlayDevice();
                 foreach (CameraItemVM item in this.CameraList)
                 {
-                    if (item.uid == a)
+                    if (item.uid == firstPlayDevice)
                     {
                         item.IsSelected = true;
                         break;
@@ -758,7 +758,7 @@ namespace IxmeFen.ViewModels
             {
                 foreach (CameraItemVM item in this.CameraList)
                 {
-                    if (d.DeviceInPlay(item.uid))
+                    if (playDevice.DeviceInPlay(item.uid))
                     {
                         item.IsHighlight = true;
                         item.IsSelected = true;
