@@ -402,7 +402,7 @@ namespace IxmeFen.ViewModels
                 // starts a new instance of the same executable on a separate thread.
                 Application.Current.Shutdown();
                 var thread = new System.Threading.Thread(new System.Threading.ParameterizedThreadStart(RunCurrentProcess));
-                var fileName = System.Windows.Forms.Application.ExecutablePath; ;
+                var fileName = System.Windows.Forms.Application.ExecutablePath;
                 System.Threading.Thread.Sleep(10);
                 thread.Start(fileName);
             });
@@ -858,11 +858,6 @@ namespace IxmeFen.ViewModels
 
             // The item just selected.
             CameraItemVM item = (e.AddedItems.Count > 0 ? e.AddedItems[0] : null) as CameraItemVM;
-
-            if (item == null)
-            {
-                return;
-            }
 
             if (item == null)
             {
