@@ -56,7 +56,7 @@ namespace IxmeFen.ViewModels
 
         #region 字段
 
-        int num = 1;   //列表计数器
+        int rowNumber = 1;   //列表计数器
 
         /// <summary>
         /// One tip control is shared by every message. A WPF element can have only one parent,
@@ -149,7 +149,7 @@ namespace IxmeFen.ViewModels
 
                     // The row number and the deviceList index are reset so that a reload numbers
                     // rows from 1 again.
-                    num = 1;
+                    rowNumber = 1;
                     SettingsMenuCtlListCount = 0;
                     //清空数据
                     SettingsMenuCtlList.Clear();
@@ -197,7 +197,7 @@ namespace IxmeFen.ViewModels
                 };
                 vm_SettingsMenuCtlModel dItem = new vm_SettingsMenuCtlModel
                 {
-                    Number = num++
+                    Number = rowNumber++
                    ,
                     DeviceName = dTemp.cameraNickName
                    ,
@@ -811,9 +811,9 @@ namespace IxmeFen.ViewModels
         private void btnUpdate_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             DataGrid dGrid = sender as DataGrid;
-            vm_SettingsMenuCtlModel currentModle = dGrid.SelectedItem as vm_SettingsMenuCtlModel;
+            vm_SettingsMenuCtlModel currentModel = dGrid.SelectedItem as vm_SettingsMenuCtlModel;
             // SDK devices are refused before the confirmation box appears.
-            if (currentModle.IsSDKDevice)
+            if (currentModel.IsSDKDevice)
             {
                 MessageBox_Ext.Show("当前设备不支持固件升级");
                 return;
@@ -821,7 +821,7 @@ namespace IxmeFen.ViewModels
             var result = MessageBox_Ext.ShowOKCancel("是否进行固件升级？");
             if (Convert.ToBoolean(result))
             {
-                var deviceCode = currentModle.DeviceCode;
+                var deviceCode = currentModel.DeviceCode;
 
                 EventMgr.RemoveListener(S_ReqForUpgrade._ID, CallBackReqForUpgrade);
                 EventMgr.AddListener(S_ReqForUpgrade._ID, CallBackReqForUpgrade);
@@ -839,18 +839,18 @@ namespace IxmeFen.ViewModels
             }
             object[] parms = pArg as object[];
             S_ReqForUpgrade upgrade = parms[0] as S_ReqForUpgrade;
-            vm_SettingsMenuCtlModel pArg2 = parms[1] as vm_SettingsMenuCtlModel;
-            TalleViaLogHelper.AddTalleViaLog(upgrade, "20005", S_ReqForUpgrade._URL, pArg2.DeviceCode);
+            vm_SettingsMenuCtlModel model = parms[1] as vm_SettingsMenuCtlModel;
+            TalleViaLogHelper.AddTalleViaLog(upgrade, "20005", S_ReqForUpgrade._URL, model.DeviceCode);
             if (upgrade.code == 0)
             {
                 //更新设备列表状态
-                vm_SettingsMenuCtlModel currentModle = parms[1] as vm_SettingsMenuCtlModel;
+                vm_SettingsMenuCtlModel currentModel = parms[1] as vm_SettingsMenuCtlModel;
                 // On success the row shows "下载中" at once, before the first progress reply arrives.
-                currentModle.UpdateStatus = "下载中";
-                currentModle.IsShownUpdateLblTip = true;
-                currentModle.IsShownUpdateImg = false;
+                currentModel.UpdateStatus = "下载中";
+                currentModel.IsShownUpdateLblTip = true;
+                currentModel.IsShownUpdateImg = false;
 
-                LogHelper.WriteLog(currentModle.DeviceCode + "发起固件升级成功！");
+                LogHelper.WriteLog(currentModel.DeviceCode + "发起固件升级成功！");
 
                 //查询升级进度
                 Thread threadCheckSchedule = new Thread(new ParameterizedThreadStart(CheckSchedule));
@@ -861,13 +861,13 @@ namespace IxmeFen.ViewModels
             }
             else
             {
-                vm_SettingsMenuCtlModel currentModle = parms[1] as vm_SettingsMenuCtlModel;
+                vm_SettingsMenuCtlModel currentModel = parms[1] as vm_SettingsMenuCtlModel;
                 // On failure the upgrade icon is shown again so the user can retry.
-                currentModle.UpdateStatus = "下载失败";
-                currentModle.IsShownUpdateLblTip = true;
-                currentModle.IsShownUpdateImg = true;
+                currentModel.UpdateStatus = "下载失败";
+                currentModel.IsShownUpdateLblTip = true;
+                currentModel.IsShownUpdateImg = true;
 
-                LogHelper.WriteLog(currentModle.DeviceCode + "发起固件升级失败：" + upgrade.msg, LogType.Error);
+                LogHelper.WriteLog(currentModel.DeviceCode + "发起固件升级失败：" + upgrade.msg, LogType.Error);
             }
         }
 
