@@ -494,9 +494,9 @@ namespace IxmeFen.ViewModels
             if (e.LeftButton ==
          MouseButtonState.Pressed)
             {
-                frmCloudVideoDownLoad streambtn = sender as
+                frmCloudVideoDownLoad frm = sender as
                frmCloudVideoDownLoad;
-                streambtn.DragMove();
+                frm.DragMove();
             }
         }
         #endregion
@@ -695,12 +695,12 @@ namespace IxmeFen.ViewModels
             // passed as the extra argument comes back as Data[1] in the callback.
             EventMgr.RemoveListener(S_VideoCloudURL._ID, CallBackGetFileUrlById);
             EventMgr.AddListener(S_VideoCloudURL._ID, CallBackGetFileUrlById);
-            Dictionary<string, string> _Dictionary = new Dictionary<string, string>();
-            _Dictionary.Add("deviceCode", vm_cloudviewModel.DeviceCode);
-            _Dictionary.Add("fileType", vm_cloudviewModel.FileType.ToString());
-            _Dictionary.Add("id", vm_cloudviewModel.ID);
-            _Dictionary.Add("phoneId", dItem.hostPhoneId);
-            HttpMgr.SendPost(S_VideoCloudURL._ID, S_VideoCloudURL._URL, _Dictionary, new object[] { vm_cloudviewModel });
+            Dictionary<string, string> paramDic = new Dictionary<string, string>();
+            paramDic.Add("deviceCode", vm_cloudviewModel.DeviceCode);
+            paramDic.Add("fileType", vm_cloudviewModel.FileType.ToString());
+            paramDic.Add("id", vm_cloudviewModel.ID);
+            paramDic.Add("phoneId", dItem.hostPhoneId);
+            HttpMgr.SendPost(S_VideoCloudURL._ID, S_VideoCloudURL._URL, paramDic, new object[] { vm_cloudviewModel });
 
             // The slot is reserved before the URL reply arrives. CallBackGetFileUrlById gives it
             // back if no URL comes back or the download cannot start.
@@ -893,19 +893,19 @@ namespace IxmeFen.ViewModels
                         {
                             SetLabelProgress(rowIndex, percent, model);
 
-                            LinearGradientBrush sb = new LinearGradientBrush();
-                            sb.StartPoint = new Point(0, 0.5);
-                            sb.EndPoint = new Point(1, 0.5);
-                            sb.GradientStops.Add(new GradientStop(Color.FromRgb(234, 240, 251), 0));
+                            LinearGradientBrush brush = new LinearGradientBrush();
+                            brush.StartPoint = new Point(0, 0.5);
+                            brush.EndPoint = new Point(1, 0.5);
+                            brush.GradientStops.Add(new GradientStop(Color.FromRgb(234, 240, 251), 0));
                             // Two stops at the same offset give a hard edge instead of a fade. For
                             // example, at 30 the left 30% of the row is shaded and the rest is
                             // white. Values above 100 are skipped.
-                            sb.GradientStops.Add(new GradientStop(Color.FromRgb(234, 240, 251), percent / 100.00));
-                            sb.GradientStops.Add(new GradientStop(Colors.White, percent / 100.00));
-                            sb.GradientStops.Add(new GradientStop(Colors.White, 1));
+                            brush.GradientStops.Add(new GradientStop(Color.FromRgb(234, 240, 251), percent / 100.00));
+                            brush.GradientStops.Add(new GradientStop(Colors.White, percent / 100.00));
+                            brush.GradientStops.Add(new GradientStop(Colors.White, 1));
                             if (CurrentRow != null)
                             {
-                                CurrentRow.Background = sb;
+                                CurrentRow.Background = brush;
                                 CurrentRow.IsSelected = false;
                             }
                         }
