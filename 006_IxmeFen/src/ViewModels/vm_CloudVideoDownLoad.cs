@@ -572,7 +572,7 @@ namespace IxmeFen.ViewModels
             }
             catch (Exception ex)
             {
-                MessageBox_Ext.Show("查看文件发生异常：" + ex.Message.ToString() + "\r\n请尝试重启程序或修改默认播放器后重试！");
+                MessageBox_Ext.Show("查看文件发生异常：" + ex.Message + "\r\n请尝试重启程序或修改默认播放器后重试！");
             }
         }
 
@@ -843,11 +843,11 @@ namespace IxmeFen.ViewModels
                         // usually carries the underlying network or IO error.
                         if (pEvent.Error.InnerException == null)
                         {
-                            LogHelper.WriteLog(model.DeviceCode + "-" + model.StartTime + "-" + model.EndTime + "-文件下载失败！\r\n" + pEvent.Error.Message.ToString(), LogType.Error);
+                            LogHelper.WriteLog(model.DeviceCode + "-" + model.StartTime + "-" + model.EndTime + "-文件下载失败！\r\n" + pEvent.Error.Message, LogType.Error);
                         }
                         else
                         {
-                            LogHelper.WriteLog(model.DeviceCode + "-" + model.StartTime + "-" + model.EndTime + "-文件下载失败！\r\n" + pEvent.Error.InnerException.Message.ToString(), LogType.Error);
+                            LogHelper.WriteLog(model.DeviceCode + "-" + model.StartTime + "-" + model.EndTime + "-文件下载失败！\r\n" + pEvent.Error.InnerException.Message, LogType.Error);
                         }
                     }
                     SetImageDownLoadVisable(model);
