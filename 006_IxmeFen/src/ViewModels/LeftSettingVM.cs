@@ -362,7 +362,7 @@ namespace IxmeFen.ViewModels
 
 
                     byte[] buffer = new byte[4096];
-                    int sb = 0;
+                    int logSum = 0;
                     int playerSum = 0;
                     //一共上传4个文件，试过多了上传不了
                     for (int i = filenames.Length - 1; i >= 0; i--)
@@ -381,7 +381,7 @@ namespace IxmeFen.ViewModels
                         }
 
                         //只上传TY_Station_PC20180806_03.txt ，TY_Station_PC20180922_05.txt格式的文件
-                        if (sb >= 2)
+                        if (logSum >= 2)
                         {
                             break;
                         }
@@ -411,7 +411,7 @@ namespace IxmeFen.ViewModels
                             continue;
                         }
 
-                        sb++;
+                        logSum++;
 
                     }
 
