@@ -9,7 +9,7 @@ namespace IxmeFen.ViewModels
 {
     public class vm_EditDeviceInfo : ViewModelBase
     {
-        vm_SettingsMenuCtlModel vm_settingsMenuCtl;
+        vm_SettingsMenuCtlModel settingsMenuCtlModel;
         public string _devicetypeName;
         public string _devicecode;
         public string _deviceName;
@@ -17,10 +17,10 @@ namespace IxmeFen.ViewModels
 
         public vm_SettingsMenuCtlModel _SettingsMenuCtlModel
         {
-            get { return vm_settingsMenuCtl; }
+            get { return settingsMenuCtlModel; }
             set
             {
-                vm_settingsMenuCtl = value;
+                settingsMenuCtlModel = value;
                 this.OnPropertyChanged("_SettingsMenuCtlModel");
             }
         }
