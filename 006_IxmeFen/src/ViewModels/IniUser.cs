@@ -114,8 +114,6 @@ namespace IxmeFen.ViewModels
         /// <returns></returns>
         public string GetSquared1Id()
         {
-            string videoID = string.Empty;
-
             return new IniHelper(path).IniReadValue(_Account, "Squared1_ID");
         }
 
