@@ -278,12 +278,12 @@ namespace IxmeFen.ViewModels
                         {
                             // SingleOrDefault throws if two rows share a DeviceCode, so device
                             // codes must stay unique in the list.
-                            vm_SettingsMenuCtlModel Temp = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
-                            if (Temp != null)
+                            vm_SettingsMenuCtlModel row = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
+                            if (row != null)
                             {
                                 // Only lineState 1 shows as online. Every other value shows as
                                 // offline.
-                                Temp.Status = deviceItem.lineState == 1 ? "在线" : "离线";
+                                row.Status = deviceItem.lineState == 1 ? "在线" : "离线";
                             }
                         }
                     }));
@@ -305,11 +305,11 @@ namespace IxmeFen.ViewModels
                             DeviceItem deviceItem = dTemp as DeviceItem;
                             if (deviceItem != null && SettingsMenuCtlList.Count > 0)
                             {
-                                vm_SettingsMenuCtlModel Temp = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
+                                vm_SettingsMenuCtlModel row = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
 
-                                if (Temp != null)
+                                if (row != null)
                                 {
-                                    Temp.Status = deviceItem.lineState == 1 ? "在线" : "离线";
+                                    row.Status = deviceItem.lineState == 1 ? "在线" : "离线";
                                 }
                             }
                         }
@@ -522,12 +522,12 @@ namespace IxmeFen.ViewModels
             {
                 if (SettingsMenuCtlList.Count > 0)
                 {
-                    vm_SettingsMenuCtlModel Temp = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
-                    if (Temp != null)
+                    vm_SettingsMenuCtlModel row = SettingsMenuCtlList.SingleOrDefault((x) => { return x.DeviceCode == deviceItem.deviceCode; });
+                    if (row != null)
                     {
                         // Here only lineState 0 shows as offline, so any other value shows as
                         // online.
-                        Temp.Status = deviceItem.lineState == 0 ? "离线" : "在线";
+                        row.Status = deviceItem.lineState == 0 ? "离线" : "在线";
                     }
                 }
             }));
