@@ -379,10 +379,6 @@ namespace IxmeFen.ViewModels
             }
             try
             {
-                if (pArg == null || string.IsNullOrWhiteSpace(pArg.ToString()))
-                {
-                    return;
-                }
                 await Task.Run(() =>
                 {
                     object[] parms = pArg as object[];
