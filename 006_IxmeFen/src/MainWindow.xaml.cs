@@ -30,7 +30,7 @@ namespace IxmeFen
 
         private Config _config;
 
-        private IVideoDecoder _viderDecoder;
+        private IVideoDecoder _videoDecoder;
 
         private AudioIn _audioIn;
 
@@ -95,10 +95,10 @@ namespace IxmeFen
             {
                 // Runs on the UI thread because the decoder is bound to VideoHandle. The stream
                 // worker starts only after Init, so the first frames reach a ready decoder.
-                _viderDecoder = DecoderFactory.CreateVideoDecoder(VideoDecoderType.UsingGdi, VideoCodecType.Hik);
+                _videoDecoder = DecoderFactory.CreateVideoDecoder(VideoDecoderType.UsingGdi, VideoCodecType.Hik);
                 _videoCodecType = VideoCodecType.Hik;
                 // 初始化视频解码器
-                _viderDecoder.Init(VideoHandle, VideoDrawerType.Direct2D, VideoDrawSizeMode.Fill);
+                _videoDecoder.Init(VideoHandle, VideoDrawerType.Direct2D, VideoDrawSizeMode.Fill);
                 // 启动视频接收数据线程
                 bwLiveStream.RunWorkerAsync();
             }));
@@ -241,7 +241,7 @@ namespace IxmeFen
                         }
                         // The length passed here is always the length the SDK reported, whether or
                         // not the frame was decrypted.
-                        _viderDecoder?.DecodeSdFrame(pointer, pFrameLength, _connectType);
+                        _videoDecoder?.DecodeSdFrame(pointer, pFrameLength, _connectType);
 
 
 

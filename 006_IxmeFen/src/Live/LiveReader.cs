@@ -23,7 +23,7 @@ namespace IxmeFen.Live
         /// <summary>
         /// 视频解码器
         /// </summary>
-        private IVideoDecoder m_ViderDecoder;
+        private IVideoDecoder m_VideoDecoder;
 
         /// <summary>
         /// 初始化线程对象
@@ -53,14 +53,14 @@ namespace IxmeFen.Live
         {
             // The decoder keeps the codec it was built with. A codec change needs Stop, which
             // disposes it, before Start builds a new one.
-            if (m_ViderDecoder != null)
+            if (m_VideoDecoder != null)
             {
                 return;
             }
 
-            m_ViderDecoder = DecoderFactory.CreateVideoDecoder(this.m_Data.videoDecoderType, this.m_Data.videoCodecType);
+            m_VideoDecoder = DecoderFactory.CreateVideoDecoder(this.m_Data.videoDecoderType, this.m_Data.videoCodecType);
 
-            this.m_ViderDecoder.Init(this.m_Data.viewHD, this.m_Data.videoDrawerType, this.m_Data.videoDrawSizeMode);
+            this.m_VideoDecoder.Init(this.m_Data.viewHD, this.m_Data.videoDrawerType, this.m_Data.videoDrawSizeMode);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace IxmeFen.Live
         /// </summary>
         public void SnapShot()
         {
-            if (m_ViderDecoder == null)
+            if (m_VideoDecoder == null)
             {
                 return;
             }
@@ -80,7 +80,7 @@ namespace IxmeFen.Live
             if (sfileDialog.ShowDialog() == DialogResult.OK)
             {
                 System.Diagnostics.Trace.WriteLine($"***************2");
-                this.m_ViderDecoder.SnapShot(sfileDialog.FileName);
+                this.m_VideoDecoder.SnapShot(sfileDialog.FileName);
             }
             System.Diagnostics.Trace.WriteLine($"***************3");
 
@@ -153,7 +153,7 @@ namespace IxmeFen.Live
                         this.m_Data.mp4Writer.WriteVideo(DateTime.Now, zDataPtr, zDataLen);
                     }
 
-                    this.m_ViderDecoder?.DecodeSdFrame(zDataPtr, zDataLen, m_Data.connectType);
+                    this.m_VideoDecoder?.DecodeSdFrame(zDataPtr, zDataLen, m_Data.connectType);
                 }
 
                 Marshal.FreeHGlobal(zDataPtr);
@@ -173,10 +173,10 @@ namespace IxmeFen.Live
             // The thread is stopped first, then the decoder is released and the recording closed.
             base.Stop();
 
-            if (this.m_ViderDecoder != null)
+            if (this.m_VideoDecoder != null)
             {
-                this.m_ViderDecoder.Dispose();
-                this.m_ViderDecoder = null;
+                this.m_VideoDecoder.Dispose();
+                this.m_VideoDecoder = null;
             }
 
             StopRecord();

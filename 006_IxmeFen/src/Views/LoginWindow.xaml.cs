@@ -442,7 +442,7 @@ namespace IxmeFen.Views
 
             //Sets the emulation mode
             Registry.SetValue(featureControlRegKey + "FEATURE_BROWSER_EMULATION",
-                appName, GeoEmulationModee(ieVersion),
+                appName, GetEmulationMode(ieVersion),
                 RegistryValueKind.DWord);
 
             //OptimizeShow
@@ -484,7 +484,7 @@ namespace IxmeFen.Views
         /// <summary>
         /// Versions not listed, such as 12, fall back to 11000.
         /// </summary>
-        private static uint GeoEmulationModee(int browserVersion)
+        private static uint GetEmulationMode(int browserVersion)
         {
             uint mode = 11000; // Internet Explorer 11. Webpages are displayed in IE11 Standards mode, regardless of the !DOCTYPE directive.
             switch (browserVersion)

@@ -49,7 +49,7 @@ namespace IxmeFen.Views.MultiLivePlay
                 {
                     foreach (var playerItem in this.MultiBlocksTool.BlockItemList)
                     {
-                        playerItem.UpdateRender2();
+                        playerItem.UpdateRender();
                     }
                 }));
             }

@@ -315,7 +315,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
         }
 
-        public void CreateTaskToRunReconnect(int watiSeconds = 3)
+        public void CreateTaskToRunReconnect(int waitSeconds = 3)
         {
             LogHelper.WriteLog("发生重连请求", LogType.Info);
             // A suspended tile, one temporarily closed for maximising, never starts reconnecting.
@@ -334,7 +334,7 @@ namespace IxmeFen.Views.MultiLivePlay
             _cancellationTokenSource?.Cancel();
             var deviceCode = PlayInfo.uid;
             _cancellationTokenSource = new CancellationTokenSource();
-            Task.Run(() => ReconnectTask(_cancellationTokenSource.Token, deviceCode, watiSeconds), _cancellationTokenSource.Token);
+            Task.Run(() => ReconnectTask(_cancellationTokenSource.Token, deviceCode, waitSeconds), _cancellationTokenSource.Token);
         }
 
         //private----------------------
@@ -424,18 +424,18 @@ namespace IxmeFen.Views.MultiLivePlay
                 if (!string.IsNullOrWhiteSpace(playUrl))
                 {
                     GetPlayUrlTime = DateTime.Now;
-                    var  orignUrl= VlcPlayerCtl.VlcPlayer?.Url;
-                    var isSuceess =VlcPlayerCtl.PlayUrl(playUrl);
+                    var  originUrl= VlcPlayerCtl.VlcPlayer?.Url;
+                    var isSuccess =VlcPlayerCtl.PlayUrl(playUrl);
                     VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Prepare);
-                    var play = isSuceess ? "成功" : "失败";
+                    var play = isSuccess ? "成功" : "失败";
                     LogHelper.WriteLog($"Block{Id}--VlcPlayerCtl.PlayUrl打开设备{playUrl}---{play}", LogType.Play);
                     // A failed play of the same URL that was already loaded is left alone; only a
                     // failed play of a new URL reports NotPlay.
-                    if (!isSuceess && orignUrl != playUrl)
+                    if (!isSuccess && originUrl != playUrl)
                     {
                         // Reached only when the new URL differs from the previous one, so this
                         // inner test is always false and the NotPlay branch always runs.
-                        if (orignUrl == playUrl)
+                        if (originUrl == playUrl)
                         {
                             OpenDevice(deviceCode);//这里会导致死循环
                         }

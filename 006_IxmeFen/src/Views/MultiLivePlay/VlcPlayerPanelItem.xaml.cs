@@ -183,7 +183,7 @@ namespace IxmeFen.Views.MultiLivePlay
             return true;
         }
 
-        public void UpdateRender2()
+        public void UpdateRender()
         {
             _VlcPlayerAddin?.Invoke(new PlayerBlockCmdModel() { CmdType = PlayerBlockCmdEnum.UpdateRenderRequest, Value = true });
         }

@@ -14,7 +14,7 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
         /// <summary>
         /// 出现新的实时视频地址的事件
         /// </summary>
-        public Action<string> RstpUrlRequested;
+        public Action<string> RtspUrlRequested;
 
         /// <summary>
         /// 获取到设备的使用状态事件
@@ -30,7 +30,7 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
         /// <summary>
         /// rstp存在的地址
         /// </summary>
-        public string RstpUrl { get; private set; }
+        public string RtspUrl { get; private set; }
 
         /// <summary>
         /// 用户绑定的设备号
@@ -76,8 +76,8 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
             {
                 CodingHelper.SetCache(_cacheUrlKey, string.Empty);
                 LogHelper.WriteLog("TryConnect已被取消.......(可能是轮巡，需确定)");
-                RstpUrl = CodingHelper.PopCache(_cacheUrlKey) as string;
-                return RstpUrl;
+                RtspUrl = CodingHelper.PopCache(_cacheUrlKey) as string;
+                return RtspUrl;
             }
             //存在多次播放，只取最后那个
             // A request that could not be issued gives null at once, as a wait that times out does.
@@ -113,8 +113,8 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
                 LogHelper.WriteLog($"{UserDeviceCode}CodingHelper.WaitForTrue耗时：{dtTaskWaitEnd.Subtract(dtTaskWaitBegin).TotalSeconds}秒", LogType.LogType_Debug);
             });
             // The "as string" cast turns any non-string entry into null.
-            RstpUrl = CodingHelper.PopCache(_cacheUrlKey) as string;
-            return RstpUrl;
+            RtspUrl = CodingHelper.PopCache(_cacheUrlKey) as string;
+            return RtspUrl;
         }
 
         /// <summary>

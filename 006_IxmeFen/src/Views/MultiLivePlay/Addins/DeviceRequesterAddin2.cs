@@ -15,7 +15,7 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
         /// <summary>
         /// 出现新的实时视频地址的事件
         /// </summary>
-        public Action<string> RstpUrlRequested;
+        public Action<string> RtspUrlRequested;
 
         /// <summary>
         /// 获取到设备的使用状态事件
@@ -30,7 +30,7 @@ namespace IxmeFen.Views.MultiLivePlay.Addins
         /// <summary>
         /// rstp存在的地址
         /// </summary>
-        public string RstpUrl { get; private set; }
+        public string RtspUrl { get; private set; }
 
         /// <summary>
         /// 用户绑定的设备号
