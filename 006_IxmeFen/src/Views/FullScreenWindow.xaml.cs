@@ -47,7 +47,7 @@ namespace IxmeFen.Views
         public FullScreenWindow()
         {
             this.InitializeComponent();
-            this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
+            this.KeyDown += new KeyEventHandler(Window_KeyDown);
             // The main window must be a TY_MainWindow, or this cast throws.
             MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             this.DataContext = this;
@@ -98,7 +98,7 @@ namespace IxmeFen.Views
         /// <summary>
         /// Esc closes the window, as the hint shown on load says.
         /// </summary>
-        private void ModifyPrice_KeyDown(object sender, KeyEventArgs e)
+        private void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Escape)
             {

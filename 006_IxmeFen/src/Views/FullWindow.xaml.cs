@@ -15,7 +15,7 @@ namespace IxmeFen.Views
         public FullWindow()
         {
             this.InitializeComponent();
-            this.KeyDown += new KeyEventHandler(ModifyPrice_KeyDown);
+            this.KeyDown += new KeyEventHandler(Window_KeyDown);
             MyBase = ((TY_MainWindow)System.Windows.Application.Current.MainWindow).CommonBase;
             // The handler slot belongs to the SquaredAction type, so each new FullWindow replaces
             // the handler set before it.
@@ -66,7 +66,7 @@ namespace IxmeFen.Views
                 DrareTra.Actions.SquaredAction.FullSquared4LoadedHandler = null;
         }
 
-        private void ModifyPrice_KeyDown(object sender, KeyEventArgs e)
+        private void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Escape)
             {

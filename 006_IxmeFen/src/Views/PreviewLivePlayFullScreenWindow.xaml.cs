@@ -27,14 +27,14 @@ namespace IxmeFen.Views
             InitializeComponent();
             Loaded += Window_Loaded;
             Unloaded += Window_Unloaded;
-            KeyDown += TY_MainWindow_KeyUp;
+            KeyDown += Window_KeyDown;
             // Escape is also caught on the live grid's alpha window. Window_Unloaded removes this
             // handler again.
-            AirControlPlayer.Current.AlphaWindow.KeyDown += TY_MainWindow_KeyUp;
+            AirControlPlayer.Current.AlphaWindow.KeyDown += Window_KeyDown;
             HandleToMulitLivingFullScreen(control);
 
         }
-        void TY_MainWindow_KeyUp(object sender, KeyEventArgs e)
+        void Window_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Escape)
             {
@@ -74,7 +74,7 @@ namespace IxmeFen.Views
         }
         private void Window_Unloaded(object sender, RoutedEventArgs e)
         {
-            AirControlPlayer.Current.AlphaWindow.KeyDown -= TY_MainWindow_KeyUp;
+            AirControlPlayer.Current.AlphaWindow.KeyDown -= Window_KeyDown;
             // Restores only once, whether reached from Escape or from Unloaded.
             if (isEscaped)
                 return;

@@ -55,7 +55,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// <summary>
         /// 播放控件容器
         /// </summary>
-        private MultiVlcPlayersPanel _multiVlcPlayersHost;
+        private MultiVlcPlayersPanel _multiVlcPlayersPanel;
         /// <summary>
         /// 播放控件图层
         /// </summary>
@@ -117,24 +117,24 @@ namespace IxmeFen.Views.MultiLivePlay
         /// </summary>
         private void Init()
         {
-            _multiVlcPlayersHost = new MultiVlcPlayersPanel();      //子控件容器
+            _multiVlcPlayersPanel = new MultiVlcPlayersPanel();      //子控件容器
             _multiVlcPlayersLayer = new MultiVlcPlayersLayer();     //子控件图层标题层控件
 
             //多控件容器
             brContainer.Child = new global::Airhack.AirControlPlayer
             {
-                Back = _multiVlcPlayersHost,
+                Back = _multiVlcPlayersPanel,
                 Front = _multiVlcPlayersLayer
             };
 
-            _multiVlcPlayersHost.Loaded += _multiVlcPlayersHost_Loaded;         //多播放控件容器加载完成
-            _multiVlcPlayersHost.Unloaded += _multiVlcPlayersHost_Unloaded;     //多播放控件容器离开
+            _multiVlcPlayersPanel.Loaded += _multiVlcPlayersPanel_Loaded;         //多播放控件容器加载完成
+            _multiVlcPlayersPanel.Unloaded += _multiVlcPlayersPanel_Unloaded;     //多播放控件容器离开
 
             DeviceMgr.DeviceTreeCleared += DeviceMgr_DeviceTreeCleared;         //设备树被清空
 
             // Host and layer are both set to 4 tiles so that ids 0 to 3 exist in each before the
             // view models are paired below.
-            _multiVlcPlayersHost.MultiBlocksTool.InitWithMode(4);               //默认为4宫格
+            _multiVlcPlayersPanel.MultiBlocksTool.InitWithMode(4);               //默认为4宫格
             _multiVlcPlayersLayer.MultiBlocksTool.InitWithMode(4);              //图层
 
             {
@@ -274,7 +274,7 @@ namespace IxmeFen.Views.MultiLivePlay
                                     // The map is updated before LoadAddIn so that a failure inside
                                     // LoadAddIn still leaves the tile recorded; BlockItemList is
                                     // indexed by position here, assuming position equals tile id.
-                                    _multiVlcPlayersHost.MultiBlocksTool.BlockItemList[i].LoadAddIn(childPro);
+                                    _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList[i].LoadAddIn(childPro);
                                 }
                             }
                         }
@@ -321,7 +321,7 @@ namespace IxmeFen.Views.MultiLivePlay
                     LogHelper.WriteLog(string.Format("StartAddInProcess默认启动一个子进程：{0}", addInProcess.ProcessId));
 
                     //给每个播放面板分配合适的子进程
-                    foreach (var blockItem in _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.OrderBy(n => n.Id).ToArray())
+                    foreach (var blockItem in _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.OrderBy(n => n.Id).ToArray())
                     {
                         // Tiles are walked in id order, and a new helper starts once the current
                         // one already holds m_ProcessInBlockNum tiles, so ids are grouped into
@@ -465,7 +465,7 @@ namespace IxmeFen.Views.MultiLivePlay
             // current setting.
             var fromMode = Mode;
 
-            _multiVlcPlayersHost.MultiBlocksTool.SwitchMode(toMode);
+            _multiVlcPlayersPanel.MultiBlocksTool.SwitchMode(toMode);
             _multiVlcPlayersLayer.MultiBlocksTool.SwitchMode(toMode);
 
             // Yielding lets layout apply the new grid before the view models for tiles 0 to
@@ -549,7 +549,7 @@ namespace IxmeFen.Views.MultiLivePlay
             var vm = VlcPlayerBlockItems.FirstOrDefault(p => p.Id == id);
             if (vm != null) return vm;
 
-            var ctl = _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id == id);
+            var ctl = _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id == id);
             if (ctl == null) return null;
 
             var lay = _multiVlcPlayersLayer.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id == id);
@@ -576,13 +576,13 @@ namespace IxmeFen.Views.MultiLivePlay
             var c = 0;
             // The host list is rewritten in place in id order, so later position-based lookups
             // line up with tile ids.
-            foreach (var vlcPlayerPanelItem in _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.OrderBy(n => n.Id).ToArray())
+            foreach (var vlcPlayerPanelItem in _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.OrderBy(n => n.Id).ToArray())
             {
-                _multiVlcPlayersHost.MultiBlocksTool.BlockItemList[c] = vlcPlayerPanelItem;
+                _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList[c] = vlcPlayerPanelItem;
                 c += 1;
             }
             // First choice is the lowest visible tile with no device.
-            var item = _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id < Mode &&
+            var item = _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id < Mode &&
                     string.IsNullOrWhiteSpace(GetPlayBlockItem(p.Id)?.PlayInfo?.uid));
 
             //优先播放空闲区块
@@ -591,7 +591,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
             //空闲区块没有了，切换优先级最高的选中区块
             var selectedId = MultiBlocksGridTool.SelectedId;
-            var layerItem = _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id == selectedId);
+            var layerItem = _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.FirstOrDefault(p => p.Id == selectedId);
             var blockItem = layerItem == null ? null : GetPlayBlockItem(layerItem.Id);
 
             if (layerItem != null)
@@ -619,7 +619,7 @@ namespace IxmeFen.Views.MultiLivePlay
         public List<VlcPlayerBlockItemVM> GetAllPlayBlocks()
         {
             var result = new List<VlcPlayerBlockItemVM>();
-            foreach (var ctl in _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.ToArray())
+            foreach (var ctl in _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.ToArray())
             {
                 var t = VlcPlayerBlockItems.FirstOrDefault(p => p.Id == ctl.Id);
                 if (t != null)
@@ -642,7 +642,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
             // Codes beyond the current tile count are ignored; each open is awaited so tiles start
             // in order.
-            for (int i = 0; i < codes.Length && i < _multiVlcPlayersHost.MultiBlocksTool.Mode; i++)
+            for (int i = 0; i < codes.Length && i < _multiVlcPlayersPanel.MultiBlocksTool.Mode; i++)
             {
                 await GetPlayBlockItem(i).OpenDevice(new UserInfor
                 {
@@ -688,7 +688,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// </summary>
         public void ResumeCtl(int blockId = -1)
         {
-            var layers = _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.ToArray();
+            var layers = _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.ToArray();
             foreach (var layer in layers)
             {
                 if (layer.Id == blockId || blockId == -1)
@@ -705,11 +705,11 @@ namespace IxmeFen.Views.MultiLivePlay
             // Dispose clears the shared static lists, so any other instance that still reads them
             // sees no tiles.
             SquaredAction.UserToMultiPlayHandler = null;
-            var ctls = _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.ToArray();
+            var ctls = _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.ToArray();
             foreach (var ctl in ctls)
                 ctl.Dispose();
             VlcPlayerBlockItems.Clear();
-            _multiVlcPlayersHost.MultiBlocksTool.BlockItemList.Clear();
+            _multiVlcPlayersPanel.MultiBlocksTool.BlockItemList.Clear();
             _multiVlcPlayersLayer.MultiBlocksTool.BlockItemList.Clear();
             Current = null;
         }
@@ -719,7 +719,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// <summary>
         /// 视图容器加载之后
         /// </summary>
-        private async void _multiVlcPlayersHost_Loaded(object sender, RoutedEventArgs e)
+        private async void _multiVlcPlayersPanel_Loaded(object sender, RoutedEventArgs e)
         {
             //恢复离开时的设备的播放状态
             var leaveDeviceCode = "";
@@ -754,7 +754,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// <summary>
         /// 视图容器卸载后
         /// </summary>
-        private void _multiVlcPlayersHost_Unloaded(object sender, RoutedEventArgs e)
+        private void _multiVlcPlayersPanel_Unloaded(object sender, RoutedEventArgs e)
         {
             var leaveDeviceCode = "";
             var items = GetAllPlayBlocks().ToArray();

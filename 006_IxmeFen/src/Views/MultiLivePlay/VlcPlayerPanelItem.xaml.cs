@@ -337,7 +337,7 @@ namespace IxmeFen.Views.MultiLivePlay
         extern static int SendMessage(IntPtr hwnd, int wMsg, int wParam, IntPtr lParam);
 
         //添加播放控件插件
-        public void LoadAddIn(AddInProcess m_AddInProcess)
+        public void LoadAddIn(AddInProcess addInProcess)
         {
             try
             {
@@ -350,14 +350,14 @@ namespace IxmeFen.Views.MultiLivePlay
                 // process is replaced with a new one, and KeepAlive keeps that process running
                 // when it has no add-ins left. The caller's reference is not updated; only
                 // _addInProcess receives the new process.
-                if (m_AddInProcess == null || m_AddInProcess.ProcessId == -1)
+                if (addInProcess == null || addInProcess.ProcessId == -1)
                 {
-                    m_AddInProcess = new AddInProcess()
+                    addInProcess = new AddInProcess()
                     {
                         KeepAlive = true,
                     };
 
-                    m_AddInProcess.Start();
+                    addInProcess.Start();
                     LogHelper.WriteLog("LoadAddIn中启动一个新的子进程");
                 }
 
@@ -374,7 +374,7 @@ namespace IxmeFen.Views.MultiLivePlay
                         {
                             this.brContent.Children[j].Visibility = Visibility.Hidden;
                         }
-                        if (m_AddInProcess == null)
+                        if (addInProcess == null)
                             return;
 
                         LogHelper.WriteLog("准备激活插件播放器,宫格：" + this.Id.ToString());
@@ -382,7 +382,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
                         // If activation or GetUI throws, the error is logged and m_PlayerCtl stays
                         // null. PlayUrl then stops waiting and reports an error.
-                        _VlcPlayerAddin = _customPlayerAddInToken.Activate<AddinViews.IVlcPlayerCtlAddin>(m_AddInProcess, AddInSecurityLevel.FullTrust);
+                        _VlcPlayerAddin = _customPlayerAddInToken.Activate<AddinViews.IVlcPlayerCtlAddin>(addInProcess, AddInSecurityLevel.FullTrust);
                         DateTime dtBegin = DateTime.Now;//获取当前时间
                         m_PlayerCtl = _VlcPlayerAddin.GetUI(this.Id);
                         this.brContent.Children.Add(m_PlayerCtl);
@@ -438,7 +438,7 @@ namespace IxmeFen.Views.MultiLivePlay
                 },_cancellationTokenSource.Token);
                 // Assigned last, so PlayUrl's wait on the process also covers activation and the
                 // start of the monitor.
-                _addInProcess = m_AddInProcess;
+                _addInProcess = addInProcess;
             }
             catch (Exception error)
             {
