@@ -219,7 +219,7 @@ namespace IxmeFen.Views
                     s_Login.loginDateTime = DateTimeHelper.GetTimeStamp();
                     // Only the listed fields are copied, so nothing else from the reply is written
                     // to the file.
-                    S_Login s1 = new S_Login()
+                    S_Login savedLogin = new S_Login()
                     {
                         openId = s_Login.openId,
                         mobileName = s_Login.mobileName,
@@ -229,10 +229,10 @@ namespace IxmeFen.Views
                         loginDateTime = s_Login.loginDateTime,
                         saveNameType = s_Login.saveNameType
                     };
-                    string JsonS1 = JsonHelper.JsonSerializerByObj(s1);
+                    string savedLoginJson = JsonHelper.JsonSerializerByObj(savedLogin);
                     // XXTea-encrypted with appMacId as the key; reading it back needs the same
                     // key.
-                    ini.IniWriteValue("user", "user", XXTeaHelper.Encrypt(JsonS1, TalleViaCommon.appMacId));
+                    ini.IniWriteValue("user", "user", XXTeaHelper.Encrypt(savedLoginJson, TalleViaCommon.appMacId));
                 }
                 else
                 {

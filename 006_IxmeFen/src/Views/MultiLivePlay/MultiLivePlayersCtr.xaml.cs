@@ -786,12 +786,12 @@ namespace IxmeFen.Views.MultiLivePlay
                     // Grids of 16 and of 4 to 9 use BD with resolution code 1, while other sizes
                     // use HD with code 0; only tiles whose code differs are reopened.
                     VlcPlayerBlockItemVM.DefaultSettingResolution = ResolutionTypeEnum.BD;
-                    var resonUrl = 1;
+                    var resolutionCode = 1;
                     foreach (var item in VlcPlayerBlockItems.ToArray())
                     {
-                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resonUrl))
+                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
                         {
-                            item.PlayInfo.resolution = resonUrl;
+                            item.PlayInfo.resolution = resolutionCode;
                             await item.OpenDevice(item.PlayInfo);
                         }
                     }
@@ -800,12 +800,12 @@ namespace IxmeFen.Views.MultiLivePlay
                 {
                     //2.切换时如果宫格数设置为4个以上 相等或者大于 则都设置成BD分辨率
                     VlcPlayerBlockItemVM.DefaultSettingResolution = ResolutionTypeEnum.BD;
-                    var resonUrl = 1;
+                    var resolutionCode = 1;
                     foreach (var item in VlcPlayerBlockItems.ToArray())
                     {
-                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resonUrl))
+                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
                         {
-                            item.PlayInfo.resolution = resonUrl;
+                            item.PlayInfo.resolution = resolutionCode;
                             await item.OpenDevice(item.PlayInfo);
                         }
                     }
@@ -822,13 +822,13 @@ namespace IxmeFen.Views.MultiLivePlay
                         var item = VlcPlayerBlockItems.FirstOrDefault(p => p.Id == i);
                         if (item == null) return;
 
-                        var resonUrl = 0;
+                        var resolutionCode = 0;
 
-                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resonUrl))
+                        if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
                         {
-                            if ((item.PlayInfo.resolution != resonUrl))
+                            if ((item.PlayInfo.resolution != resolutionCode))
                             {
-                                item.PlayInfo.resolution = resonUrl;
+                                item.PlayInfo.resolution = resolutionCode;
                                 if (i < toMode)
                                     await item.OpenDevice(item.PlayInfo);
                             }

@@ -251,9 +251,9 @@ namespace IxmeFen.Views.MultiLivePlay
             {
                 ctr = VisualTreeHelper.GetParent(ctr);
             }
-            if (ctr is global::Airhack.AlphaPlayer ctr2)
+            if (ctr is global::Airhack.AlphaPlayer alphaPlayer)
             {
-                var userControl = ctr2.bckgnd;
+                var userControl = alphaPlayer.bckgnd;
                 if (((userControl.Content as Grid).Children != null) && ((userControl.Content as Grid).Children.Count > 0) && ((userControl.Content as Grid).Children[0] is MultiVlcPlayersPanel panel))
                 {
                     var borderCtl = panel.MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -287,9 +287,9 @@ namespace IxmeFen.Views.MultiLivePlay
                 {
                     ctr = VisualTreeHelper.GetParent(ctr);
                 }
-                if (ctr is global::Airhack.AlphaPlayer ctr2)
+                if (ctr is global::Airhack.AlphaPlayer alphaPlayer)
                 {
-                    var userControl = ctr2.bckgnd;
+                    var userControl = alphaPlayer.bckgnd;
                     if (((userControl.Content as Grid).Children != null) && ((userControl.Content as Grid).Children.Count > 0) && ((userControl.Content as Grid).Children[0] is MultiVlcPlayersPanel panel))
                     {
                         var borderCtl = panel.MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -349,9 +349,9 @@ namespace IxmeFen.Views.MultiLivePlay
             {
                 ctr = VisualTreeHelper.GetParent(ctr);
             }
-            if (ctr is global::Airhack.AlphaPlayer ctr2)
+            if (ctr is global::Airhack.AlphaPlayer alphaPlayer)
             {
-                var userControl = ctr2.bckgnd;
+                var userControl = alphaPlayer.bckgnd;
                 if (((userControl.Content as Grid).Children != null) && ((userControl.Content as Grid).Children.Count > 0) && ((userControl.Content as Grid).Children[0] is MultiVlcPlayersPanel panel))
                 {
                     var borderCtl = panel.MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -384,9 +384,9 @@ namespace IxmeFen.Views.MultiLivePlay
             {
                 ctr = VisualTreeHelper.GetParent(ctr);
             }
-            if (ctr is global::Airhack.AlphaPlayer ctr2)
+            if (ctr is global::Airhack.AlphaPlayer alphaPlayer)
             {
-                var userControl = ctr2.bckgnd;
+                var userControl = alphaPlayer.bckgnd;
                 if (((userControl.Content as Grid).Children != null) && ((userControl.Content as Grid).Children.Count > 0) && ((userControl.Content as Grid).Children[0] is MultiVlcPlayersPanel panel))
                 {
                     var borderCtl = panel.MultiBlocksTool.GetVlcPlayerCtl(item.Id, true, false);
@@ -436,7 +436,7 @@ namespace IxmeFen.Views.MultiLivePlay
         /// Clears the double-click guard after 350 ms, a longer window than the 50 ms used in the
         /// double-click handler.
         /// </summary>
-        private async System.Threading.Tasks.Task gm()
+        private async System.Threading.Tasks.Task ResetScreenDbClick()
         {
             await System.Threading.Tasks.Task.Delay(350);
             _isScreenDbClick = false;

@@ -549,36 +549,36 @@ namespace IxmeFen.Views.MultiLivePlay
                 return null;
             }
 
-            PlayerBlockStatusModel tmp = _VlcPlayerAddin.GetStatus();
+            PlayerBlockStatusModel status = _VlcPlayerAddin.GetStatus();
 
-            if (tmp == null)
+            if (status == null)
             {
                 return null;
             }
 
             //防止非法状态
-            if (tmp.PlayState != PlayerStateTypeEnum.Default)
+            if (status.PlayState != PlayerStateTypeEnum.Default)
             {
                 // Default is never forwarded, so PlayerStateType keeps the last real state. Every
                 // poll that returns a real state raises the event, even when the state has not
                 // changed.
-                this.PlayerStateType = tmp.PlayState;
-                this.InvokePlayerStateChanged(tmp.PlayState);
+                this.PlayerStateType = status.PlayState;
+                this.InvokePlayerStateChanged(status.PlayState);
             }
 
             //透传回调
-            if ((List<object>)tmp.TriggerObjList != this.TriggerObjList)
+            if ((List<object>)status.TriggerObjList != this.TriggerObjList)
             {
                 // This is a reference comparison, so each new list instance is processed once.
                 // Only a two-element list fires CallBackTrigger.
-                this.TriggerObjList = tmp.TriggerObjList;
+                this.TriggerObjList = status.TriggerObjList;
                 if (this.TriggerObjList != null && this.TriggerObjList.Count == 2)
                 {
                     this.InvokeCallBackTrigger(this.TriggerObjList[0], this.TriggerObjList[1]);
                 }
             }
 
-            return tmp;
+            return status;
         }
         #region IDispose Members
 
