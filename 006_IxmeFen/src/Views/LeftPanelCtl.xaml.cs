@@ -15,9 +15,8 @@ namespace IxmeFen.Views
         {
             this.InitializeComponent();
             // 插入代码以绑定到 DataContext
-            LeftPanelVM lvm = new LeftPanelVM();
             // Each panel instance gets a fresh LeftPanelVM as the source for its XAML bindings.
-            this.DataContext = lvm;
+            this.DataContext = new LeftPanelVM();
 
         }
 

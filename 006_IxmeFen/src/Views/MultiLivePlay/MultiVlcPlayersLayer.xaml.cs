@@ -57,10 +57,10 @@ namespace IxmeFen.Views.MultiLivePlay
         }
         private void SetMultiLivePlayersCtrEnabled(object obj)
         {
-            App.Current.Dispatcher.Invoke((Action)(() =>
+            App.Current.Dispatcher.Invoke(() =>
             {
                 this.IsEnabled = (bool)obj;
-            }));
+            });
         }
         private void MultiBlocksGridTool_ContextMenuRequest(int id)
         {
@@ -140,7 +140,7 @@ namespace IxmeFen.Views.MultiLivePlay
         private void Pb_MouseDoubleClick(object sender, System.Windows.Input.MouseEventArgs e)
         {
 
-            VlcPlayerLayerItem item = (sender as Control) as VlcPlayerLayerItem;
+            VlcPlayerLayerItem item = sender as VlcPlayerLayerItem;
             MultiBlocksGridTool.InvokeItemDoubleClicked(item, item.Id);
         }
 
@@ -151,7 +151,7 @@ namespace IxmeFen.Views.MultiLivePlay
         private bool MoveFlag;
         private void Pb_MouseUp(object sender, MouseEventArgs e)
         {
-            VlcPlayerLayerItem item = (sender as Control) as VlcPlayerLayerItem;
+            VlcPlayerLayerItem item = sender as VlcPlayerLayerItem;
             // A swap is requested only when the press and the release land on different tiles and
             // no double-click happened in between. Releasing on the same tile is a plain click.
             if (_lastMouseDownId != null && _lastMouseDownId.Value != item.Id && _lastMouseDoubleClickId == null)
@@ -177,7 +177,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
         private void Pb_MouseDown(object sender, MouseEventArgs e)
         {
-            VlcPlayerLayerItem item = (sender as Control) as VlcPlayerLayerItem;
+            VlcPlayerLayerItem item = sender as VlcPlayerLayerItem;
             // Remembered so that the following MouseUp can tell whether this is a drag between
             // tiles.
             _lastMouseDownId = item.Id;
@@ -194,7 +194,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
         private void VlcPlayerLayerItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            VlcPlayerLayerItem item = (sender as Control) as VlcPlayerLayerItem;
+            VlcPlayerLayerItem item = sender as VlcPlayerLayerItem;
             // The tile's size is saved only while it is smaller than the layer in both dimensions,
             // that is, before it is enlarged to fill the layer.
             if (Convert.ToInt32(item.ActualWidth) != Convert.ToInt32(this.ActualWidth)
@@ -280,7 +280,7 @@ namespace IxmeFen.Views.MultiLivePlay
             System.Console.WriteLine("Pb_MouseMove");
             if (MoveFlag)
             {
-                var item = (sender as Control) as VlcPlayerLayerItem;
+                var item = sender as VlcPlayerLayerItem;
                 Point point = e.GetPosition(item);
                 var ctr = VisualTreeHelper.GetParent(item);
                 while (ctr != null && !(ctr is global::Airhack.AlphaPlayer))
@@ -341,7 +341,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             if (!m_IsOpenMouseWheelVlc)
                 return;
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             System.Console.WriteLine($"Pb_MouseWheel：{item.Id}");
 
             var ctr = VisualTreeHelper.GetParent(item);
@@ -359,15 +359,15 @@ namespace IxmeFen.Views.MultiLivePlay
                         return;
                     // Each wheel notch of 120 changes the size by 6 px. A zoom-out is refused once
                     // both dimensions would shrink below the tile.
-                    if (borderCtl.ActualWidth + (int)e.Delta / 20.0 < item.ActualWidth && borderCtl.ActualHeight + (int)e.Delta / 20.0 < item.ActualHeight && e.Delta < 0)
+                    if (borderCtl.ActualWidth + e.Delta / 20.0 < item.ActualWidth && borderCtl.ActualHeight + e.Delta / 20.0 < item.ActualHeight && e.Delta < 0)
                         return;
                     // Caps zoom-in at a width of 5000 px.
-                    if (borderCtl.ActualWidth + (int)e.Delta / 20.0 > 5000)
+                    if (borderCtl.ActualWidth + e.Delta / 20.0 > 5000)
                         return;
                     // Width and height change by the same absolute amount, not proportionally, so
                     // repeated zooming shifts the aspect ratio.
-                    borderCtl.Width = borderCtl.ActualWidth + (int)e.Delta / 20.0;
-                    borderCtl.Height = borderCtl.ActualHeight + (int)e.Delta / 20.0;
+                    borderCtl.Width = borderCtl.ActualWidth + e.Delta / 20.0;
+                    borderCtl.Height = borderCtl.ActualHeight + e.Delta / 20.0;
                 }
             }
         }
@@ -376,7 +376,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             if (!m_IsOpenMouseWheelVlc)
                 return;
-            var item = (sender as Control) as VlcPlayerLayerItem;
+            var item = sender as VlcPlayerLayerItem;
             System.Console.WriteLine($"Pb_MouseWheel：{item.Id}");
 
             var ctr = VisualTreeHelper.GetParent(item);

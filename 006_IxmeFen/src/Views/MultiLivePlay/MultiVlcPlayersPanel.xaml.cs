@@ -45,13 +45,13 @@ namespace IxmeFen.Views.MultiLivePlay
             // marshals the call to the UI thread when it comes from elsewhere.
             if ((WindowState)obj != WindowState.Minimized)
             {
-                this.Dispatcher.Invoke((Action)(() =>
+                this.Dispatcher.Invoke(() =>
                 {
                     foreach (var playerItem in this.MultiBlocksTool.BlockItemList)
                     {
                         playerItem.UpdateRender();
                     }
-                }));
+                });
             }
             // Dispatcher.Yield only builds an awaitable, and it is not awaited here, so nothing
             // yields at this point.

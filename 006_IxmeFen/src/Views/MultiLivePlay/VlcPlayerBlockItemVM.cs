@@ -310,8 +310,7 @@ namespace IxmeFen.Views.MultiLivePlay
         }
         public void SetAspectRatio(int width, int height)
         {
-            var plyer = VlcPlayerCtl.VlcPlayer;
-            plyer?.VideoSetAspectRatio(Convert.ToString(width) + ":" + Convert.ToString(height));
+            VlcPlayerCtl.VlcPlayer?.VideoSetAspectRatio(Convert.ToString(width) + ":" + Convert.ToString(height));
 
         }
 

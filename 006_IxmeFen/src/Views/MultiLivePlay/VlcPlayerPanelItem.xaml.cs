@@ -261,9 +261,7 @@ namespace IxmeFen.Views.MultiLivePlay
                 return null;
             }
 
-            var ctl = (_VlcPlayerAddin as IVlcPlayerCtlAddin).GetUI(id);
-            
-            return ctl;
+            return _VlcPlayerAddin.GetUI(id);
         }
                
         public void InvokeCallBackTrigger(object arg1, object arg2)
@@ -567,7 +565,7 @@ namespace IxmeFen.Views.MultiLivePlay
             }
 
             //透传回调
-            if ((List<object>)status.TriggerObjList != this.TriggerObjList)
+            if (status.TriggerObjList != this.TriggerObjList)
             {
                 // This is a reference comparison, so each new list instance is processed once.
                 // Only a two-element list fires CallBackTrigger.
