@@ -25,13 +25,13 @@ namespace IxmeFen.Views.MultiLivePlay
 
         public UserInfor PlayInfo { get; private set; }
 
-        private int _tempVideoVolume = 50;
+        private int _videoVolume = 50;
         public int VideoVolume
         {
-            get => _tempVideoVolume;
+            get => _videoVolume;
             set
             {
-                _tempVideoVolume = value;
+                _videoVolume = value;
                 // Any positive volume turns mute off; a volume of 0 leaves the mute flag as it is.
                 if (value > 0 && !IsVolumeEnable)
                 {
@@ -52,18 +52,18 @@ namespace IxmeFen.Views.MultiLivePlay
                 // is reapplied; every other case stores the new value.
                 if(_isVolumeEnable && value != false)
                 {
-                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _tempVideoVolume : 0);
+                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _videoVolume : 0);
                 }
                 else
                 {
                     _isVolumeEnable = value;
-                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _tempVideoVolume : 0);
+                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _videoVolume : 0);
                 }
                 // Setting true goes through VideoVolume, which sets the player volume again from
                 // the stored volume. Setting false leaves the stored volume as it is, so that
                 // turning sound back on restores it.
                 if (value)
-                    VideoVolume = _tempVideoVolume;
+                    VideoVolume = _videoVolume;
                 PropertyChanged?.Invoke(this, nameof(IsVolumeEnable));
                 // ScreenTalleViaLog is raised by the state handler so its automatic mute reapply is
                 // not logged as a user sound action.

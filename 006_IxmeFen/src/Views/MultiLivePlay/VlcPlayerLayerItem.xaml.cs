@@ -453,10 +453,10 @@ namespace IxmeFen.Views.MultiLivePlay
                         if (playerStateType == PlayerStateTypeEnum.Opening)
                         {
                             VlcPlayerBlockItemVM.dtEnd[blockItem.PlayInfo?.uid] = DateTime.Now;
-                            var request_star_time = VlcPlayerBlockItemVM.dtEnd[blockItem.PlayInfo?.uid].Subtract(VlcPlayerBlockItemVM.dtBegin[blockItem.PlayInfo?.uid]).TotalSeconds.ToString();
-                            Console.WriteLine(blockItem.PlayInfo?.uid + "实时视频播放Requesting耗时：" + request_star_time + "秒");
-                            LogHelper.WriteLog(blockItem.PlayInfo?.uid + "实时视频播放Requesting耗时：" + request_star_time + "秒");
-                            playStateTimeContent = "Requesting耗时：" + request_star_time + "秒";
+                            var request_start_time = VlcPlayerBlockItemVM.dtEnd[blockItem.PlayInfo?.uid].Subtract(VlcPlayerBlockItemVM.dtBegin[blockItem.PlayInfo?.uid]).TotalSeconds.ToString();
+                            Console.WriteLine(blockItem.PlayInfo?.uid + "实时视频播放Requesting耗时：" + request_start_time + "秒");
+                            LogHelper.WriteLog(blockItem.PlayInfo?.uid + "实时视频播放Requesting耗时：" + request_start_time + "秒");
+                            playStateTimeContent = "Requesting耗时：" + request_start_time + "秒";
 
                         }
                         else
@@ -712,11 +712,11 @@ namespace IxmeFen.Views.MultiLivePlay
         private void EnableVolume()
         {
             //根据当前的双状态按钮的状态确定播放器播放的声音
-            var volumePressdState = soundBtn.IsChecked ?? false;
+            var volumePressedState = soundBtn.IsChecked ?? false;
             var playitem = MultiLivePlayersCtr.Current.GetPlayBlockItem(Id);
-            mySlider.IsEnabled = !volumePressdState;
-            playitem.IsVolumeEnable = !volumePressdState;
-            if (!volumePressdState)
+            mySlider.IsEnabled = !volumePressedState;
+            playitem.IsVolumeEnable = !volumePressedState;
+            if (!volumePressedState)
             {
                 var volume = mySlider.Value;
                 playitem.VideoVolume = Convert.ToInt32(volume);
