@@ -46,7 +46,7 @@ namespace Airhack
             hw.AddHook(new HwndSourceHook(WndProc));
             // Flags are SWP_NOSIZE(1) | SWP_NOMOVE(2) | SWP_FRAMECHANGED(0x20): the frame is
             // recalculated through the hook without moving or resizing the window.
-            SetWindowPos(hw.Handle, (IntPtr)0, 0, 0, 0, 0, 2 | 1 | 32);
+            SetWindowPos(hw.Handle, IntPtr.Zero, 0, 0, 0, 0, 2 | 1 | 32);
         }
 
         private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)

@@ -786,7 +786,7 @@ namespace IxmeFen.Views.MultiLivePlay
                     // Grids of 16 and of 4 to 9 use BD with resolution code 1, while other sizes
                     // use HD with code 0; only tiles whose code differs are reopened.
                     VlcPlayerBlockItemVM.DefaultSettingResolution = ResolutionTypeEnum.BD;
-                    var resolutionCode = 1;
+                    var resolutionCode = (int)ResolutionTypeEnum.BD;
                     foreach (var item in VlcPlayerBlockItems.ToArray())
                     {
                         if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
@@ -800,7 +800,7 @@ namespace IxmeFen.Views.MultiLivePlay
                 {
                     //2.切换时如果宫格数设置为4个以上 相等或者大于 则都设置成BD分辨率
                     VlcPlayerBlockItemVM.DefaultSettingResolution = ResolutionTypeEnum.BD;
-                    var resolutionCode = 1;
+                    var resolutionCode = (int)ResolutionTypeEnum.BD;
                     foreach (var item in VlcPlayerBlockItems.ToArray())
                     {
                         if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
@@ -822,7 +822,7 @@ namespace IxmeFen.Views.MultiLivePlay
                         var item = VlcPlayerBlockItems.FirstOrDefault(p => p.Id == i);
                         if (item == null) return;
 
-                        var resolutionCode = 0;
+                        var resolutionCode = (int)ResolutionTypeEnum.HD;
 
                         if (item.PlayInfo != null && (item.PlayInfo.resolution != resolutionCode))
                         {
