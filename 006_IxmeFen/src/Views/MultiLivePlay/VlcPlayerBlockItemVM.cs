@@ -25,13 +25,13 @@ namespace IxmeFen.Views.MultiLivePlay
 
         public UserInfor PlayInfo { get; private set; }
 
-        private int _tempVideoVolume = 50;
+        private int _videoVolume = 50;
         public int VideoVolume
         {
-            get => _tempVideoVolume;
+            get => _videoVolume;
             set
             {
-                _tempVideoVolume = value;
+                _videoVolume = value;
                 // Any positive volume turns mute off; a volume of 0 leaves the mute flag as it is.
                 if (value > 0 && !IsVolumeEnable)
                 {
@@ -52,18 +52,18 @@ namespace IxmeFen.Views.MultiLivePlay
                 // is reapplied; every other case stores the new value.
                 if(_isVolumeEnable && value != false)
                 {
-                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _tempVideoVolume : 0);
+                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _videoVolume : 0);
                 }
                 else
                 {
                     _isVolumeEnable = value;
-                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _tempVideoVolume : 0);
+                    VlcPlayerCtl.VlcPlayer?.SetVideoVolume(value ? _videoVolume : 0);
                 }
                 // Setting true goes through VideoVolume, which sets the player volume again from
                 // the stored volume. Setting false leaves the stored volume as it is, so that
                 // turning sound back on restores it.
                 if (value)
-                    VideoVolume = _tempVideoVolume;
+                    VideoVolume = _videoVolume;
                 PropertyChanged?.Invoke(this, nameof(IsVolumeEnable));
                 // ScreenTalleViaLog is raised by the state handler so its automatic mute reapply is
                 // not logged as a user sound action.
@@ -310,12 +310,11 @@ namespace IxmeFen.Views.MultiLivePlay
         }
         public void SetAspectRatio(int width, int height)
         {
-            var plyer = VlcPlayerCtl.VlcPlayer;
-            plyer?.VideoSetAspectRatio(Convert.ToString(width) + ":" + Convert.ToString(height));
+            VlcPlayerCtl.VlcPlayer?.VideoSetAspectRatio(Convert.ToString(width) + ":" + Convert.ToString(height));
 
         }
 
-        public void CreateTaskToRunReconnect(int watiSeconds = 3)
+        public void CreateTaskToRunReconnect(int waitSeconds = 3)
         {
             LogHelper.WriteLog("发生重连请求", LogType.Info);
             // A suspended tile, one temporarily closed for maximising, never starts reconnecting.
@@ -334,7 +333,7 @@ namespace IxmeFen.Views.MultiLivePlay
             _cancellationTokenSource?.Cancel();
             var deviceCode = PlayInfo.uid;
             _cancellationTokenSource = new CancellationTokenSource();
-            Task.Run(() => ReconnectTask(_cancellationTokenSource.Token, deviceCode, watiSeconds), _cancellationTokenSource.Token);
+            Task.Run(() => ReconnectTask(_cancellationTokenSource.Token, deviceCode, waitSeconds), _cancellationTokenSource.Token);
         }
 
         //private----------------------
@@ -424,18 +423,18 @@ namespace IxmeFen.Views.MultiLivePlay
                 if (!string.IsNullOrWhiteSpace(playUrl))
                 {
                     GetPlayUrlTime = DateTime.Now;
-                    var  orignUrl= VlcPlayerCtl.VlcPlayer?.Url;
-                    var isSuceess =VlcPlayerCtl.PlayUrl(playUrl);
+                    var  originUrl= VlcPlayerCtl.VlcPlayer?.Url;
+                    var isSuccess =VlcPlayerCtl.PlayUrl(playUrl);
                     VlcPlayerCtl.InvokePlayerStateChanged(PlayerStateTypeEnum.Prepare);
-                    var play = isSuceess ? "成功" : "失败";
+                    var play = isSuccess ? "成功" : "失败";
                     LogHelper.WriteLog($"Block{Id}--VlcPlayerCtl.PlayUrl打开设备{playUrl}---{play}", LogType.Play);
                     // A failed play of the same URL that was already loaded is left alone; only a
                     // failed play of a new URL reports NotPlay.
-                    if (!isSuceess && orignUrl != playUrl)
+                    if (!isSuccess && originUrl != playUrl)
                     {
                         // Reached only when the new URL differs from the previous one, so this
                         // inner test is always false and the NotPlay branch always runs.
-                        if (orignUrl == playUrl)
+                        if (originUrl == playUrl)
                         {
                             OpenDevice(deviceCode);//这里会导致死循环
                         }
