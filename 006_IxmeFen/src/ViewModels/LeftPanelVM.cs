@@ -291,7 +291,7 @@ namespace IxmeFen.ViewModels
         {
             EventMgr.AddListener(EventId.AllDevice, this.CallBackAllDevice);
             EventMgr.AddListener(EventId.DeviceLineState, this.CallDeviceState);
-            EventMgr.AddListener(EventId.WindowClosing, this.WindowCloing);
+            EventMgr.AddListener(EventId.WindowClosing, this.WindowClosing);
             EventMgr.AddListener(EventId.UpdateDeviceName, this.CallDeviceName);
             EventMgr.AddListener(EventId.PlayLastDevice, this.CallPlayLastDevices);
             EventMgr.AddListener(EventId.StopPlayDevice, this.CallDeviceStopPlay);
@@ -300,7 +300,7 @@ namespace IxmeFen.ViewModels
 
         private void RemoveListener()
         {
-            EventMgr.RemoveListener(EventId.WindowClosing, this.WindowCloing);
+            EventMgr.RemoveListener(EventId.WindowClosing, this.WindowClosing);
             EventMgr.RemoveListener(EventId.AllDevice, this.CallBackAllDevice);
             EventMgr.RemoveListener(EventId.DeviceLineState, this.CallDeviceState);
             EventMgr.RemoveListener(EventId.UpdateDeviceName, this.CallDeviceName);
@@ -514,7 +514,7 @@ namespace IxmeFen.ViewModels
 
         /// <summary> 窗体关闭时候 所有还视线的方法都应该调用 </summary>
         /// <param name="pArgs"></param>
-        private void WindowCloing(object pArgs)
+        private void WindowClosing(object pArgs)
         {
             this.UnloadExcute(true);
         }

@@ -27,7 +27,7 @@ namespace IxmeFen.ViewModels
 
             SquaredAction.UserToMultiPlayHandler = this.UserToMultiPlay;
             EventMgr.AddListener(EventId.NotifySquaredInt, this.OnNotifySquaredInt);
-            EventMgr.AddListener(EventId.ToMultiLivingFullScreen, this.OnToMulitLivingFullScreen);
+            EventMgr.AddListener(EventId.ToMultiLivingFullScreen, this.OnToMultiLivingFullScreen);
             this.OnNotifySquaredInt(null);
         }
 
@@ -79,7 +79,7 @@ namespace IxmeFen.ViewModels
         /// <summary>
         /// true：宫格移到全屏窗口；false：关闭全屏窗口（宫格移回 brMLBlocks）
         /// </summary>
-        private void OnToMulitLivingFullScreen(object pArgs)
+        private void OnToMultiLivingFullScreen(object pArgs)
         {
             bool isFullScreen = Convert.ToBoolean(pArgs);
             m_View.Dispatcher.Invoke(() =>

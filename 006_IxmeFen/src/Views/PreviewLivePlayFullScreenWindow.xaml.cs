@@ -31,7 +31,7 @@ namespace IxmeFen.Views
             // Escape is also caught on the live grid's alpha window. Window_Unloaded removes this
             // handler again.
             AirControlPlayer.Current.AlphaWindow.KeyDown += Window_KeyDown;
-            HandleToMulitLivingFullScreen(control);
+            HandleToMultiLivingFullScreen(control);
 
         }
         void Window_KeyDown(object sender, KeyEventArgs e)
@@ -48,7 +48,7 @@ namespace IxmeFen.Views
                 }
             }
         }
-        private void HandleToMulitLivingFullScreen(object obj)
+        private void HandleToMultiLivingFullScreen(object obj)
         {
             Control c = obj as Control;
 

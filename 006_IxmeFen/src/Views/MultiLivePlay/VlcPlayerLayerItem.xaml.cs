@@ -209,7 +209,7 @@ namespace IxmeFen.Views.MultiLivePlay
 
         }
 
-        private void HandleToMulitLivingFullScreen(object obj)
+        private void HandleToMultiLivingFullScreen(object obj)
         {
             bool isFullScreen = Convert.ToBoolean(obj);
             var ctMenuCtl = (ContextMenu.Items[3] as MenuItem);
