@@ -684,7 +684,7 @@ namespace DrareTra.Helpers
         /// 返回以固定格式表示的日期和时间的字符串
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat()
+        public static string GetFormat()
         {
             try
             {
@@ -698,7 +698,7 @@ namespace DrareTra.Helpers
         /// 格式 d所有者：2006-10-22
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_d()
+        public static string GetFormat_d()
         {
             try
             {
@@ -712,7 +712,7 @@ namespace DrareTra.Helpers
         /// 格式 D 所有者：2006年10月22日 
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_D()
+        public static string GetFormat_D()
         {
             try
             {
@@ -726,7 +726,7 @@ namespace DrareTra.Helpers
         /// 格式 f 所有者：2006年10月22日 11:14
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_f()
+        public static string GetFormat_f()
         {
             try
             {
@@ -740,7 +740,7 @@ namespace DrareTra.Helpers
         /// 格式 F 所有者：2006年10月22日 11:16:40
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_F()
+        public static string GetFormat_F()
         {
             try
             {
@@ -754,7 +754,7 @@ namespace DrareTra.Helpers
         /// 格式 g 所有者：2006-10-22 11:17
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_g()
+        public static string GetFormat_g()
         {
             try
             {
@@ -768,7 +768,7 @@ namespace DrareTra.Helpers
         /// 格式 G 所有者：2006-10-22 11:18:05
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_G()
+        public static string GetFormat_G()
         {
             try
             {
@@ -782,7 +782,7 @@ namespace DrareTra.Helpers
         /// 格式 M 所有者：10月22日
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_M()
+        public static string GetFormat_M()
         {
             try
             {
@@ -796,7 +796,7 @@ namespace DrareTra.Helpers
         /// 格式 R 所有者：Sun, 22 Oct 2006 11:20:44 GMT
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_R()
+        public static string GetFormat_R()
         {
             try
             {
@@ -810,7 +810,7 @@ namespace DrareTra.Helpers
         /// 格式 s 所有者：2006-10-22T11:22:15
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_s()
+        public static string GetFormat_s()
         {
             try
             {
@@ -824,7 +824,7 @@ namespace DrareTra.Helpers
         /// 格式 t 所有者：2006-10-22T11:21:50.359
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_t()
+        public static string GetFormat_t()
         {
             try
             {
@@ -838,7 +838,7 @@ namespace DrareTra.Helpers
         /// 格式 T 所有者：11:22:47
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_T()
+        public static string GetFormat_T()
         {
             try
             {
@@ -852,7 +852,7 @@ namespace DrareTra.Helpers
         /// 格式 u 所有者：2006-10-22 11:23:54Z
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_u()
+        public static string GetFormat_u()
         {
             try
             {
@@ -866,7 +866,7 @@ namespace DrareTra.Helpers
         /// 格式 U 所有者：2006年10月22日 3:11:53
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_U()
+        public static string GetFormat_U()
         {
             try
             {
@@ -880,7 +880,7 @@ namespace DrareTra.Helpers
         /// 格式 Y 2006年10月 2006年10月22日
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_Y()
+        public static string GetFormat_Y()
         {
             try
             {
@@ -894,7 +894,7 @@ namespace DrareTra.Helpers
         /// 格式 yyyyMMddHHmmssffff 所有者：201502061322198281
         /// </summary>
         /// <returns></returns>
-        public static string GetFromat_yyyyMMddHHmmssffff()
+        public static string GetFormat_yyyyMMddHHmmssffff()
         {
             try
             {

@@ -43,7 +43,7 @@ namespace IxmeFen.Tests.DrareTra
             long before = DateTime.Now.Ticks;
             Thread.Sleep(20);
             Assert.True(long.Parse(DateTimeHelper.GetTicks()) > before);
-            Assert.InRange(DateTime.Now - DateTime.Parse(DateTimeHelper.GetFromat(), CultureInfo.InvariantCulture), TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
+            Assert.InRange(DateTime.Now - DateTime.Parse(DateTimeHelper.GetFormat(), CultureInfo.InvariantCulture), TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
             DateTime now = DateTime.Now;
             Assert.Equal(new DateTime(now.Year, now.Month, 1).ToShortDateString(), DateTimeHelper.GetCurrentMonthFirstDay());
         }
@@ -55,7 +55,7 @@ namespace IxmeFen.Tests.DrareTra
             using (new LocalZone("Europe/Berlin"))
             {
                 var styles = DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal;
-                foreach (var text in new[] { DateTimeHelper.GetFromat_R(), DateTimeHelper.GetDateTimeFormats_R(), DateTimeHelper.GetFromat_u() })
+                foreach (var text in new[] { DateTimeHelper.GetFormat_R(), DateTimeHelper.GetDateTimeFormats_R(), DateTimeHelper.GetFormat_u() })
                     Assert.InRange(DateTime.UtcNow - DateTime.Parse(text, CultureInfo.InvariantCulture, styles), TimeSpan.FromMinutes(-1), TimeSpan.FromMinutes(1));
                 Assert.Equal(new DateTime(2024, 7, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime(), DateTimeHelper.ConvertStringToDateTime("1719792000000"));
             }
