@@ -34,19 +34,19 @@ namespace DrareTra.Actions
         /// </summary>
         public static Action<UserInfor, int, bool, bool> UserToMultiPlayHandler;
 
-        public static void SendUserMsg(UserInfor r)
+        public static void SendUserMsg(UserInfor user)
         {
-            RevUserMsgHandler?.Invoke(r);
+            RevUserMsgHandler?.Invoke(user);
         }
 
-        public static void SendUser2More(UserInfor r)
+        public static void SendUser2More(UserInfor user)
         {
-            RevUser2MoreHandler?.Invoke(r);
+            RevUser2MoreHandler?.Invoke(user);
         }
 
-        public static void CloseCamera(UserInfor r)
+        public static void CloseCamera(UserInfor user)
         {
-            RevCloseCameraHandler?.Invoke(r);
+            RevCloseCameraHandler?.Invoke(user);
         }
 
         public static void SelectCameraBackMsg(int pIndex)
@@ -64,9 +64,9 @@ namespace DrareTra.Actions
             NotifySquared1FullHandler?.Invoke(r);
         }
 
-        public static void NoticeRemoveDevicePlay(string r)
+        public static void NoticeRemoveDevicePlay(string deviceCode)
         {
-            NoticeRemoveDevicePlayHandler?.Invoke(r);
+            NoticeRemoveDevicePlayHandler?.Invoke(deviceCode);
         }
 
         public static void NotifyLeftListToInit(bool r)
@@ -101,21 +101,21 @@ namespace DrareTra.Actions
         /// <summary>
         /// The int value is forwarded as-is, so its meaning is decided by the subscriber.
         /// </summary>
-        public static void NotifyPlayingStatus(string deviceCode, int r)
+        public static void NotifyPlayingStatus(string deviceCode, int status)
         {
-            NotifyPlayingStatusHandler?.Invoke(deviceCode, r);
+            NotifyPlayingStatusHandler?.Invoke(deviceCode, status);
         }
 
         /// <summary>
         /// 新版播放处理
         /// </summary>
-        /// <param name="r">用户</param>
+        /// <param name="user">用户</param>
         /// <param name="frame">帧数</param>
         /// <param name="isSetResolution">是否设置分辨率</param>
         /// <param name="isFirstOpen">是否首次打开</param>
-        public static void UserToMultiPlay(UserInfor r, int frame, bool isSetResolution = false,bool isFirstOpen = false)
+        public static void UserToMultiPlay(UserInfor user, int frame, bool isSetResolution = false,bool isFirstOpen = false)
         {
-            UserToMultiPlayHandler?.Invoke(r, frame, isSetResolution, isFirstOpen);
+            UserToMultiPlayHandler?.Invoke(user, frame, isSetResolution, isFirstOpen);
         }
     }
 }
