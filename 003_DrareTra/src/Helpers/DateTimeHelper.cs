@@ -88,7 +88,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToLongDateStr_DateTime()
         {
-            return dt.ToLongDateString().ToString();
+            return dt.ToLongDateString();
         }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToLongTimeStr_DateTime()
         {
-            return dt.ToLongTimeString().ToString();
+            return dt.ToLongTimeString();
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToShortDateStr_ToDay()
         {
-            return dt.Date.ToShortDateString().ToString();
+            return dt.Date.ToShortDateString();
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToShortDateStr_Yesterday()
         {
-            return dt.Date.AddDays(-1).ToShortDateString().ToString();
+            return dt.Date.AddDays(-1).ToShortDateString();
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToShortDateStr_Tomorrow()
         {
-            return dt.Date.AddDays(1).ToShortDateString().ToString();
+            return dt.Date.AddDays(1).ToShortDateString();
         }
 
 
@@ -143,7 +143,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static string GetToShortTimeStr_DateTime()
         {
-            return dt.ToShortTimeString().ToString();
+            return dt.ToShortTimeString();
         }
 
         /// <summary>
@@ -279,8 +279,7 @@ namespace DrareTra.Helpers
             DateTime newTime = DateTime.Parse(forTime.ToShortDateString());
             // Seconds since midnight of the parsed time, e.g. 01:30:05 gives 3600 + 1800 + 5 =
             // 5405. A day holds at most 86399 seconds, so the int cast cannot overflow.
-            Int64 result = (int)(forTime - newTime).TotalSeconds;
-            return result;
+            return (int)(forTime - newTime).TotalSeconds;
         }
 
         /// <summary>
@@ -298,8 +297,7 @@ namespace DrareTra.Helpers
 
             // 截取过去的时间长度
             DateTime newTime = DateTime.Parse(forTime.ToShortDateString());
-            Int64 result = (int)(forTime - newTime).TotalSeconds;
-            return result;
+            return (int)(forTime - newTime).TotalSeconds;
         }
 
         /// <summary>
@@ -324,7 +322,7 @@ namespace DrareTra.Helpers
         {
             // The time is dropped by formatting with the long date pattern "D" and parsing the
             // result back, so the text must round-trip under the current culture.
-            return Convert.ToDateTime(dt.ToString("D").ToString());
+            return Convert.ToDateTime(dt.ToString("D"));
         }
 
         /// <summary>
@@ -334,7 +332,7 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         public static DateTime GetTimeof000(string timeStr)
         {
-            return Convert.ToDateTime(DateTime.ParseExact(timeStr, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString("D").ToString());
+            return Convert.ToDateTime(DateTime.ParseExact(timeStr, "yyyyMMddHHmmss", System.Globalization.CultureInfo.InvariantCulture).ToString("D"));
         }
 
         #endregion
@@ -359,8 +357,7 @@ namespace DrareTra.Helpers
             try
             {
                 // 1.1 days is 1 day plus 2 hours 24 minutes past dt.
-                DateTime dt2 = dt.AddDays(1.1);
-                return dt2.ToString();
+                return dt.AddDays(1.1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -375,8 +372,7 @@ namespace DrareTra.Helpers
             try
             {
                 // 1.1 hours is 1 hour 6 minutes past dt.
-                DateTime dt2 = dt.AddHours(1.1);
-                return dt2.ToString();
+                return dt.AddHours(1.1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -391,8 +387,7 @@ namespace DrareTra.Helpers
             try
             {
                 // The fractional millisecond is rounded, so this adds about 1 ms.
-                DateTime dt2 = dt.AddMilliseconds(1.1);
-                return dt2.ToString();
+                return dt.AddMilliseconds(1.1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -406,8 +401,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                DateTime dt2 = dt.AddMonths(1);
-                return dt2.ToString();
+                return dt.AddMonths(1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -422,8 +416,7 @@ namespace DrareTra.Helpers
             try
             {
                 // Adds 1.1 seconds, i.e. 1100 ms.
-                DateTime dt2 = dt.AddSeconds(1.1);
-                return dt2.ToString();
+                return dt.AddSeconds(1.1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -438,8 +431,7 @@ namespace DrareTra.Helpers
             try
             {
                 // 1.1 minutes is 1 minute 6 seconds past dt.
-                DateTime dt2 = dt.AddMinutes(1.1);
-                return dt2.ToString();
+                return dt.AddMinutes(1.1).ToString();
             }
             catch (Exception)
             { throw; }
@@ -455,8 +447,7 @@ namespace DrareTra.Helpers
             {
                 // 1000 ticks of 100 ns each is 100 microseconds, which the default string format
                 // does not show.
-                DateTime dt2 = dt.AddTicks(1000);
-                return dt2.ToString();
+                return dt.AddTicks(1000).ToString();
             }
             catch (Exception)
             { throw; }
@@ -530,7 +521,7 @@ namespace DrareTra.Helpers
                 // Index 0 takes the first pattern the current culture yields for this format
                 // character. An empty array throws IndexOutOfRangeException, which the catch
                 // rethrows unchanged.
-                return dt.GetDateTimeFormats('s')[0].ToString();
+                return dt.GetDateTimeFormats('s')[0];
             }
             catch (Exception)
             { throw; }
@@ -545,7 +536,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('t')[0].ToString();
+                return dt.GetDateTimeFormats('t')[0];
             }
             catch (Exception)
             { throw; }
@@ -560,7 +551,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('y')[0].ToString();
+                return dt.GetDateTimeFormats('y')[0];
             }
             catch (Exception)
             { throw; }
@@ -580,7 +571,7 @@ namespace DrareTra.Helpers
             {
                 // The culture's 'D' patterns are ordered, and the Index1 to Index3 variants below
                 // take later entries. They throw when the culture offers fewer patterns.
-                return dt.GetDateTimeFormats('D')[0].ToString();
+                return dt.GetDateTimeFormats('D')[0];
             }
             catch (Exception)
             { throw; }
@@ -590,7 +581,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[1].ToString();
+                return dt.GetDateTimeFormats('D')[1];
             }
             catch (Exception)
             { throw; }
@@ -600,7 +591,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[2].ToString();
+                return dt.GetDateTimeFormats('D')[2];
             }
             catch (Exception)
             { throw; }
@@ -610,7 +601,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('D')[3].ToString();
+                return dt.GetDateTimeFormats('D')[3];
             }
             catch (Exception)
             { throw; }
@@ -625,7 +616,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('M')[0].ToString();
+                return dt.GetDateTimeFormats('M')[0];
             }
             catch (Exception)
             { throw; }
@@ -640,7 +631,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('f')[0].ToString();
+                return dt.GetDateTimeFormats('f')[0];
             }
             catch (Exception)
             { throw; }
@@ -655,7 +646,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.GetDateTimeFormats('g')[0].ToString();
+                return dt.GetDateTimeFormats('g')[0];
             }
             catch (Exception)
             { throw; }
@@ -670,7 +661,7 @@ namespace DrareTra.Helpers
         {
             try
             {
-                return dt.ToUniversalTime().GetDateTimeFormats('r')[0].ToString();
+                return dt.ToUniversalTime().GetDateTimeFormats('r')[0];
             }
             catch (Exception)
             { throw; }
