@@ -18,8 +18,8 @@ namespace DrareTra
             var stringBuilder = new StringBuilder();
             // "x2" pads each byte to two hex digits, so 16 bytes always give 32 characters, e.g.
             // byte 10 becomes "0a".
-            foreach (byte num in buffer)
-                stringBuilder.Append(num.ToString("x2").ToLower());
+            foreach (byte b in buffer)
+                stringBuilder.Append(b.ToString("x2"));
             return stringBuilder.ToString();
         }
     }
