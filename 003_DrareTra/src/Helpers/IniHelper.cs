@@ -103,7 +103,7 @@ namespace DrareTra.Helpers
             StringBuilder temp = new StringBuilder(99999);
             // A missing section or key yields the empty default "". Values longer than 99998
             // characters are cut to fit the buffer.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 99999, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 99999, this.path);
             return temp.ToString();
         }
 
