@@ -56,26 +56,26 @@ namespace DrareTra.Helpers
         /// <returns></returns>
         private string GetFilePath()
         {
-            string APPDATA = "";
+            string filePath = "";
             try
             {
                 // 得到该软件的文档目录
                 string path = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\IxmeFen";
 
-                APPDATA = path + "\\" + _FileName;
+                filePath = path + "\\" + _FileName;
                 // The folder and an empty file are created up front, so later reads find an
                 // existing file.
                 if (!Directory.Exists(path))
                     Directory.CreateDirectory(path);
 
-                if (!File.Exists(APPDATA))
-                    File.Create(APPDATA).Close();
+                if (!File.Exists(filePath))
+                    File.Create(filePath).Close();
             }
             catch (Exception ex)
             {
                 throw ex;
             }
-            return APPDATA;
+            return filePath;
         }
 
 
