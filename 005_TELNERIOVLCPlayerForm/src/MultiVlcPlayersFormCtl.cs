@@ -25,10 +25,10 @@ namespace TELNERIO.VLCPlayerForm
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
-                SetColumnSpanHander,
+                SetColumnSpanHandler,
                 GetPositionOfGridHandler,
                 GetRowSpanHandler,
-                GetColumnSpanHander);
+                GetColumnSpanHandler);
         }
 
         private void SetPositionOfGridHandler(VlcPlayerFormCtl item, int column, int row)
@@ -41,7 +41,7 @@ namespace TELNERIO.VLCPlayerForm
             _table.SetRowSpan(item, rowSpan);
         }
 
-        private void SetColumnSpanHander(VlcPlayerFormCtl item, int columnSpan)
+        private void SetColumnSpanHandler(VlcPlayerFormCtl item, int columnSpan)
         {
             _table.SetColumnSpan(item, columnSpan);
         }
@@ -57,7 +57,7 @@ namespace TELNERIO.VLCPlayerForm
             return _table.GetRowSpan(item);
         }
 
-        private int GetColumnSpanHander(VlcPlayerFormCtl item)
+        private int GetColumnSpanHandler(VlcPlayerFormCtl item)
         {
             return _table.GetColumnSpan(item);
         }

@@ -27,10 +27,10 @@ namespace TELNERIO.VLCPlayerForm
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
-                SetColumnSpanHander,
+                SetColumnSpanHandler,
                 GetPositionOfGridHandler,
                 GetRowSpanHandler,
-                GetColumnSpanHander);
+                GetColumnSpanHandler);
         }
 
         private void SetPositionOfGridHandler(VlcPlayerFormCtl item, int column, int row)
@@ -43,7 +43,7 @@ namespace TELNERIO.VLCPlayerForm
             _table.SetRowSpan(item, rowSpan);
         }
 
-        private void SetColumnSpanHander(VlcPlayerFormCtl item, int columnSpan)
+        private void SetColumnSpanHandler(VlcPlayerFormCtl item, int columnSpan)
         {
             _table.SetColumnSpan(item, columnSpan);
         }
@@ -59,7 +59,7 @@ namespace TELNERIO.VLCPlayerForm
             return _table.GetRowSpan(item);
         }
 
-        private int GetColumnSpanHander(VlcPlayerFormCtl item)
+        private int GetColumnSpanHandler(VlcPlayerFormCtl item)
         {
             return _table.GetColumnSpan(item);
         }
