@@ -28,15 +28,15 @@ namespace IxmeFen.Views.MultiLivePlay
 
             // Builds a fixed 12 by 12 star grid. Blocks are placed by row, column and span within
             // these cells, so any layout needing more than 12 cells per side cannot be expressed.
-            MultiVlcPlayersLayer.CreateDynamicLayout(this.grLayout, 12, 12);
+            MultiVlcPlayersLayer.CreateDynamicLayout(this.grLayout, MultiBlocksGridTool<VlcPlayerLayerItem>.GridSize, MultiBlocksGridTool<VlcPlayerLayerItem>.GridSize);
             this.MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerLayerItem>(
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
-                SetColumnSpanHander,
+                SetColumnSpanHandler,
                 GetPositionOfGridHandler,
                 GetRowSpanHandler,
-                GetColumnSpanHander);
+                GetColumnSpanHandler);
             // ContextMenuRequest is a static event on MultiBlocksGridTool. The layer leaves it when
             // it is unloaded and joins it again when it is loaded, so a discarded layer is not kept.
             MultiBlocksGridTool.ContextMenuRequest += new Action<int>(MultiBlocksGridTool_ContextMenuRequest);
@@ -81,7 +81,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             Grid.SetRowSpan(item, rowSpan);
         }
-        private void SetColumnSpanHander(VlcPlayerLayerItem item, int columnSpan)
+        private void SetColumnSpanHandler(VlcPlayerLayerItem item, int columnSpan)
         {
             Grid.SetColumnSpan(item, columnSpan);
         }
@@ -95,7 +95,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             return Grid.GetRowSpan(item);
         }
-        private int GetColumnSpanHander(VlcPlayerLayerItem item)
+        private int GetColumnSpanHandler(VlcPlayerLayerItem item)
         {
             return Grid.GetColumnSpan(item);
         }

@@ -17,15 +17,15 @@ namespace IxmeFen.Views.MultiLivePlay
 
             // Uses the same 12 by 12 grid as the layer, so the panel's cells line up with the
             // layer tiles, and blocks with the same id overlap.
-            MultiVlcPlayersLayer.CreateDynamicLayout(this.grLayout, 12, 12);
+            MultiVlcPlayersLayer.CreateDynamicLayout(this.grLayout, MultiBlocksGridTool<VlcPlayerPanelItem>.GridSize, MultiBlocksGridTool<VlcPlayerPanelItem>.GridSize);
             this.MultiBlocksTool = new MultiBlocksGridTool<VlcPlayerPanelItem>(
                 CreateTHandler,
                 SetPositionOfGridHandler,
                 SetRowSpanHandler,
-                SetColumnSpanHander,
+                SetColumnSpanHandler,
                 GetPositionOfGridHandler,
                 GetRowSpanHandler,
-                GetColumnSpanHander);
+                GetColumnSpanHandler);
 
             this.Loaded += MultiVlcPlayersPanel_Loaded;
             this.Unloaded += MultiVlcPlayersPanel_Unloaded;
@@ -67,7 +67,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             Grid.SetRowSpan(item, rowSpan);
         }
-        private void SetColumnSpanHander(VlcPlayerPanelItem item, int columnSpan)
+        private void SetColumnSpanHandler(VlcPlayerPanelItem item, int columnSpan)
         {
             Grid.SetColumnSpan(item, columnSpan);
         }
@@ -81,7 +81,7 @@ namespace IxmeFen.Views.MultiLivePlay
         {
             return Grid.GetRowSpan(item);
         }
-        private int GetColumnSpanHander(VlcPlayerPanelItem item)
+        private int GetColumnSpanHandler(VlcPlayerPanelItem item)
         {
             return Grid.GetColumnSpan(item);
         }
