@@ -313,10 +313,10 @@ namespace IxmeFen.ViewModels
                 if (!File.Exists(filePath))
                 {
                     // This runs on a pool thread, so UI messages are marshalled to the dispatcher.
-                    App.Current.Dispatcher.Invoke((Action)(() =>
+                    App.Current.Dispatcher.Invoke(() =>
                     {
                         MessageBox_Ext.Show("客户端日志文件采集失败！日志文件不存在！");
-                    }));
+                    });
                     return;
                 }
 
@@ -325,10 +325,10 @@ namespace IxmeFen.ViewModels
 
                 // This only confirms the request was sent. Success or failure is reported later by
                 // CallBackUploadFile.
-                App.Current.Dispatcher.Invoke((Action)(() =>
+                App.Current.Dispatcher.Invoke(() =>
                 {
                     MessageBox_Ext.Show("客户端日志文件采集申请已提交！");
-                }));
+                });
             }
             catch (Exception ex)
             {
@@ -447,7 +447,7 @@ namespace IxmeFen.ViewModels
             string filePath = res[1] as string;
             if (upload.code == 0)
             {
-                App.Current.Dispatcher.Invoke((Action)(() =>
+                App.Current.Dispatcher.Invoke(() =>
                 {                 
                     // Closes the first open window whose type is named frmTipPro before showing
                     // the result.
@@ -460,11 +460,11 @@ namespace IxmeFen.ViewModels
                         }
                     }                    
                     MessageBox_Ext.Show("客户端日志文件采集成功！");
-                }));
+                });
             }
             else
             {
-                App.Current.Dispatcher.Invoke((Action)(() =>
+                App.Current.Dispatcher.Invoke(() =>
                 {
                     foreach (Window wd in App.Current.Windows)
                     {
@@ -475,7 +475,7 @@ namespace IxmeFen.ViewModels
                         }
                     }
                     MessageBox_Ext.Show("客户端日志文件采集失败！");
-                }));
+                });
                 LogHelper.WriteLog("客户端日志文件采集失败：" + upload.msg, LogType.ERROR);
             }
 

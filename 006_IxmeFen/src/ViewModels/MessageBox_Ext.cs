@@ -26,7 +26,7 @@ namespace IxmeFen.ViewModels
         public static bool? Show(String msg,int seconds)
         {
             bool? IsOK = false;
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 frmTips ft = new frmTips(msg); 
                 Task.Run(async () => {
@@ -39,7 +39,7 @@ namespace IxmeFen.ViewModels
                // ShowDialog blocks until the timer or the user closes the window, and its result
                // is what gets returned.
                IsOK=ft.ShowDialog();
-            }));
+            });
 
             return IsOK;
         }

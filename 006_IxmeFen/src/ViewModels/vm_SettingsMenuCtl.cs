@@ -142,7 +142,7 @@ namespace IxmeFen.ViewModels
             {
                 // The reset touches the bound collection, so it runs on the UI thread. The
                 // Task.Run only lets this method return before that happens.
-                Application.Current.Dispatcher.Invoke((Action)(() =>
+                Application.Current.Dispatcher.Invoke(() =>
                 {
                     IsShownWaitingGif = true;
                     IsLoadDataComplete = false;
@@ -162,7 +162,7 @@ namespace IxmeFen.ViewModels
 
                     //开始显示
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, new AddItemDelegate(AddItem));
-                }));
+                });
             });
         }
 
@@ -272,7 +272,7 @@ namespace IxmeFen.ViewModels
                     {
                         return;
                     }
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         if (SettingsMenuCtlList.Count > 0)
                         {
@@ -286,7 +286,7 @@ namespace IxmeFen.ViewModels
                                 row.Status = deviceItem.lineState == 1 ? "在线" : "离线";
                             }
                         }
-                    }));
+                    });
                 });
             }
             else
@@ -298,7 +298,7 @@ namespace IxmeFen.ViewModels
                 }
                 await Task.Run(() =>
                 {
-                    Application.Current.Dispatcher.Invoke((Action)(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         foreach (DeviceItem dTemp in deviceDict.Values)
                         {
@@ -313,7 +313,7 @@ namespace IxmeFen.ViewModels
                                 }
                             }
                         }
-                    }));
+                    });
                 });
             }
         }
@@ -514,7 +514,7 @@ namespace IxmeFen.ViewModels
                 return;
             }
             DeviceItem deviceItem = pArg as DeviceItem;
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (SettingsMenuCtlList.Count > 0)
                 {
@@ -526,7 +526,7 @@ namespace IxmeFen.ViewModels
                         row.Status = deviceItem.lineState == 0 ? "离线" : "在线";
                     }
                 }
-            }));
+            });
         }
 
         /// <summary>
@@ -540,7 +540,7 @@ namespace IxmeFen.ViewModels
                 return;
             }
             Dictionary<string, DeviceItem> devices = pArg as Dictionary<string, DeviceItem>;
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 int number = 1;
                 SettingsMenuCtlList.Clear();
@@ -564,7 +564,7 @@ namespace IxmeFen.ViewModels
                     };
                     SettingsMenuCtlList.Add(dItem);
                 }
-            }));
+            });
             // The flag is set only after the rebuild has finished on the UI thread, because Invoke
             // waits for it to complete.
             IsLoadDataComplete = true;
@@ -662,7 +662,7 @@ namespace IxmeFen.ViewModels
             {
                 return;
             }
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 var rebootDevice = pArg as S_RebootDevice;
                 if (rebootDevice.code == 0)
@@ -689,7 +689,7 @@ namespace IxmeFen.ViewModels
                     }
                     MessageTips(TimeOver);
                 }
-            }));
+            });
         }
 
         private void CallBackSDKRebootDevice(object pArg)
@@ -698,7 +698,7 @@ namespace IxmeFen.ViewModels
             {
                 return;
             }
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
 
                 var rebootDevice = pArg as SDK_ZJ_RebootDevice;
@@ -726,7 +726,7 @@ namespace IxmeFen.ViewModels
                     }
                     MessageTips(TimeOver);
                 }
-            }));
+            });
         }
 
 
@@ -990,7 +990,7 @@ namespace IxmeFen.ViewModels
         private void CheckHasUpdateVersion(vm_SettingsMenuCtlModel CurrentModel, int progress)
         {
             // Called from worker threads, so the row properties are changed on the UI thread.
-            Application.Current.Dispatcher.Invoke((Action)(() =>
+            Application.Current.Dispatcher.Invoke(() =>
             {
                 if (CurrentModel != null)
                 {
@@ -1035,7 +1035,7 @@ namespace IxmeFen.ViewModels
                     }
                     LogHelper.WriteLog(CurrentModel.DeviceCode + "检查固件升级进度：" + CurrentModel.UpdateStatus);
                 }
-            }));
+            });
         }
 
         private void CheckHasUpdateVersionControl(int currentIndex, int progress)
