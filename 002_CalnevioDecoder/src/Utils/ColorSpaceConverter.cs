@@ -230,7 +230,7 @@ namespace Calnevio.Decoder.Utils
             // ahead.
             int step = 3 * width;
             int step2 = 3 * width;
-            int y1, y2, y3, y4;
+            int y1, red, green, blue;
             int r, g, b, u, v;
             for (int i = 0; i < height; i += 2)
             {
@@ -248,39 +248,39 @@ namespace Calnevio.Decoder.Utils
 
                     y1 = (buffer[yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y2 >> 8);
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y3 >> 8);
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y4 >> 8);
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
+                    rgbBuffer[rgbRowIndex++] = CheckValue(red >> 8);
+                    rgbBuffer[rgbRowIndex++] = CheckValue(green >> 8);
+                    rgbBuffer[rgbRowIndex++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[1 + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y2 >> 8);
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y3 >> 8);
-                    rgbBuffer[rgbRowIndex++] = CheckValue(y4 >> 8);
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
+                    rgbBuffer[rgbRowIndex++] = CheckValue(red >> 8);
+                    rgbBuffer[rgbRowIndex++] = CheckValue(green >> 8);
+                    rgbBuffer[rgbRowIndex++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[width + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
-                    rgbBuffer[step++] = CheckValue(y2 >> 8);
-                    rgbBuffer[step++] = CheckValue(y3 >> 8);
-                    rgbBuffer[step++] = CheckValue(y4 >> 8);
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
+                    rgbBuffer[step++] = CheckValue(red >> 8);
+                    rgbBuffer[step++] = CheckValue(green >> 8);
+                    rgbBuffer[step++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[width + 1 + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
-                    rgbBuffer[step++] = CheckValue(y2 >> 8);
-                    rgbBuffer[step++] = CheckValue(y3 >> 8);
-                    rgbBuffer[step++] = CheckValue(y4 >> 8);
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
+                    rgbBuffer[step++] = CheckValue(red >> 8);
+                    rgbBuffer[step++] = CheckValue(green >> 8);
+                    rgbBuffer[step++] = CheckValue(blue >> 8);
 
                     yi += 2;
                     ui++;
@@ -320,7 +320,7 @@ namespace Calnevio.Decoder.Utils
             int step = 4 * width;
             int step2 = 4 * width;
 
-            int y1, y2, y3, y4;
+            int y1, red, green, blue;
             int r, g, b, u, v;
 
             for (int i = 0; i < height; i += 2)
@@ -336,43 +336,43 @@ namespace Calnevio.Decoder.Utils
 
                     y1 = (buffer[yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
                     argb32Buffer[argbRowIndex++] = 255;
-                    argb32Buffer[argbRowIndex++] = CheckValue(y2 >> 8);
-                    argb32Buffer[argbRowIndex++] = CheckValue(y3 >> 8);
-                    argb32Buffer[argbRowIndex++] = CheckValue(y4 >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(red >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(green >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[1 + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
                     argb32Buffer[argbRowIndex++] = 255;
-                    argb32Buffer[argbRowIndex++] = CheckValue(y2 >> 8);
-                    argb32Buffer[argbRowIndex++] = CheckValue(y3 >> 8);
-                    argb32Buffer[argbRowIndex++] = CheckValue(y4 >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(red >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(green >> 8);
+                    argb32Buffer[argbRowIndex++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[width + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
                     argb32Buffer[step++] = 255;
-                    argb32Buffer[step++] = CheckValue(y2 >> 8);
-                    argb32Buffer[step++] = CheckValue(y3 >> 8);
-                    argb32Buffer[step++] = CheckValue(y4 >> 8);
+                    argb32Buffer[step++] = CheckValue(red >> 8);
+                    argb32Buffer[step++] = CheckValue(green >> 8);
+                    argb32Buffer[step++] = CheckValue(blue >> 8);
 
                     y1 = (buffer[width + 1 + yi] & 0xff) - 16;
                     y1 = 298 * y1;
-                    y2 = y1 + r;
-                    y3 = y1 + g;
-                    y4 = y1 + b;
+                    red = y1 + r;
+                    green = y1 + g;
+                    blue = y1 + b;
                     argb32Buffer[step++] = 255;
-                    argb32Buffer[step++] = CheckValue(y2 >> 8);
-                    argb32Buffer[step++] = CheckValue(y3 >> 8);
-                    argb32Buffer[step++] = CheckValue(y4 >> 8);
+                    argb32Buffer[step++] = CheckValue(red >> 8);
+                    argb32Buffer[step++] = CheckValue(green >> 8);
+                    argb32Buffer[step++] = CheckValue(blue >> 8);
 
                     yi += 2;
                     vi++;
